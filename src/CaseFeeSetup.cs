@@ -1,0 +1,73 @@
+namespace Welririx.CDR.CodeEnforcement
+{
+    using Welririx.UI.Web.Controls;
+    using System;
+
+    /// <summary>
+    /// Code-behind for the regular case fee type page. Each protected field is matched by ID to a
+    /// control in the markup, so names must stay in step with it.
+    /// </summary>
+    public class CaseFeeSetup : Welririx.UI.Web.Controls.Page
+    {
+        protected Welririx.UI.Web.Controls.CheckBox cbCashMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbCheckMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbCreditMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbDebitMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbEscrowMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbRefundable;
+        protected Welririx.UI.Web.Controls.CheckBox cbSurcharge;
+        protected Welririx.UI.Web.Controls.CheckBox cbWaivable;
+        protected Welririx.UI.Web.Controls.EditBox ebComments;
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+        protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+        protected Welririx.UI.Web.Controls.EditBox ebDPDescription;
+        protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+        protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+        protected EditBox ebFeeDescription;
+        protected Welririx.UI.Web.Controls.EditBox ebFeeGroup;
+        protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+        protected Welririx.UI.Web.Controls.EditBox ebPayOrder;
+        protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+        protected Welririx.UI.Web.Controls.EditBox ebSourceBudgetNo;
+        protected Welririx.UI.Web.Controls.GroupBox gbQty;
+        protected Welririx.UI.Web.Controls.GroupBox gbValue;
+        protected Welririx.UI.Web.Controls.DropDownBox ddbFeeQty;
+        protected Welririx.UI.Web.Controls.DropDownBox ddbFeeValue;
+        protected Welririx.UI.Web.Controls.NavigationBar nbFeeSetup;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccQtySwap;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccValueSwap;
+        protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+        protected Welririx.UI.Web.Controls.Label lbPaymentMethodTxt;
+
+        /// <summary>
+        /// Exposes the description box to other classes in this assembly without making the
+        /// protected field public.
+        /// </summary>
+        internal EditBox FeeDescription =>
+            this.ebFeeDescription;
+
+        private void Page_Load(object sender, EventArgs e)
+        {
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            // Runs before base.OnInit so handlers and header title exist before the base page
+            // initializes.
+            this.InitializeComponent();
+            base.OnInit(e);
+        }
+
+        private void InitializeComponent()
+        {
+            this.ebPayOrder.TextChanged += new EventHandler(this.ebPayOrder_TextChanged);
+            base.HeaderTitle = "CodeEnforcement Case Fee Type";
+            this.Load += new EventHandler(this.Page_Load);
+        }
+
+        private void ebPayOrder_TextChanged(object sender, EventArgs e)
+        {
+        }
+    }
+}

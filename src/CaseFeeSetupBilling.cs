@@ -1,0 +1,71 @@
+namespace Welririx.CDR.CodeEnforcement
+{
+    using Welririx.DataAccess;
+    using Welririx.Logging;
+    using Welririx.UI.Web.Controls;
+    using System;
+    using System.Web.UI.WebControls;
+
+    /// <summary>
+    /// Code-behind for the billing fee setup page. Its controls match the add-on billing page, and
+    /// it also sets the shared header title.
+    /// </summary>
+    public class CaseFeeSetupBilling : Welririx.UI.Web.Controls.Page
+    {
+        protected Welririx.UI.Web.Controls.CheckBox cbCashMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbCheckMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbCreditMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbDebitMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbDelinquencyExempt;
+        protected Welririx.UI.Web.Controls.CheckBox cbEscrowMethod;
+        protected Welririx.UI.Web.Controls.CheckBox cbRefundable;
+        protected Welririx.UI.Web.Controls.CheckBox cbSurcharge;
+        protected Welririx.UI.Web.Controls.CheckBox cbWaivable;
+        protected Welririx.UI.Web.Controls.EditBox ebComments;
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+        protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+        protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+        protected Welririx.UI.Web.Controls.EditBox ebDPDescription;
+        protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+        protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+        protected EditBox ebFeeDescription;
+        protected Welririx.UI.Web.Controls.EditBox ebFeeGroup;
+        protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+        protected Welririx.UI.Web.Controls.EditBox ebPenaltyAssessmentCode;
+        protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+        protected Welririx.UI.Web.Controls.EditBox ebSourceBudgetNo;
+        protected Welririx.UI.Web.Controls.GroupBox gbQty;
+        protected Welririx.UI.Web.Controls.GroupBox gbValue;
+        protected Welririx.UI.Web.Controls.DropDownBox ddbFeeQty;
+        protected Welririx.UI.Web.Controls.DropDownBox ddbFeeValue;
+        protected Welririx.UI.Web.Controls.NavigationBar nbFeeSetup;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccQtySwap;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccValueSwap;
+        protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+        protected Welririx.UI.Web.Controls.Label lbPaymentMethodTxt;
+
+        /// <summary>
+        /// Internal accessor exposing the description box within the assembly only.
+        /// </summary>
+        internal EditBox FeeDescription =>
+            this.ebFeeDescription;
+
+        private void Page_Load(object sender, EventArgs e)
+        {
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            // Wiring happens before base.OnInit so the title and Load handler are set before the
+            // base page initializes.
+            this.InitializeComponent();
+            base.OnInit(e);
+        }
+
+        private void InitializeComponent()
+        {
+            base.HeaderTitle = "CodeEnforcement Case Fee Type";
+            this.Load += new EventHandler(this.Page_Load);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+
+using Welririx.UI.Web;
+using Welririx.UI.Web.Applets;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+using Welririx.Core;
+using Welririx.Core.Collections;
+using Welririx.Core.Business;
+
+namespace Welririx.CDR.CodeEnforcement
+{
+	/// <summary>
+	/// Code-behind for the code type manager tree page; it adds no behaviour of its own beyond
+	/// hooking Page_Load, so all work comes from the base page and its markup.
+	/// </summary>
+	public class CaseFilterCodeTypeManagerTree : Welririx.UI.Web.Controls.Page
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+	}
+}
