@@ -5,7 +5,6 @@ using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls; 
 using Welririx.Core;
 using Welririx.Core.AccessControl;
-using Welririx.Common.Validation;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI;
@@ -646,7 +645,7 @@ namespace Welririx.CDR.CodeEnforcement
 				// .../CASEDETAIL/<name>/<name>.
 				i = CurrentUser.GetAccessId(CaseAccessSchema.ACCESSGROUPPATH + "/" + CaseAccessSchema.CASETYPES + 
 					"/" + detail.CaseType.CaseType + "/"+ CaseAccessSchema.CASEDETAIL + "/" + detail.AccessItem.AccessName + 
-					"/" + detail.AccessItem.AccessName, out res);
+					"/" + detail.AccessItem.AccessName, ref res);
 
 				if(i > 0)
 				{
@@ -738,12 +737,12 @@ namespace Welririx.CDR.CodeEnforcement
 
 					i = CurrentUser.GetAccessId(CaseAccessSchema.ACCESSGROUPPATH + "/" + CaseAccessSchema.CASETYPES + 
 						"/" + CaseDetailType.CaseType.CaseType + "/"+ CaseAccessSchema.CASEDETAIL + "/" + CaseDetailType.AccessItem.AccessName + 
-						"/" + CaseDetailType.AccessItem.AccessName, out res);
+						"/" + CaseDetailType.AccessItem.AccessName, ref res);
 
 					if(i == 0)
 					{
 						int typeID = CurrentUser.GetAccessId(CaseAccessSchema.ACCESSGROUPPATH + "/" + CaseAccessSchema.CASETYPES + 
-							"/" + CaseDetailType.CaseType.CaseType + "/"+ CaseAccessSchema.CASEDETAIL + "/" + CaseAccessSchema.CASEDETAIL, out res);
+							"/" + CaseDetailType.CaseType.CaseType + "/"+ CaseAccessSchema.CASEDETAIL + "/" + CaseAccessSchema.CASEDETAIL, ref res);
 
 						if(res.IsSuccess == true && typeID > 0)
 						{
@@ -775,7 +774,7 @@ namespace Welririx.CDR.CodeEnforcement
 										if(accessColl != null)
 										{
 											int ret = 0;
-											result += accessColl.CopyGroups(DefaultAccessGroups.NEW_CASE_DETAIL_TYPE.Key, CaseDetailType.AccessItem.AccessGroup.AccessGroupKey,out ret);
+											result += accessColl.CopyGroups(DefaultAccessGroups.NEW_CASE_DETAIL_TYPE.Key, CaseDetailType.AccessItem.AccessGroup.AccessGroupKey,ref ret);
 										}
 
 										// The item is re-pointed at the new group ID, so a later

@@ -6,8 +6,6 @@ using Welririx.Content.Editor;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.IApplet;
-using Welririx.CommonApplet;//SmartWizard use
 
 namespace Welririx.CDR.CodeEnforcement
 {

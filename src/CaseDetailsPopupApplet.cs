@@ -9,8 +9,6 @@ using Welririx.Core.Data.Paging;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.IApplet;
-using Welririx.CommonApplet;
 
 namespace Welririx.CDR.CodeEnforcement
 {
@@ -316,7 +314,7 @@ namespace Welririx.CDR.CodeEnforcement
       if (dtlType.CaseType.CaseTypeKey > 1)
       {
         dbOpColl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement",
-            "CaseDetailType.CaseType", ComparisonOperator.Equal, dtlType.CaseType.CaseTypeKey));
+            "CaseDetailType.CaseType", ComparisonOperator.Eq, dtlType.CaseType.CaseTypeKey));
       }
       else
       {
@@ -331,7 +329,7 @@ namespace Welririx.CDR.CodeEnforcement
         "CaseDetailType.EffectiveDate", ComparisonOperator.IsNull, "null"));
 
       innerDBOpColl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement",
-          "CaseDetailType.EffectiveDate", ComparisonOperator.LessThanOrEqual
+          "CaseDetailType.EffectiveDate", ComparisonOperator.LessThanOrEqualTo
         , ServerApplication.GetDateNow()));
 
       dbOpColl.Add(new IDOpNestCollection(innerDBOpColl,

@@ -1,7 +1,5 @@
 namespace Welririx.CDR.CodeEnforcement
 {
-    using Welririx.DataAccess;
-    using Welririx.Logging;
     using Welririx.UI.Web.Controls;
     using System;
     using System.Web.UI.WebControls;

@@ -4,11 +4,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Collections;
 using Welririx.CDR;
-using Welririx.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Service;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
@@ -200,8 +198,8 @@ namespace Welririx.CDR.CodeEnforcement
 								// The shared collection is emptied first so that groups from an
 								// earlier opening of the popup do not narrow this search.
 								oFilterGroupColleciton2.Clear();
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.EqualsTo, CDRFilterCodeGroupType.CaseGroup));
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.CaseTypeLinks.CaseType", ComparisonOperator.EqualsTo, oCaseType.CaseTypeKey));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.Eq, CDRFilterCodeGroupType.CaseGroup));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.CaseTypeLinks.CaseType", ComparisonOperator.Eq, oCaseType.CaseTypeKey));
 
 								result = oFilterGroupColleciton.Load(oAdditionalOperatives);
 								bool bShowAllCode = false;
@@ -246,8 +244,8 @@ namespace Welririx.CDR.CodeEnforcement
 							if (oFilterGroupColleciton2 != null && oFilterGroupColleciton != null)
 							{
 								oFilterGroupColleciton2.Clear();
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.EqualsTo, CDRFilterCodeGroupType.HearingResult));
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.HearingTypeLinks.HearingType", ComparisonOperator.EqualsTo, oHearingType.HearingTypeKey));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.Eq, CDRFilterCodeGroupType.HearingResult));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.HearingTypeLinks.HearingType", ComparisonOperator.Eq, oHearingType.HearingTypeKey));
 
 								result = oFilterGroupColleciton.Load(oAdditionalOperatives);
 								bool bShowAllCode = false;
@@ -285,8 +283,8 @@ namespace Welririx.CDR.CodeEnforcement
 							if(oFilterGroupColleciton2 != null && oFilterGroupColleciton != null)
 							{
 								oFilterGroupColleciton2.Clear();
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.EqualsTo, CDRFilterCodeGroupType.InspectionResult));
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.InspectionTypeLinks.InspectionType", ComparisonOperator.EqualsTo, oInspType.CaseInspTypeKey));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.Eq, CDRFilterCodeGroupType.InspectionResult));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.InspectionTypeLinks.InspectionType", ComparisonOperator.Eq, oInspType.CaseInspTypeKey));
 
 								result = oFilterGroupColleciton.Load(oAdditionalOperatives);
 								bool bShowAllCode = false;
@@ -324,8 +322,8 @@ namespace Welririx.CDR.CodeEnforcement
 							if(oFilterGroupColleciton2 != null && oFilterGroupColleciton != null)
 							{
 								oFilterGroupColleciton2.Clear();
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.EqualsTo, CDRFilterCodeGroupType.ReviewResult));
-								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.ReviewTypeLinks.ReviewType", ComparisonOperator.EqualsTo, oReviewType.ReviewTypeKey));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.GroupType", ComparisonOperator.Eq, CDRFilterCodeGroupType.ReviewResult));
+								oAdditionalOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "FilterGroup.ReviewTypeLinks.ReviewType", ComparisonOperator.Eq, oReviewType.ReviewTypeKey));
 
 								result = oFilterGroupColleciton.Load(oAdditionalOperatives);
 								bool bShowAllCode = false;
@@ -517,8 +515,8 @@ namespace Welririx.CDR.CodeEnforcement
 				{
 					// Search values are read from controls whose names contain these ids, since
 					// the control names are decorated.
-					code = (string)GetControlValContaining("ebCode");
-					description = (string)GetControlValContaining("ebDesc");
+					code = (string)GetControlValueContaining("ebCode");
+					description = (string)GetControlValueContaining("ebDesc");
 				}
 
 				if (result.IsSuccess)
@@ -545,7 +543,7 @@ namespace Welririx.CDR.CodeEnforcement
 						filterByGroupOperatives = new DBOperativeCollection();
 						foreach (IFilterGroup oFilterGroup in oFilterGroupColleciton)
 						{
-							filterByGroupOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", filterGroupEntity + ".FilterGroup.Name", ComparisonOperator.EqualsTo, oFilterGroup.Name));
+							filterByGroupOperatives.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", filterGroupEntity + ".FilterGroup.Name", ComparisonOperator.Eq, oFilterGroup.Name));
 						}
 						// The group-name conditions are nested as one block so that the code,
 						// description and date conditions apply to the whole set of group names

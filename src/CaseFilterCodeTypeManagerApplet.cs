@@ -315,7 +315,7 @@ namespace Welririx.CDR.CodeEnforcement
                         "CDR.CodeEnforcement",
                         "FilterGroup.GroupType",
                         ComparisonOperator.Eq,
-                        CDRFilterCodeGroupType.CaseType));
+                        CDRFilterCodeGroupType.CaseGroup));
                 }
                 else if (RootNodeTextIndex == "HR")
                 {
@@ -738,9 +738,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 			// No is passed as the default button, so the confirmation does not delete when no
 			// choice is made.
-			rslt = OpenMessageBox("Do you want to remove this group?", CmdShowMessageBox.MessageBoxType.YesNo,
+			rslt = OpenMessageBox("Do you want to remove this group?", CmdShowMessageBox.MessageBoxType.YESNO,
 																	   new EventDelegate( this.OnConfirmDeleteGroup),
-																	   new CmdShowMessageBox.MessageBoxButton[] {CmdShowMessageBox.MessageBoxButton.No});
+																	   new CmdShowMessageBox.MessageBoxButton[] {CmdShowMessageBox.MessageBoxButton.NO});
 			return rslt;
 		}
 
@@ -776,7 +776,7 @@ namespace Welririx.CDR.CodeEnforcement
 								// group's type cannot be loaded once the row is gone. It is used
 								// afterwards to rebuild that category's branch.
 								string sRootClient = "";
-                                if (oGroup.GroupType == CDRFilterCodeGroupType.CaseType)
+                                if (oGroup.GroupType == CDRFilterCodeGroupType.CaseGroup)
 								{
 									sRootClient = "CAT_CCRoot";
 								}
@@ -842,7 +842,7 @@ namespace Welririx.CDR.CodeEnforcement
 						if (rslt.IsSuccess && !rslt.IsNoDataFound)
 						{
 							string sRootClient = "";
-                            if (oGroup.GroupType == CDRFilterCodeGroupType.CaseType)
+                            if (oGroup.GroupType == CDRFilterCodeGroupType.CaseGroup)
 							{
 								sRootClient = "CAT_CCRoot";
 							}
@@ -967,7 +967,7 @@ namespace Welririx.CDR.CodeEnforcement
                                 // Clear() set it.
                                 if (ActionNodeId.StartsWith("CAT_CCRoot"))
                                 {
-                                    oGroup.GroupType = CDRFilterCodeGroupType.CaseType;
+                                    oGroup.GroupType = CDRFilterCodeGroupType.CaseGroup;
                                 }
                                 else if (ActionNodeId.StartsWith("CAT_HRRoot"))
                                 {
@@ -2594,7 +2594,7 @@ namespace Welririx.CDR.CodeEnforcement
                                 "CDR.CodeEnforcement",
                                 "FilterGroup.GroupType",
                                 ComparisonOperator.Eq,
-                                CDRFilterCodeGroupType.CaseType));
+                                CDRFilterCodeGroupType.CaseGroup));
 							break;
 						case "HRROOT":
                             sGroupValue = "¯HR";

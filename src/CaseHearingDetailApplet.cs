@@ -3,13 +3,11 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Applets;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Collections;
 using Welririx.Content.Editor;
 
 namespace Welririx.CDR.CodeEnforcement{
@@ -66,7 +64,7 @@ namespace Welririx.CDR.CodeEnforcement{
 		private const string CodeEnforcementApplicationMoniker="Welririx.CDR.CodeEnforcement.Case";
 		private const string HearingDetailMoniker="Welririx.CDR.CodeEnforcement.HearingDetail";
 		private const string HearingTypeClassExtension = ".CDR.CodeEnforcement.HearingType";
-		private const string HearingTypeMoniker = "Welririx.CDR.CodeEnforcement.HearingType";
+		private const string HearingTypeMoniker = "Welririx.CDR.CodeEnforcement.CaseHearingType";
 		#endregion
 
 		#region  Properties
@@ -313,16 +311,15 @@ namespace Welririx.CDR.CodeEnforcement{
 			// state.
 			int predefinedState = 1;
 
-			// Takes its key from the hearing type, then reloads the detail type, so the case type
-			// used below comes from that reload.
+			// The case type comes from the detail type's hearing type, loaded by its key.
 			IHearingDetailType NewHearing = (IHearingDetailType)this.CompList.GetByID(m_HEARINGDETAILTYPE_ID);
 
 			if(NewHearing != null)
 			{
 				ICaseHearingType aCaseHearingType = (ICaseHearingType)this.NewComponent(HearingTypeMoniker);
-				NewHearing.PrimaryKey = NewHearing.HearingType.PrimaryKey;
-				result += NewHearing.LoadByKey();
-				predefinedState = NewHearing.CaseType.CaseTypeKey;
+				aCaseHearingType.PrimaryKey = NewHearing.HearingType.PrimaryKey;
+				result += aCaseHearingType.LoadByKey();
+				predefinedState = aCaseHearingType.CaseType.CaseTypeKey;
 			}
 
 			// hold the id of the table that originated this call

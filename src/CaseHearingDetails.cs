@@ -3,12 +3,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Applets;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Collections;
 using Welririx.Content.Editor;
 namespace Welririx.CDR.CodeEnforcement
 {

@@ -87,7 +87,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>
 		/// The mnkr
 		/// </summary>
-		private const string PageEditorAppletMoniker						= "Welririx.UI.Web.ContentManager.PageEditorApplet";
+		private const string PageEditorAppletMoniker						= "Welririx.Content.Editor.PageEditorApplet";
 		/// <summary>
 		/// Process State popup moniker.
 		/// </summary>

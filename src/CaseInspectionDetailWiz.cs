@@ -6,7 +6,6 @@ namespace Welririx.CDR.CodeEnforcement
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Events;
 	using Welririx.UI.Web.Controls;
-	using Welririx.UI.Web.Controls.Wizard;
 
 	/// <summary>
 	/// Summary description for CaseInspectionDetailWiz.

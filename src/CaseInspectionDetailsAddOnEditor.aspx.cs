@@ -5,7 +5,6 @@ namespace Welririx.CDR.CodeEnforcement
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
-	using Welririx.UI.Web.Script;
 
 	/// <summary>
 	/// Summary description for CaseInspectionDetailsAddOnEditor.

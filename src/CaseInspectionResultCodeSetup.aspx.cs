@@ -5,7 +5,6 @@ using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Script;
 
 
 namespace Welririx.CDR.CodeEnforcement

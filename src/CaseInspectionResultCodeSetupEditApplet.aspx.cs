@@ -3,7 +3,6 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core;
-using Welririx.UI.Web.Script;
 
 namespace Welririx.CDR.CodeEnforcement
 {

@@ -2,7 +2,6 @@ namespace Welririx.CDR.CodeEnforcement
 {
 	using System;
 	using Welririx.Core.Business;
-	using Welririx.UI.Web.Script;
 	using Welririx.UI.Web.Events;
 	using Welririx.UI.Web.Controls;
 

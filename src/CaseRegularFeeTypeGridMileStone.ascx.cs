@@ -3,7 +3,6 @@ namespace Welririx.CDR.CodeEnforcement
 	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
-	using Welririx.UI.Web.Script;
 	using Welririx.UI.Web.Controls;
 
 	/// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Web;
 using Welririx.Core;
-using Welririx.Core.Applet;
 using Welririx.Core.AccessControl;
-using Welririx.Core.CommandLine;
 using Welririx.Core.Data;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
@@ -176,10 +174,10 @@ namespace Welririx.CDR.CodeEnforcement
 										inspectionType.AssignmentGroupFormula.HandlerKey =1;
 									if(inspectionType.ScheduleConditionFormula.HandlerDisplayName.Trim()=="")
 										inspectionType.ScheduleConditionFormula.HandlerKey =1;
-									// The process state key is copied up only when the loaded
-									// state has a key greater than 1.
-									if(inspectionType.AddOnProcessState.ProcessState.ProcessStateKey >1)
-										inspectionType.AddOnProcessState.ProcessStateKey = inspectionType.AddOnProcessState.ProcessState.ProcessStateKey;
+									// A collection-level process state above 1 overrides
+									// whatever the grid row supplied.
+									if(inspectionTypes.AddOnProcessState >1)
+										inspectionType.AddOnProcessState.ProcessStateKey = inspectionTypes.AddOnProcessState;
 										
 									if(inspectionType.AddOnProcessState.Code.Length >0 && (caseType>0))
 										inspectionType.CaseType.CaseTypeKey = caseType;
@@ -367,7 +365,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 								// Add this access group to this inspection type
 								// (Add all copies the records from another group to this group.)
-								result = base.AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
+								result = AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
 							}
 						}
 						
@@ -479,7 +477,7 @@ namespace Welririx.CDR.CodeEnforcement
 										ai.AccessGroup.LoadByKey();
 										// Add this access group to this inspection type
 										// (Add all copies the records from another group to this group.)
-										result += base.AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
+										result += AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
 									}
 						
 								}
@@ -504,7 +502,7 @@ namespace Welririx.CDR.CodeEnforcement
 									ai.AccessGroup.LoadByKey();
 									// Add this access group to this inspection type
 									// (Add all copies the records from another group to this group.)
-									result += base.AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
+									result += AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
 								}
 							}
 						}
@@ -528,7 +526,7 @@ namespace Welririx.CDR.CodeEnforcement
 								ai.AccessGroup.LoadByKey();
 								// Add this access group to this inspection type
 								// (Add all copies the records from another group to this group.)
-								result += base.AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
+								result += AddTypeAccessGroup( ai.AccessGroup.AccessGroupKey, (int)m_InspTypeSourceAccessGroupKey, InspectionType.Code );
 							}
 						
 						}

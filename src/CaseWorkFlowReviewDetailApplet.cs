@@ -6,16 +6,10 @@ using System.Web.UI;
 using System.Collections.Generic;
 using Welririx.Core;
 using Welririx.UI.Web;
-using Welririx.UI.Web.ContentManager;
-using Welririx.Web.Services.Interface;
-using Welririx.Globalization;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.ViewManager;
-using Welririx.Validation;
 using Welririx.Core.AccessControl;
 using Welririx.Core.AgencyUtils;
-using Welririx.Core.Validation;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.CodeEnforcement
@@ -70,7 +64,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// </summary>
         private const string DetailPageWizardAppletMoniker = "Welririx.Core.AgencyUtils.CreateDetailPageWizard";
         private const string FeeCalcPopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseFeeSetupCalcIDPopupApplet";
-        private const string PageEditorAppletMoniker = "Welririx.UI.Web.ContentManager.PageEditorApplet";
+        private const string PageEditorAppletMoniker = "Welririx.Content.Editor.PageEditorApplet";
         private const string ProcessStatePopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseProcessStatePopupApplet";
         private const string ReviewDetailPopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseReviewDetailsPopupApplet";
         private const string ReviewTypePopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseReviewTypePopupApplet";

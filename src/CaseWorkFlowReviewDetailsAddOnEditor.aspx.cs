@@ -5,10 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
-using Welririx.Web.Services.Interface;
-using Welririx.Validation;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.ViewManager;
 using Welririx.CDR.CodeEnforcement;
 using CDRCommonApplet;
 

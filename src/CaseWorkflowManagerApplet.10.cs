@@ -2,18 +2,10 @@ using System;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Utility;
-using Welririx.UI.Web.Applets;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Containers;
 using Welririx.Core.Data;
-using Welririx.Core.Validation;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Collections;
-using Welririx.UI.Web.Utility;
-using Welririx.Actions;
-using CDRCommon;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.CodeEnforcement

@@ -2,9 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Data.Common;
 using Welririx.Core.Data.Paging;
-using Welririx.Server.Diags;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.CDR;
@@ -784,7 +782,7 @@ namespace Welririx.CDR.CodeEnforcement
             DBOperativeCollection selectWhatColl = new DBOperativeCollection();
             DBOperativeCollection whereConditionColl = new DBOperativeCollection();
             selectWhatColl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.CaseKey"));
-            whereConditionColl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.CaseType.CaseTypeKey", ComparisonOperator.Equal, caseTypeKey));
+            whereConditionColl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.CaseType.CaseTypeKey", ComparisonOperator.Eq, caseTypeKey));
 
             DataSource CheckCaseTypeData = new DataSource();
             if (CheckCaseTypeData != null)

@@ -6,7 +6,6 @@ using Welririx.Billing;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Core.Configuration;
 using CDRCommonApplet;
 using Welririx.Core.Business;
 
@@ -33,7 +32,7 @@ namespace Welririx.CDR.CodeEnforcement
                 // Criteria: the name must match, BillingFamily must be greater than 1, and the
                 // nested group below must hold. That group accepts a bill type expiring now or
                 // later, or one with no expiry date.
-                operativeCollOne.Add(new IDOperativeByCommonID("Billing", "BillType.BillType", ComparisonOperator.Equality, sBillType));
+                operativeCollOne.Add(new IDOperativeByCommonID("Billing", "BillType.BillType", ComparisonOperator.Eq, sBillType));
                 operativeCollOne.Add(new IDOperativeByCommonID("Billing", "BillType.BillingFamily", ComparisonOperator.GreaterThan, 1));
                 operativeCollTwo.Add(new IDOperativeByCommonID("Billing", "BillType.ExpireDate", ComparisonOperator.GreaterThanEqual, ServerApplication.GetDateNow()));
                 operativeCollTwo.Add(new IDOperativeByCommonID("Billing", "BillType.ExpireDate", ComparisonOperator.Is, System.DBNull.Value));

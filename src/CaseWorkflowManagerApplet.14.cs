@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Welririx.Desktop;
 using Welririx.Core;
-using Welririx.Core.UI;
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -10,11 +8,7 @@ using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using CDRCommonApplet;
-using Welririx.CDR.Inspection;
-using Welririx.CDR.Billing;
 using Welririx.Billing;
-using Welririx.UI.Web.DataEntry;
-using Welririx.MessageHub;
 
 namespace Welririx.CDR.CodeEnforcement
 {

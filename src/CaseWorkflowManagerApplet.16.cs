@@ -1,17 +1,14 @@
 using Welririx.Core;
 using Welririx.Core.Business;
 
-using Welririx.Core.Exceptions;
 
 using Welririx.Core.Data;
 
-using Welririx.Core.Logging;
 
 using Welririx.UI.Web.Events;
 
 using Welririx.UI.Web.Controls;
 
-using Welririx.UI.Web.Server.VirtualControl;
 
 
 
@@ -27,7 +24,6 @@ using Welririx.CDR;
 
 using Welririx.CDR.CodeEnforcement;
 
-using Welririx.CDR.CodeEnforcement.Applets;
 
 
 
@@ -39,67 +35,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 {
 
-	public class CaseWorkflowManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
+	public partial class CaseWorkflowManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
 
 	{
-
-		#region Constants
-
-
-
-        private const string m_ConstriantsCollCompId = "Constraints";
-
-		private const string m_FeeType = "FeeType";
-
-		
-
-		private const string m_PenaltyAssessmentCode_POPUPApplet   = "Welririx.Billing.ManagePenaltyCodePopupApplet";
-
-
-
-		private const string m_CODEControl         = "ebPenaltyAssessmentCode";
-
-		
-
-		private const string m_CaseTypeCompId = "CaseType";
-
-		private const string m_AppTypeCompId  = "ApplType";
-
-		private const string m_InspTypeCollCompId = "InspectionType";
-
-		private const string m_ReviewTypeCollCompId = "ReviewType";
-
-		private const string m_ConditionTypeCollCompId = "ConditionType";        
-
-        private const string m_CaseTypeCodeViolationGroupCollId = "CaseTypeCodeViolationGroupCollection";
-
-
-
-        private const string m_HEARINGTYPECOL = "CaseHearingType";    // component id corresponding to CaseHearingTypeCollection data stored in session
-
-        private const string m_HEARINGTYPE_ADDON_GRID_ID = "gdHearingTypeListAddOn";
-
-
-
-		private const string m_PROCESSMANAGER_TREE_ID = "trProcessManagerTree";
-
-		#endregion
-
-
-
-        protected string SessionPopupSource
-
-        {
-
-            get
-
-            {
-
-                return this.PagePath + this.VContext.SourceID + "_FEE_CONDITION_FORMULA_POPUP_SOURCE";
-
-            }
-
-        }
 
 
 
@@ -806,11 +744,11 @@ namespace Welririx.CDR.CodeEnforcement
                 // Matching constraints are those on the same case type and the same control type,
                 // in milestones whose display order is strictly greater. For example, a change at
                 // display order 3 updates orders 4, 5 and later, never 3 itself or earlier ones.
-                oDBOpCl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.Milestone.CaseType.CaseTypeKey", ComparisonOperator.EqualTo, oConstraintComp.Milestone.CaseType.CaseTypeKey));
+                oDBOpCl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.Milestone.CaseType.CaseTypeKey", ComparisonOperator.Eq, oConstraintComp.Milestone.CaseType.CaseTypeKey));
 
                 oDBOpCl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.Milestone.DisplayOrder", ComparisonOperator.GreaterThan, oConstraintComp.Milestone.DisplayOrder));
 
-                oDBOpCl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.ConstraintControlType", ComparisonOperator.EqualTo, oConstraintComp.ConstraintControlType));
+                oDBOpCl.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Constraint.ConstraintControlType", ComparisonOperator.Eq, oConstraintComp.ConstraintControlType));
 
 
 

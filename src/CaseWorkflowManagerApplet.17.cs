@@ -5,13 +5,10 @@ using System.Web;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Utility;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.CDR.Interfaces;
 using Welririx.CDR;
 using System.Collections.Generic;
-using Welririx.Core.Errors;
 using CDRCommonApplet;
 namespace Welririx.CDR.CodeEnforcement
 {

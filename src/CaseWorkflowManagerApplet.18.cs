@@ -8,18 +8,8 @@ using Welririx.UI.Web.Controls;
 using Welririx.CDR;
 using System.Web.UI.WebControls;
 using System.Collections;
-using Welririx.Core.Configuration;
 using Welririx.Core.AccessControl;
-using Welririx.Core.Collections;
-using Welririx.Core.Report;
-using Welririx.CDR.Search;
-using Welririx.Core.Search;
-using CDRCommon = Welririx.CDR.Search;
 using Welririx.Core.Business;
-using Welririx.UI.Web.Controls.Views;
-using Welririx.UI.Web.Controls.Grid;
-using Welririx.Core.Translatability;
-using Welririx.Core.Sanitization;
 using Welririx.CDR.CodeEnforcement;
 using CDRCommonApplet;
 
@@ -107,7 +97,7 @@ namespace Welririx.CDR.CodeEnforcement
                         oFeeType.AddOnProcessState.ProcessStateKey = nProcessStateKey;
                         oFeeType.CaseType.CaseTypeKey = nApplTypeKey;
                         oFeeType.FeeTypeKey = 1;
-                        oFeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.CODEENFORCEMENT;
+                        oFeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.CodeEnforcement;
                         // The window only opens when the process state loads; on failure oRes
                         // carries the error back and no page state is written.
                         oRes = oFeeType.AddOnProcessState.LoadByKey();
@@ -507,12 +497,12 @@ namespace Welririx.CDR.CodeEnforcement
 
             ApplicationFeeType oFeeType = GetFeeTypeClass();
 
-            sCode = (string)GetControlValContaining("ebFeeCode");
-            sDescription = (string)GetControlValContaining("ebFeeDescription");
+            sCode = (string)GetControlValueContaining("ebFeeCode");
+            sDescription = (string)GetControlValueContaining("ebFeeDescription");
 
             // OnFeeLibraryPopupClosed runs when the popup closes; the typed code and description
             // are passed so the popup can prefill its search.
-            oRes = CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", new EventDelegate(OnFeeLibraryPopupClosed), new object[] { CDRProductFamily.CODEENFORCEMENT, oFeeType, sCode, sDescription });
+            oRes = CallChildApplet("Welririx.CDR.FeeLibraryPopupApplet", new EventDelegate(OnFeeLibraryPopupClosed), new object[] { CDRProductFamily.CodeEnforcement, oFeeType, sCode, sDescription });
 
             return oRes;
         }
@@ -613,13 +603,13 @@ namespace Welririx.CDR.CodeEnforcement
                     }
                     else
                     {
-                        oRes = new Result(21, ResultSeverity.ERROR, "Node selection failed");
+                        oRes = new Result(21, ResultSeverity.Error, "Node selection failed");
                     }
                 }
             }
             else
             {
-                oRes = new Result(21, ResultSeverity.ERROR, "Node selection failed");
+                oRes = new Result(21, ResultSeverity.Error, "Node selection failed");
             }
             return oRes;
         }
@@ -818,7 +808,7 @@ namespace Welririx.CDR.CodeEnforcement
                     // With no usable node, an error result is returned and no child applet opens.
                     if (sActionNode.Length == 0)
                     {
-                        oRes += new Result(21, ResultSeverity.ERROR, "Invalid Node Selection");
+                        oRes += new Result(21, ResultSeverity.Error, "Invalid Node Selection");
                     }
                     else
                     {

@@ -6,25 +6,11 @@ using Welririx.Core;
 using Welririx.Core.AccessControl;
 
 using Welririx.UI.Web;
-using Welririx.UI.Web.Cache;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 
-using Welririx.CDRCommonApplet;
+using CDRCommonApplet;
 
-using Welririx.People;
-using Welririx.Collections;
-using Welririx.Defaults;
-using Welririx.Document;
-using Welririx.Fee;
-using Welririx.Inspection;
-using Welririx.Inventory;
-using Welririx.Notification;
-using Welririx.Process;
-using Welririx.Search;
-using Welririx.UI.Web.Controls.HTMLEditor;
-using Welririx.Reports;
-using Welririx.XmlGateWay;
 
 namespace Welririx.CDR.CodeEnforcement
 {

@@ -7,9 +7,6 @@ namespace Welririx.CDR.CodeEnforcement
     using Welririx.Core;
     using Welririx.Core.Business;
     using Welririx.Core.Data;
-    using Welririx.Core.Security;
-    using Welririx.Core.Validate;
-    using Welririx.Core.Validate.Standard;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
 	using CDRCommonApplet;
@@ -44,7 +41,7 @@ namespace Welririx.CDR.CodeEnforcement
 					// type leaves the id null.
 					if (parentNodeType == DetailsParentNodeType.ProcessStateNode)
 						sNodePrefix = m_CaseDetailsNodePrefix + parentNodeKey.ToString() + m_ProcessStateNodeSuffix;
-					else if(parentNodeType == DetailsParentNodeType.TypeNode)
+					else if(parentNodeType == DetailsParentNodeType.CaseTypeNode)
 						sNodePrefix = m_CaseDetailsNodePrefix + parentNodeKey.ToString() + m_CaseTypeNodeSuffix;
 
 					TreeNodeWeb caseNode = new TreeNodeWeb (sNodePrefix, m_CaseDetailsNodeDisplayText);
@@ -74,7 +71,7 @@ namespace Welririx.CDR.CodeEnforcement
 					
 					if (parentNodeType == DetailsParentNodeType.ProcessStateNode)
 						sNodePrefix = m_DetailsGroupNodePrefix + parentNodeKey.ToString() + m_ProcessStateNodeSuffix;
-					else if(parentNodeType == DetailsParentNodeType.TypeNode)
+					else if(parentNodeType == DetailsParentNodeType.CaseTypeNode)
 						sNodePrefix = m_DetailsGroupNodePrefix + parentNodeKey.ToString() + m_CaseTypeNodeSuffix;
 
 					TreeNodeWeb detailsNode = new TreeNodeWeb (sNodePrefix, m_DetailsGroupNodeDisplayText);
@@ -106,7 +103,7 @@ namespace Welririx.CDR.CodeEnforcement
 					string sNodePrefix = null;
 					if (parentNodeType == DetailsParentNodeType.ProcessStateNode)
 						sNodePrefix = m_ReviewDetailsNodePrefix + parentNodeKey.ToString() + m_ProcessStateNodeSuffix;
-					else if (parentNodeType == DetailsParentNodeType.TypeNode)
+					else if (parentNodeType == DetailsParentNodeType.CaseTypeNode)
 						sNodePrefix = m_ReviewDetailsNodePrefix + parentNodeKey.ToString() + m_CaseTypeNodeSuffix;
 
 					TreeNodeWeb reviewDetailsNode = new TreeNodeWeb(sNodePrefix, m_ReviewDetailsNodeDisplayText);
@@ -132,7 +129,7 @@ namespace Welririx.CDR.CodeEnforcement
 					string sNodePrefix = null;
 					if (parentNodeType == DetailsParentNodeType.ProcessStateNode)
 						sNodePrefix = m_InspectionDetailsNodePrefix + parentNodeKey.ToString() + m_ProcessStateNodeSuffix;
-					else if (parentNodeType == DetailsParentNodeType.TypeNode)
+					else if (parentNodeType == DetailsParentNodeType.CaseTypeNode)
 						sNodePrefix = m_InspectionDetailsNodePrefix + parentNodeKey.ToString() + m_CaseTypeNodeSuffix;
 
 					TreeNodeWeb inspectionDetailsNode = new TreeNodeWeb(sNodePrefix, m_InspectionDetailsNodeDisplayText);

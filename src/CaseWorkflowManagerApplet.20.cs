@@ -1,19 +1,9 @@
 using System;
 using System.Web.UI;
-using URF.Web.Framework;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.DataAccess;
-using Welririx.UI.Web.Executable;
 using Welririx.UI.Web.Controls;
 using Welririx.CDR;
-using Welririx.CDR.UI.Web;
-using Welririx.CDR.Process;
-using Welririx.CDR.UI.Web.Events;
-using Welririx.CDR.UI.Web.Controls;
-using Welririx.CDR.WorkObjects;
-using Welririx.CDR.Commands;
-using Welririx.CDR.CodeEnforcement.Case;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using CDRCommonApplet;
@@ -292,7 +282,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 			result = CallChildApplet("Welririx.CDR.CodeEnforcement.CaseFeeSetupCalcIDPopupApplet", FeeSetupCalcIDPopupClosed, "Welririx.CDR.CodeEnforcement.Case", "MinimumBalance", "Formula Popup",
 				FeeSetupMinimumBalanceFormula,
-				FeeSetupMimimumBalanceFormula_Decimal,
+				FeeSetupMinimumBalanceFormula_Decimal,
 				FeeSetupMinimumBalanceFormula_Calc);
 
 			return result;

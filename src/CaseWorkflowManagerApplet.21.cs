@@ -5,8 +5,6 @@ using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.GridStateBound;
-using Welririx.CDR.CDRMessage;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.CodeEnforcement

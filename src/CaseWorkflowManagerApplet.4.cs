@@ -3,17 +3,12 @@ using System.Collections;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Web.PageUI;
-using Welririx.Core.Web.Utility;
 
-using UpgradeHelpers.DB;
 
 using Welririx.UI.Web.Controls;
 using CDRCommonApplet;
 using Welririx.CDR;
-using Welririx.CDR.CaseApplet;
 
-using CDRClientAppletCommonCodeEnforcement;
 using Welririx.CDR.CodeEnforcement;
 
 namespace Welririx.CDR.CodeEnforcement
@@ -707,7 +702,7 @@ namespace Welririx.CDR.CodeEnforcement
                             psf.FeeType.FeeLibraryType.Clear();
                             psf.FeeType.Clear();
 
-                            psf.FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.Code_Enforcement;
+                            psf.FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.CodeEnforcement;
                             psf.FeeType.FeeLibraryType.FeeCode = row.Cells["gcFeeCode"].Value.ToString();
                             psf.FeeType.FeeLibraryType.FeeDescription = row.Cells["gcFeeType"].Value.ToString();
                             psf.FeeType.CaseType = pss.ProcessState.CaseType;

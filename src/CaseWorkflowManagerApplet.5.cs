@@ -6,9 +6,6 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Resource;
-using ServerDEL = Welririx.Database.ServerDataEngineLayer.DataEngineLayer;
-using IDataEngineLayer = Welririx.Database.Business.IDataEngineLayer;
 using Welririx.CDR;
 using CDRCommonApplet;
 
@@ -572,11 +569,11 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						if (item.ConditionType.CaseConditionTypeKey == oCond.ConditionType.CaseConditionTypeKey)
 						{
-							// Before determination one check per condition type is allowed. After
-							// determination the same type may repeat only with a different
-							// approval code; blank matches blank or a single space, and codes are
-							// compared case-insensitively.
-							if (obj.CheckType == CaseProcessStateCheckType.PreDetermination)
+							// For required approved conditions one check per condition type is
+							// allowed. For all conditions the same type may repeat only with a
+							// different approval code; blank matches blank or a single space, and
+							// codes are compared case-insensitively.
+							if (obj.CheckType == CodeEnforcementProcessStateCheckType.RequiredApprovedConditions)
 							{
 								// The duplicate comes back as a warning result, and the first one
 								// found ends the loop.
@@ -586,7 +583,7 @@ namespace Welririx.CDR.CodeEnforcement
 								SetValidationMessage(gridRef, "Found existing Condition Type check");
 								break;
 							}
-							else if (obj.CheckType == CaseProcessStateCheckType.PostDetermination)
+							else if (obj.CheckType == CodeEnforcementProcessStateCheckType.AllConditions)
 							{
 								if ((oCond.ApprovalCode.Code.Length == 0 && (item.ApprovalCode.Code.Length == 0 || item.ApprovalCode.Code.CompareTo(" ") == 0)) 
 									||  (oCond.ApprovalCode.Code.Length > 0 && item.ApprovalCode.Code.ToUpper() == oCond.ApprovalCode.Code.ToUpper()))

@@ -1,10 +1,8 @@
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.DAL;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Process;
 using System;
 using System.Collections;
 using System.Web;
@@ -290,7 +288,7 @@ namespace Welririx.CDR.CodeEnforcement
             IProcessStateStatusCheck oStatusCheck = (IProcessStateStatusCheck)base.CompList.GetByID(m_CaseProcessStateStatusCheck);
             if (oStatusCheck != null)
             {
-                base.CheckTypeSwap(oStatusCheck.CheckType);
+                CheckTypeSwap(oStatusCheck.CheckType);
             }
             base.PerformToWindow = true;
         }
@@ -415,7 +413,7 @@ namespace Welririx.CDR.CodeEnforcement
         public void OnFeeGroupPopup()
         {
             VContext.Session[this.SessionPopupSource] = VContext.SourceID;
-            base.OpenGenericSearchWindow(this.FeeGroupPopupClosed, true, true, "Welririx.CDR.FeeGroup", "FeeGroup.Code");
+            base.OpenGenericSearchWindow(this.FeeGroupPopupClosed, true, true, "Welririx.CDR.CodeEnforcement.FeeGroup", "FeeGroup.Code");
         }
 
         public Result FeeGroupPopupClosed(params object[] val)

@@ -4,17 +4,13 @@ using System.Collections;
 using Welririx;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Rules;
 using Welririx.Core.AccessControl;
 
-using Welririx.Text.Builder;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
 using CDRCommonApplet;
-using CDRCommonApplet.CMNSearch;
-using Welririx.Search;
 
 namespace Welririx.CDR.CodeEnforcement
 {

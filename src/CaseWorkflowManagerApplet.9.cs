@@ -4,7 +4,6 @@ using Welririx.Core.AccessControl;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 using Welririx.Billing;
-using Welririx.Billing.ORM;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.CodeEnforcement

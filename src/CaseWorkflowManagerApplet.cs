@@ -3,16 +3,11 @@ using System.Collections;
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Serializer.Xml;
-using Welririx.Core.Search;
 using Welririx.Core.Data;
 using Welririx.CDR;
-using Welririx.CDR.SearchLibrary;
 using Welririx.UI.Web;
-using Welririx.Admin;
 using Welririx.UI.Web.Controls;
 using System.Web.UI;
-using Welririx.Security;
 using Welririx.Core.Data.Paging;
 
 namespace Welririx.CDR.CodeEnforcement
@@ -164,6 +159,25 @@ namespace Welririx.CDR.CodeEnforcement
         private const int m_InspectionDetailTypeSourceAccessGroupKey = 2300;
         private const int m_ReviewDetailTypeSourceAccessGroupKey = 11215;
         private const int m_CaseDetailTypeSourceAccessGroupKey = 2301;
+
+        // Label IDs of the formula popups of the at-cost and minimum balance fee setups: value and
+        // minimum balance formulas use the labels of the fee value popup, quantity formulas those
+        // of the fee quantity popup.
+        private const int FeeSetupMinimumBalanceFormula = 2105;
+        private const int FeeSetupMinimumBalanceFormula_Decimal = 2106;
+        private const int FeeSetupMinimumBalanceFormula_Calc = 2107;
+        private const int FeeSetupInspFormula = 2105;
+        private const int FeeSetupInspFormula_Decimal = 2106;
+        private const int FeeSetupInspFormula_Calc = 2107;
+        private const int FeeSetupInspQtyFormula = 2101;
+        private const int FeeSetupInspQtyFormula_Decimal = 2102;
+        private const int FeeSetupInspQtyFormula_Calc = 2103;
+        private const int FeeSetupReviewFormula = 2105;
+        private const int FeeSetupReviewFormula_Decimal = 2106;
+        private const int FeeSetupReviewFormula_Calc = 2107;
+        private const int FeeSetupReviewQtyFormula = 2101;
+        private const int FeeSetupReviewQtyFormula_Decimal = 2102;
+        private const int FeeSetupReviewQtyFormula_Calc = 2103;
 
 
         protected string SessionPopupSource
@@ -816,7 +830,7 @@ namespace Welririx.CDR.CodeEnforcement
                 sqlBuilder.InitializeQuery();
                 DBOperativeCollection operatives = new DBOperativeCollection();
                 // Lists only bill types whose BillingFamily is 1.
-                operatives.Add(new IDOperativeByCommonID("Billing", "BillType.BillingFamily", ComparisonOperator.Equals, 1));
+                operatives.Add(new IDOperativeByCommonID("Billing", "BillType.BillingFamily", ComparisonOperator.Eq, 1));
                 if (operatives.Count > 0)
                     sqlBuilder.SetAllWhereOperatives(operatives);
 

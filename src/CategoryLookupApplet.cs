@@ -4,14 +4,12 @@ namespace Welririx.CDR.CodeEnforcement
 	using System.ComponentModel;
 
 	using Welririx.Core;
-	using Welririx.Core.Reporting;
 	using Welririx.Core.Business;
 
 	using Welririx.UI;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 
-    using Welririx.License;
 
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace Welririx.CDR.CodeEnforcement
 	using System.Web.UI.HtmlControls;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
-	using Welririx.Core.Collections;
 
 	/// <summary>
 	///		Summary description for CaseWorkflowTypesGrid.

@@ -6,15 +6,12 @@ namespace Welririx.CDR.CodeEnforcement
 	using System.Web.UI.HtmlControls;
 
     using Welririx.Core;
-    using Welririx.Core.Collections;
     using Welririx.Core.Business;
     using Welririx.UI;
     using Welririx.UI.Web;
-    using Welririx.Core.Reporting;
     using Welririx.UI.Web.Controls;
 
     using Welririx.CDR.CodeEnforcement;
-    using Welririx.License;
 
     /// <summary>
     ///		Summary description for CodeEnforcementNavigateCategoryTypeUI.

@@ -9,12 +9,10 @@ namespace Welririx.CDR.CodeEnforcement
     using Welririx.Core.Business;
     using Welririx.UI;
     using Welririx.UI.Web;
-    using Welririx.Core.Reporting;
     using Welririx.UI.Web.Controls;
 
 	using Welririx.CDR.CodeEnforcement;
 
-    using Welririx.License;
 
 	/// <summary>
 	///		Summary description for HearingTemplate.

@@ -4,12 +4,9 @@ namespace Welririx.CDR.CodeEnforcement
 	using System.Web;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using Welririx.Utilities;
 	using Welririx.Core;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
-	using ControlElementDefaultState = Welririx.Core.Configuration.ControlElements.ControlElementDefaultState;
-	using Welririx.Core.Configuration;
 	using Welririx.UI.Web.Events;
 	using Welririx.Core.Business;
 
@@ -430,7 +427,7 @@ namespace Welririx.CDR.CodeEnforcement
 						oNewAccessGroup.Display = true;  
 
                         // Insert the new access group
-                        rs += oNewAccessGroup.addAccessGrp(out intNewGrpKey);
+                        rs += oNewAccessGroup.addAccessGrp(ref intNewGrpKey);
 
                         if (rs.IsSuccess) 
                         {
@@ -440,7 +437,7 @@ namespace Welririx.CDR.CodeEnforcement
                             {                                          
                                 int intCount = 0;                               
                                 // Copy over the accessItem, accessLink from the Template group 
-                                rs += oAccessGroupCollection.CopyGroups(nSourceGroupKey, oNewAccessGroup.AccessGroupKey, out intCount);                                 
+                                rs += oAccessGroupCollection.CopyGroups(nSourceGroupKey, oNewAccessGroup.AccessGroupKey, ref intCount);                                 
                             }                            
                         }
                     }
@@ -486,12 +483,12 @@ namespace Welririx.CDR.CodeEnforcement
 
                 //Check if the validation group already exists
                 nAccessId = CurrentUser.GetAccessId("CDR/Code Enforcement/Case Types/"+ oHearingType.CaseType.CaseType 
-                    + "/Hearing/" + oHearingType.HearingType+"/" + oHearingType.HearingType, out rsGroup);
+                    + "/Hearing/" + oHearingType.HearingType+"/" + oHearingType.HearingType, ref rsGroup);
 
                 if (nAccessId == 0) // Doesnt exist so create a new one
                 {
                     // Get the generic Access Group
-                    int nAccessItemKey = CurrentUser.GetAccessId("CDR/Code Enforcement/Case Types/"+ oHearingType.CaseType.CaseType + "/Hearing/Hearing", out rsGroup);
+                    int nAccessItemKey = CurrentUser.GetAccessId("CDR/Code Enforcement/Case Types/"+ oHearingType.CaseType.CaseType + "/Hearing/Hearing", ref rsGroup);
                     if (rsGroup.IsSuccess && nAccessItemKey > 0) 
                     {
                         Welririx.Core.AccessControl.IAccessItem oAccessItem = (Welririx.Core.AccessControl.IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");

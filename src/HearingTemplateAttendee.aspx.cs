@@ -4,7 +4,6 @@ namespace Welririx.CDR.CodeEnforcement
 	using System.Web;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using Welririx.Utilities;
 	using Welririx.UI.Web.Controls;
 
 	/// <summary>

@@ -23,8 +23,9 @@ namespace Welririx.Core
         public const long SuccessCode = 0L;
         public const long NoDataFoundCode = 1L;
 
-        public static Result Success { get { return new Result(SuccessCode, ResultSeverity.Success, "Success"); } }
-        public static Result NoDataFound { get { return new Result(NoDataFoundCode, ResultSeverity.Information, "No data found"); } }
+        /// <summary>Shared instances: callers may recognise them by reference.</summary>
+        public static readonly Result Success = new Result(SuccessCode, ResultSeverity.Success, "Success");
+        public static readonly Result NoDataFound = new Result(NoDataFoundCode, ResultSeverity.Information, "No data found");
 
         public Result(long code, ResultSeverity severity, string description)
             : this(code, severity, description, null)

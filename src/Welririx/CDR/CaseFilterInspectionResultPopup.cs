@@ -4,11 +4,9 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 
 using Welririx.UI.Web;
-using Welririx.UI.Web.Applets;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core;
-using Welririx.Core.Collections;
 using Welririx.Core.Business;
 
 namespace Welririx.CDR

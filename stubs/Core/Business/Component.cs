@@ -17,17 +17,23 @@ namespace Welririx.Core.Business
         bool ProcessCollectionsRecursively { get; set; }
         bool AutoLoad { get; set; }
         bool IsEffective { get; }
+        object PrimaryKey { get; set; }
+        bool IsLoaded { get; }
+        Result SetProperty(string path, object value);
         Result Load();
         Result LoadByKey();
         Result LoadByID();
         Result Add();
         Result Update();
         Result Delete();
-        void Clear();
+        Result Clear();
         Result CheckInDatabase();
         Result BeginTransaction();
         Result CommitTransaction();
         Result RollBackTransaction();
+        Result BeginTransaction(string name);
+        Result CommitTransaction(string name);
+        Result RollBackTransaction(string name);
     }
 
     /// <summary>Implemented by query operatives that a collection's Load can apply to its rows.</summary>
@@ -49,6 +55,8 @@ namespace Welririx.Core.Business
         Result Add(IComponent item);
         Result RemoveByKey(object key);
         IComponent GetByKey(object key);
+        Result FindByKey(object key, ref IComponent item);
+        Result CopyFrom(IComponentCollection source);
         Result Load(IComponentFilter where);
         Result Load(IComponentFilter from, IComponentFilter where);
         Result Load(IComponentFilter from, IComponentFilter where, IComponentFilter sort);
@@ -127,6 +135,19 @@ namespace Welririx.Core.Business
         {
             if (!type.IsInterface)
                 return type;
+            lock (s_implementations)
+            {
+                Type known;
+                if (!s_implementations.TryGetValue(type, out known) && (known = FindImplementation(type)) != null)
+                    s_implementations[type] = known;
+                return known;
+            }
+        }
+
+        private static readonly Dictionary<Type, Type> s_implementations = new Dictionary<Type, Type>();
+
+        private static Type FindImplementation(Type type)
+        {
             if (type.Name.StartsWith("I"))
             {
                 Type byName = FindType(type.Namespace + "." + type.Name.Substring(1));
@@ -192,6 +213,27 @@ namespace Welririx.Core.Business
         {
             get { return ComponentStore.KeyProperty(GetType()).GetValue(this, null); }
             set { ComponentStore.KeyProperty(GetType()).SetValue(this, ComponentStore.Convert(value, ComponentStore.KeyProperty(GetType()).PropertyType), null); }
+        }
+
+        [NotPersisted]
+        public object PrimaryKey
+        {
+            get { return PrimaryKeyValue; }
+            set { PrimaryKeyValue = value; }
+        }
+
+        /// <summary>True once the row was read from or written to the store.</summary>
+        [NotPersisted]
+        public bool IsLoaded { get; internal set; }
+
+        /// <summary>The user the component works for (CurrentUser is the user or its UserInfo).</summary>
+        public UserInfo UserInfo
+        {
+            get
+            {
+                ApplicationUser user = CurrentUser as ApplicationUser;
+                return user != null ? user.UserInfo : CurrentUser as UserInfo ?? new UserInfo(null);
+            }
         }
 
         internal bool HasKey
@@ -299,9 +341,10 @@ namespace Welririx.Core.Business
 
         #region IComponent
 
+        /// <summary>Loads by key when one is set, otherwise by ID.</summary>
         public virtual Result Load()
         {
-            return LoadByKey();
+            return HasKey ? LoadByKey() : LoadByID();
         }
 
         public virtual Result LoadByKey()
@@ -318,8 +361,11 @@ namespace Welririx.Core.Business
             return ComponentStore.Read(this, key) ? Result.Success : Result.NoDataFound;
         }
 
+        /// <summary>Stores the row; a code key (string) that is taken is refused, as a primary key would be.</summary>
         public virtual Result Add()
         {
+            if (PrimaryKeyValue is string && ComponentStore.Exists(GetType(), PrimaryKeyValue))
+                return new Result(100L, ResultSeverity.Error, GetType().Name + " " + PrimaryKeyValue + " already exists.");
             ComponentStore.Insert(this);
             return SaveChildren();
         }
@@ -336,18 +382,57 @@ namespace Welririx.Core.Business
             return ComponentStore.Remove(GetType(), PrimaryKeyValue) ? Result.Success : Result.NoDataFound;
         }
 
-        public virtual void Clear()
+        /// <summary>Sets the property at a bind path ("Prop", "Ref.Prop"; a leading segment that is
+        /// no property, such as the class name, is skipped), converting the value.</summary>
+        public Result SetProperty(string path, object value)
         {
+            return SetPath(this, path, value);
+        }
+
+        internal static Result SetPath(object target, string path, object value)
+        {
+            string[] parts = path.Split('.');
+            int start = parts.Length > 1 && target.GetType().GetProperty(parts[0]) == null ? 1 : 0;
+            for (int i = start; i < parts.Length; i++)
+            {
+                PropertyInfo p = target == null ? null : target.GetType().GetProperty(parts[i]);
+                if (p == null)
+                    return new Result(100L, ResultSeverity.Error, "Unknown property " + path);
+                if (i < parts.Length - 1)
+                {
+                    target = p.GetValue(target, null);
+                    continue;
+                }
+                try
+                {
+                    p.SetValue(target, ComponentStore.Convert(value, p.PropertyType), null);
+                }
+                catch (FormatException e)
+                {
+                    return new Result(100L, ResultSeverity.Error, "Invalid value for " + path, e);
+                }
+            }
+            return Result.Success;
+        }
+
+        public virtual Result Clear()
+        {
+            IsLoaded = false;
             Component fresh = (Component)Activator.CreateInstance(GetType());
             foreach (PropertyInfo p in ComponentStore.Persisted(GetType()))
                 if (!ComponentStore.IsReference(p))
                     p.SetValue(this, p.GetValue(fresh, null), null);
             ResetLinks();
+            return Result.Success;
         }
 
-        /// <summary>Success when nothing is referenced or the referenced row exists.</summary>
+        /// <summary>Success when nothing is referenced or the referenced row exists; a row given
+        /// only by its ID (e.g. a code typed in a grid) is looked up and read.</summary>
         public virtual Result CheckInDatabase()
         {
+            object id = ComponentStore.IDProperty(GetType()).GetValue(this, null);
+            if (!HasKey && id is string && ((string)id).Length > 0)
+                return LoadByID().IsNoDataFound ? new Result(Result.NoDataFoundCode, ResultSeverity.Error, GetType().Name + " " + id + " does not exist.") : Result.Success;
             if (!HasKey || ComponentStore.Exists(GetType(), PrimaryKeyValue))
                 return Result.Success;
             return new Result(Result.NoDataFoundCode, ResultSeverity.Error, GetType().Name + " " + PrimaryKeyValue + " does not exist.");
@@ -355,17 +440,33 @@ namespace Welririx.Core.Business
 
         public Result BeginTransaction()
         {
+            return BeginTransaction(null);
+        }
+
+        public Result CommitTransaction()
+        {
+            return CommitTransaction(null);
+        }
+
+        public Result RollBackTransaction()
+        {
+            return RollBackTransaction(null);
+        }
+
+        /// <summary>Named transactions nest like unnamed ones; the name only labels them.</summary>
+        public Result BeginTransaction(string name)
+        {
             ComponentStore.BeginTransaction();
             return Result.Success;
         }
 
-        public Result CommitTransaction()
+        public Result CommitTransaction(string name)
         {
             ComponentStore.CommitTransaction();
             return Result.Success;
         }
 
-        public Result RollBackTransaction()
+        public Result RollBackTransaction(string name)
         {
             ComponentStore.RollBackTransaction();
             return Result.Success;
@@ -444,6 +545,32 @@ namespace Welririx.Core.Business
             return m_items.FirstOrDefault(i => ComponentStore.SameKey(i.PrimaryKeyValue, key));
         }
 
+        public Result FindByKey(object key, ref IComponent item)
+        {
+            item = GetByKey(key);
+            return item == null ? Result.NoDataFound : Result.Success;
+        }
+
+        /// <summary>Fills this collection with the items of another (the same objects).</summary>
+        public Result CopyFrom(IComponentCollection source)
+        {
+            m_items.Clear();
+            foreach (IComponent item in source)
+                Add(item);
+            return Result.Success;
+        }
+
+        object IComponent.PrimaryKey { get { return null; } set { } }
+
+        /// <summary>True once Load ran.</summary>
+        public bool IsLoaded { get; private set; }
+
+        /// <summary>Sets a filter property (or a property path) of the collection.</summary>
+        public Result SetProperty(string path, object value)
+        {
+            return Component.SetPath(this, path, value);
+        }
+
         public void SetOrderBy(string propertyName, OrderByDirection direction)
         {
             m_orderBy = propertyName;
@@ -492,12 +619,20 @@ namespace Welririx.Core.Business
                     continue;
                 m_items.Add(item);
             }
+            IsLoaded = true;
             if (m_orderBy != null)
             {
                 PropertyInfo p = typeof(TItem).GetProperty(m_orderBy);
                 List<TItem> sorted = m_items.OrderBy(i => p.GetValue(i, null)).ToList();
                 if (m_direction == OrderByDirection.Descending)
                     sorted.Reverse();
+                m_items.Clear();
+                m_items.AddRange(sorted);
+            }
+            IComparer<IComponent> order = sort as IComparer<IComponent>;
+            if (order != null)
+            {
+                List<TItem> sorted = m_items.OrderBy(i => (IComponent)i, order).ToList();
                 m_items.Clear();
                 m_items.AddRange(sorted);
             }
@@ -557,9 +692,11 @@ namespace Welririx.Core.Business
             return result;
         }
 
-        public virtual void Clear()
+        public virtual Result Clear()
         {
             m_items.Clear();
+            IsLoaded = false;
+            return Result.Success;
         }
 
         public Result CheckInDatabase()
@@ -569,17 +706,32 @@ namespace Welririx.Core.Business
 
         public Result BeginTransaction()
         {
+            return BeginTransaction(null);
+        }
+
+        public Result CommitTransaction()
+        {
+            return CommitTransaction(null);
+        }
+
+        public Result RollBackTransaction()
+        {
+            return RollBackTransaction(null);
+        }
+
+        public Result BeginTransaction(string name)
+        {
             ComponentStore.BeginTransaction();
             return Result.Success;
         }
 
-        public Result CommitTransaction()
+        public Result CommitTransaction(string name)
         {
             ComponentStore.CommitTransaction();
             return Result.Success;
         }
 
-        public Result RollBackTransaction()
+        public Result RollBackTransaction(string name)
         {
             ComponentStore.RollBackTransaction();
             return Result.Success;

@@ -14,6 +14,8 @@ namespace Welririx.Core.Business
     public static class ComponentStore
     {
         private static readonly object s_lock = new object();
+        /// <summary>Set once the seed rows are loaded; in the web server the first use loads them.</summary>
+        private static bool s_seeded;
         private static Dictionary<string, SortedDictionary<object, Dictionary<string, object>>> s_tables =
             new Dictionary<string, SortedDictionary<object, Dictionary<string, object>>>();
         private static readonly Stack<Dictionary<string, SortedDictionary<object, Dictionary<string, object>>>> s_snapshots =
@@ -96,6 +98,8 @@ namespace Welririx.Core.Business
 
         private static SortedDictionary<object, Dictionary<string, object>> Table(Type type)
         {
+            if (!s_seeded && System.Web.Hosting.HostingEnvironment.IsHosted)
+                Reset(System.Web.Hosting.HostingEnvironment.MapPath("~/App_Data/SeedData.xml"));
             SortedDictionary<object, Dictionary<string, object>> table;
             if (!s_tables.TryGetValue(type.FullName, out table))
             {
@@ -147,6 +151,7 @@ namespace Welririx.Core.Business
                 row = new Dictionary<string, object>(row);
             }
             component.ResetLinks();
+            component.IsLoaded = true;
             foreach (PropertyInfo p in Persisted(component.GetType()))
             {
                 object value;
@@ -181,6 +186,7 @@ namespace Welririx.Core.Business
                     component.PrimaryKeyValue = next;
                 }
                 table[NormalKey(type, component.PrimaryKeyValue)] = Row(component);
+                component.IsLoaded = true;
             }
         }
 
@@ -253,6 +259,7 @@ namespace Welririx.Core.Business
         {
             lock (s_lock)
             {
+                s_seeded = true;
                 s_tables = new Dictionary<string, SortedDictionary<object, Dictionary<string, object>>>();
                 s_snapshots.Clear();
             }

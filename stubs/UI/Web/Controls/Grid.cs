@@ -1,0 +1,282 @@
+// Stand-in for the framework: the grid control and its columns.
+namespace Welririx.UI.Web.Controls
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Specialized;
+    using System.Data;
+    using System.Globalization;
+    using System.Linq;
+    using System.Web;
+    using System.Web.UI;
+    using System.Web.UI.WebControls;
+    using Welririx.Core;
+    using Welririx.UI.Web;
+
+    /// <summary>
+    /// A column of a grid. Markup: Caption, Bind ("Item.Property.Path"), Format, MaxSize,
+    /// HideAlways, ReadOnly, and PopupEvent (a "..." link in the cell that raises the applet event
+    /// with SourceID "gridId!columnId" and the row as the grid's "_EDITOR_RECORD_").
+    /// </summary>
+    public class GridColumn : Control
+    {
+        public GridColumn()
+        {
+        }
+
+        public GridColumn(string id, string caption, string bind)
+        {
+            ID = id;
+            Caption = caption;
+            Bind = bind;
+        }
+
+        public string Caption { get; set; }
+        public string Bind { get; set; }
+        public EditBox.TextFormats Format { get; set; }
+        public int MaxSize { get; set; }
+        public bool HideAlways { get; set; }
+        public bool ReadOnly { get; set; }
+        public string PopupEvent { get; set; }
+
+        internal GridColumn Copy()
+        {
+            return new GridColumn(ID, Caption, Bind)
+            {
+                Format = Format,
+                MaxSize = MaxSize,
+                HideAlways = HideAlways,
+                ReadOnly = ReadOnly,
+                PopupEvent = PopupEvent,
+                Visible = Visible
+            };
+        }
+    }
+
+    /// <summary>
+    /// A grid shown as a table: a selector per row, editable cells, an empty row to add and a
+    /// delete box when Editable. Its value (GridState) lives in the applet's control values.
+    /// Markup: Bind, KeyColumn, Editable, SelectEvent (row selected), OnDoubleClickRuleId (row
+    /// opened, with its key), and the events of the Apply link: DeleteEvent, AddEvent, UpdateEvent
+    /// (without them the applet's DeleteGridRows, BindAddedGridRows, BindUpdatedGridRows run).
+    /// </summary>
+    [ParseChildren(false)]
+    public class Grid : WebControl, IPostBackEventHandler
+    {
+        private GridState m_state = new GridState(null);
+
+        public Grid()
+            : base(HtmlTextWriterTag.Table)
+        {
+        }
+
+        public GridState State { get { return m_state; } }
+
+        public string Bind { get { return m_state.Bind; } set { m_state.Bind = value; } }
+        public string KeyColumn { get { return m_state.KeyColumn; } set { m_state.KeyColumn = value; } }
+        public bool UseBindForId { get { return m_state.UseBindForId; } set { m_state.UseBindForId = value; } }
+        public bool SendSelectedRow { get { return m_state.SendSelectedRow; } set { m_state.SendSelectedRow = value; } }
+        public string OnDoubleClickRuleId { get { return m_state.OnDoubleClickRuleId; } set { m_state.OnDoubleClickRuleId = value; } }
+        public string SortColumn { get { return m_state.SortColumn; } set { m_state.SortColumn = value; } }
+        public bool SortAscending { get { return m_state.SortAscending; } set { m_state.SortAscending = value; } }
+        public GridColumnCollection Columns { get { return m_state.Columns; } }
+
+        public bool Editable { get; set; }
+        public string SelectEvent { get; set; }
+        public string AddEvent { get; set; }
+        public string UpdateEvent { get; set; }
+        public string DeleteEvent { get; set; }
+
+        public void AddData(DataTable table)
+        {
+            m_state.AddData(table);
+        }
+
+        public void ClearData()
+        {
+            m_state.ClearData();
+        }
+
+        public string AddRow()
+        {
+            return m_state.AddRow();
+        }
+
+        public void SetCellData(string rowId, string columnId, object value)
+        {
+            m_state.SetCellData(rowId, columnId, value);
+        }
+
+        public void SetCellValueList(string rowId, string columnId, IDictionary choices, string value)
+        {
+            m_state.SetCellValueList(rowId, columnId, choices, value);
+        }
+
+        /// <summary>Takes over the grid's value kept by the applet (when it fits this grid) or keeps a new one there.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            m_state.ID = ID;
+            foreach (GridColumn column in Controls.OfType<GridColumn>())
+                if (m_state.Columns[column.ID] == null)
+                    m_state.Columns.Add(column.Copy());
+            VisualContext context = ((Page)Page).AppletContext;
+            if (context == null)
+                return;
+            GridState kept = context.ControlValues[ID] as GridState;
+            if (kept != null && kept.Bind == m_state.Bind && m_state.Columns.Cast<GridColumn>().All(c => kept.Columns[c.ID] != null))
+                m_state = kept;
+            else
+                context.ControlValues[ID] = m_state;
+        }
+
+        /// <summary>Reads the posted cells, new row, delete boxes and selection into the grid's value.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            NameValueCollection form = Page.Request.Form;
+            if (!Page.IsPostBack || form[UniqueID + "$rows"] == null)
+                return;
+            m_state.AcceptEdits();
+            m_state.SelectedRows.Clear();
+            string selected = form[UniqueID + "$sel"];
+            foreach (GridState.GridRow row in m_state.Rows)
+            {
+                if (row.RowId == selected)
+                    m_state.SelectedRows.Add(row);
+                if (form[UniqueID + "$d$" + row.RowId] != null && row.Key != null)
+                    m_state.DeletedKeys.Add(row.Key);
+                bool changed = false;
+                for (int i = 0; i < Columns.Count; i++)
+                {
+                    string posted = form[UniqueID + "$c$" + row.RowId + "$" + i];
+                    GridState.GridCell cell = row.Cells[Columns[i].ID];
+                    if (posted != null && posted != Convert.ToString(cell == null ? null : cell.Value, CultureInfo.CurrentCulture))
+                    {
+                        row.Cells.Set(Columns[i], posted);
+                        changed = true;
+                    }
+                }
+                if (changed)
+                    m_state.UpdatedRows.Add(row);
+            }
+            GridState.GridRow added = m_state.NewRow();
+            added.IsNew = true;
+            for (int i = 0; i < Columns.Count; i++)
+            {
+                string posted = form[UniqueID + "$n$" + i];
+                if (!string.IsNullOrEmpty(posted))
+                    added.Cells.Set(Columns[i], posted);
+            }
+            if (added.Cells.Count > 0)
+                m_state.AddedRows.Add(added);
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            VisualContext context = ((Page)Page).AppletContext;
+            if (context == null || string.IsNullOrEmpty(m_state.Bind) || (m_state.HasData && !m_state.BoundDataUpdated))
+                return;
+            IEnumerable collection = context.CompList.GetByID(m_state.Bind) as IEnumerable;
+            if (collection != null)
+                m_state.BindTo(collection);
+        }
+
+        public void RaisePostBackEvent(string eventArgument)
+        {
+            string[] parts = eventArgument.Split('|');
+            Page page = (Page)Page;
+            GridState.GridRow row = parts.Length > 1 ? m_state.FindRow(parts[1]) : null;
+            switch (parts[0])
+            {
+                case "select":
+                    m_state.SelectedRows.Clear();
+                    if (row != null)
+                        m_state.SelectedRows.Add(row);
+                    page.RaiseAppletEvent(SelectEvent, ID);
+                    break;
+                case "open":
+                    m_state.SelectedRows.Clear();
+                    if (row != null)
+                        m_state.SelectedRows.Add(row);
+                    page.RaiseAppletEvent(OnDoubleClickRuleId, ID, row == null ? null : row.Key);
+                    break;
+                case "popup":
+                    m_state.EditorRowId = parts[1];
+                    GridColumn column = Columns[int.Parse(parts[2], CultureInfo.InvariantCulture)];
+                    page.RaiseAppletEvent(column.PopupEvent, ID + "!" + column.ID);
+                    break;
+                case "apply":
+                    if (m_state.DeletedKeys.Count > 0)
+                        page.RaiseGridEdits(this, DeleteEvent, applet => applet.DeleteGridRows(m_state));
+                    if (m_state.AddedRows.Count > 0)
+                        page.RaiseGridEdits(this, AddEvent, applet => applet.BindGridEdits(m_state, true));
+                    if (m_state.UpdatedRows.Count > 0)
+                        page.RaiseGridEdits(this, UpdateEvent, applet => applet.BindGridEdits(m_state, false));
+                    break;
+            }
+        }
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            GridColumn[] shown = Columns.Cast<GridColumn>().Where(c => c.Visible && !c.HideAlways).ToArray();
+            bool deletable = Editable || !string.IsNullOrEmpty(DeleteEvent);
+            writer.Write("<tr><th></th>");
+            foreach (GridColumn column in shown)
+                writer.Write("<th>{0}</th>", HttpUtility.HtmlEncode(column.Caption ?? column.ID));
+            writer.Write(deletable ? "<th>Delete</th></tr>" : "</tr>");
+            foreach (GridState.GridRow row in m_state.Rows)
+            {
+                string open = string.IsNullOrEmpty(OnDoubleClickRuleId) ? string.Empty
+                    : " ondblclick=\"" + HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackEventReference(this, "open|" + row.RowId)) + "\"";
+                writer.Write("<tr{0}><td><input type=\"radio\" name=\"{1}$sel\" value=\"{2}\"{3}{4}/></td>", open, UniqueID, row.RowId,
+                    m_state.SelectedRows.Contains(row) ? " checked=\"checked\"" : string.Empty,
+                    string.IsNullOrEmpty(SelectEvent) ? string.Empty : " onclick=\"" + HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackEventReference(this, "select|" + row.RowId)) + "\"");
+                foreach (GridColumn column in shown)
+                {
+                    GridState.GridCell cell = row.Cells[column.ID];
+                    writer.Write("<td>");
+                    RenderCell(writer, UniqueID + "$c$" + row.RowId + "$" + Columns.IndexOf(column), column, cell);
+                    if (!string.IsNullOrEmpty(column.PopupEvent))
+                        writer.Write(" <a href=\"{0}\">...</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "popup|" + row.RowId + "|" + Columns.IndexOf(column))));
+                    writer.Write("</td>");
+                }
+                if (deletable)
+                    writer.Write("<td><input type=\"checkbox\" name=\"{0}$d${1}\"/></td>", UniqueID, row.RowId);
+                writer.Write("</tr>");
+            }
+            if (Editable)
+            {
+                writer.Write("<tr><td>+</td>");
+                foreach (GridColumn column in shown)
+                    writer.Write("<td>{0}</td>", column.ReadOnly ? string.Empty
+                        : "<input type=\"text\" name=\"" + UniqueID + "$n$" + Columns.IndexOf(column) + "\"/>");
+                writer.Write(deletable ? "<td></td></tr>" : "</tr>");
+            }
+            writer.Write("<tr><td colspan=\"{0}\"><input type=\"hidden\" name=\"{1}$rows\" value=\"1\"/>", shown.Length + 2, UniqueID);
+            if (Editable || deletable)
+                writer.Write("<a href=\"{0}\">Apply</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "apply")));
+            writer.Write("</td></tr>");
+        }
+
+        private void RenderCell(HtmlTextWriter writer, string name, GridColumn column, GridState.GridCell cell)
+        {
+            object value = cell == null ? null : cell.Value;
+            string text = value is DateTime ? ((DateTime)value == DateTime.MinValue ? string.Empty : ((DateTime)value).ToString("d", CultureInfo.CurrentCulture))
+                : Convert.ToString(value, CultureInfo.CurrentCulture);
+            if (cell != null && cell.Choices != null && Editable && !column.ReadOnly)
+            {
+                writer.Write("<select name=\"{0}\">", name);
+                foreach (var choice in cell.Choices)
+                    writer.Write("<option value=\"{0}\"{1}>{2}</option>", HttpUtility.HtmlAttributeEncode(choice.Key),
+                        choice.Key == text ? " selected=\"selected\"" : string.Empty, HttpUtility.HtmlEncode(choice.Value));
+                writer.Write("</select>");
+            }
+            else if (Editable && !column.ReadOnly)
+                writer.Write("<input type=\"text\" name=\"{0}\" value=\"{1}\"/>", name, HttpUtility.HtmlAttributeEncode(text));
+            else
+                writer.WriteEncodedText(text ?? string.Empty);
+        }
+    }
+}
