@@ -36,15 +36,30 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    /// <summary>A node of a tree.</summary>
-    public class TreeNodeWeb
+    /// <summary>A node of a tree. In markup, the Tree's TreeNodeWeb children (NodeId, Text) are its first nodes.</summary>
+    [ParseChildren(false)]
+    public class TreeNodeWeb : Control
     {
+        public TreeNodeWeb()
+            : this(null, null)
+        {
+        }
+
         public TreeNodeWeb(string nodeId, string text)
         {
             NodeId = nodeId;
             Text = text;
             ContextMenu = new MenuCommandCollection();
             Children = new List<TreeNodeWeb>();
+        }
+
+        /// <summary>A node of the tree's value made from this markup node and its markup children.</summary>
+        internal TreeNodeWeb Copy()
+        {
+            TreeNodeWeb node = new TreeNodeWeb(NodeId ?? ID, Text) { IconUrl = IconUrl, IsSortedByText = IsSortedByText, Expanded = IsInitiallyExpanded };
+            foreach (TreeNodeWeb child in Controls.OfType<TreeNodeWeb>())
+                node.Children.Add(child.Copy());
+            return node;
         }
 
         public string NodeId { get; set; }
@@ -166,10 +181,11 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>
-    /// A tree shown as nested lists. Markup: ExpandEvent (raised when a node whose children are
+    /// A tree shown as nested lists. Markup: its first nodes (TreeNodeWeb children), ExpandEvent (raised when a node whose children are
     /// not loaded is opened) and SelectEvent (raised when a node is clicked). The selected node
     /// shows its context menu commands. ActionNodeId is the node acted on.
     /// </summary>
+    [ParseChildren(false)]
     public class Tree : WebControl, IPostBackEventHandler
     {
         public Tree()
@@ -179,6 +195,18 @@ namespace Welririx.UI.Web.Controls
 
         public string ExpandEvent { get; set; }
         public string SelectEvent { get; set; }
+
+        /// <summary>A new tree value starts with the nodes given in markup.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            VisualContext context = ((Page)Page).AppletContext;
+            if (context == null || context.ControlValues[ID] is TreeSelectionState)
+                return;
+            TreeSelectionState state = TreeSelectionState.Of(context, ID);
+            foreach (TreeNodeWeb node in Controls.OfType<TreeNodeWeb>())
+                state.RootNodes.Add(node.Copy());
+        }
 
         private TreeSelectionState State
         {
