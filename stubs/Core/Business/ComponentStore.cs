@@ -14,6 +14,7 @@ namespace Welririx.Core.Business
     public static class ComponentStore
     {
         private static readonly object s_lock = new object();
+        private static readonly Dictionary<string, long> s_lastKeys = new Dictionary<string, long>();
         /// <summary>Set once the seed rows are loaded; in the web server the first use loads them.</summary>
         private static bool s_seeded;
         private static Dictionary<string, SortedDictionary<object, Dictionary<string, object>>> s_tables =
@@ -172,7 +173,8 @@ namespace Welririx.Core.Business
             return row;
         }
 
-        /// <summary>Stores a new row; an integer key that is unset or taken gets the next free key.</summary>
+        /// <summary>Stores a new row; an integer key that is unset or taken gets the next key, which is
+        /// above every key the table ever held (a deleted row's key is not given out again).</summary>
         public static void Insert(Component component)
         {
             lock (s_lock)
@@ -180,10 +182,13 @@ namespace Welririx.Core.Business
                 Type type = component.GetType();
                 PropertyInfo keyProperty = KeyProperty(type);
                 SortedDictionary<object, Dictionary<string, object>> table = Table(type);
-                if (keyProperty.PropertyType != typeof(string) && (!component.HasKey || table.ContainsKey(NormalKey(type, component.PrimaryKeyValue))))
+                if (keyProperty.PropertyType != typeof(string))
                 {
-                    long next = Math.Max(2L, table.Keys.Select(k => System.Convert.ToInt64(k) + 1).DefaultIfEmpty(2L).Max());
-                    component.PrimaryKeyValue = next;
+                    long last;
+                    s_lastKeys.TryGetValue(type.FullName, out last);
+                    if (!component.HasKey || table.ContainsKey(NormalKey(type, component.PrimaryKeyValue)))
+                        component.PrimaryKeyValue = Math.Max(2L, Math.Max(last, table.Keys.Select(k => System.Convert.ToInt64(k)).DefaultIfEmpty(0L).Max()) + 1);
+                    s_lastKeys[type.FullName] = Math.Max(last, System.Convert.ToInt64(component.PrimaryKeyValue));
                 }
                 table[NormalKey(type, component.PrimaryKeyValue)] = Row(component);
                 component.IsLoaded = true;
@@ -262,6 +267,7 @@ namespace Welririx.Core.Business
                 s_seeded = true;
                 s_tables = new Dictionary<string, SortedDictionary<object, Dictionary<string, object>>>();
                 s_snapshots.Clear();
+                s_lastKeys.Clear();
             }
             if (seedFile == null || !System.IO.File.Exists(seedFile))
                 return;

@@ -380,6 +380,7 @@ namespace Welririx.UI.Web
                 grid.SetCellValue(GridState.EditorRecord, grid.Columns[id.Substring(bang + 1)], value);
             else
                 VContext.ControlValues[id] = value;
+            VContext.SetControlIds.Add(id);
             return Result.Success;
         }
 

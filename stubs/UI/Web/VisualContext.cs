@@ -38,6 +38,7 @@ namespace Welririx.UI.Web
             Views = new List<ViewEntry>();
             Commands = new List<PageCommand>();
             ValidationMessages = new Hashtable();
+            SetControlIds = new HashSet<string>();
             Children = new List<string>();
             if (parent != null)
             {
@@ -75,6 +76,9 @@ namespace Welririx.UI.Web
 
         /// <summary>Validation messages by control ID, shown on the next rendering of the view.</summary>
         public Hashtable ValidationMessages { get; private set; }
+
+        /// <summary>IDs of the controls the applet set since its view was last rendered (they show that value, not their Bind).</summary>
+        internal HashSet<string> SetControlIds { get; private set; }
 
         public ViewEntry CurrentView { get { return Views.Count == 0 ? null : Views[Views.Count - 1]; } }
 

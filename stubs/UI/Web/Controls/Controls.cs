@@ -11,10 +11,20 @@ namespace Welririx.UI.Web.Controls
     using System.Web.UI.WebControls;
 
     /// <summary>
-    /// A text box. Markup: Required, Format, MaxSize, and PopupEvent (a "..." button next to the box
+    /// A value control bound to a component of its applet. Bind = "&lt;CompList id&gt;.&lt;property path&gt;":
+    /// a posted value is written into that property before the event runs, and the control shows
+    /// the property's value unless the applet set the control's value itself.
+    /// </summary>
+    internal interface IBoundControl
+    {
+        string Bind { get; set; }
+    }
+
+    /// <summary>
+    /// A text box. Markup: Bind, Required, Format, MaxSize, and PopupEvent (a "..." button next to the box
     /// that raises the applet event with the box as SourceID).
     /// </summary>
-    public class EditBox : TextBox, IPostBackEventHandler
+    public class EditBox : TextBox, IPostBackEventHandler, IBoundControl
     {
         public enum TextFormats
         {
@@ -23,6 +33,7 @@ namespace Welririx.UI.Web.Controls
             Date
         }
 
+        public string Bind { get; set; }
         public bool Required { get; set; }
         public TextFormats Format { get; set; }
         public int MaxSize { get { return MaxLength; } set { MaxLength = value; } }
@@ -42,19 +53,22 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>A multi-line text box for comments.</summary>
-    public class HTMLComments : TextBox
+    public class HTMLComments : TextBox, IBoundControl
     {
         public HTMLComments()
         {
             TextMode = TextBoxMode.MultiLine;
             Rows = 4;
         }
+
+        public string Bind { get; set; }
     }
 
     /// <summary>A check box; Event (optional) names the applet event raised when it is changed.</summary>
-    public class CheckBox : System.Web.UI.WebControls.CheckBox
+    public class CheckBox : System.Web.UI.WebControls.CheckBox, IBoundControl
     {
         public string Event { get; set; }
+        public string Bind { get; set; }
 
         protected override void OnInit(EventArgs e)
         {
@@ -67,8 +81,9 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    public class Label : System.Web.UI.WebControls.Label
+    public class Label : System.Web.UI.WebControls.Label, IBoundControl
     {
+        public string Bind { get; set; }
     }
 
     /// <summary>A group of controls, shown as a fieldset with GroupingText as legend.</summary>
@@ -85,7 +100,7 @@ namespace Welririx.UI.Web.Controls
 
     /// <summary>A select box whose choices are its DropDownItem children; Event (optional) is raised on change.</summary>
     [ParseChildren(false)]
-    public class DropDownBox : WebControl, IPostBackDataHandler
+    public class DropDownBox : WebControl, IPostBackDataHandler, IBoundControl
     {
         private string m_selected;
 
@@ -95,6 +110,7 @@ namespace Welririx.UI.Web.Controls
         }
 
         public string Event { get; set; }
+        public string Bind { get; set; }
         public bool Required { get; set; }
 
         public IEnumerable<DropDownItem> Items { get { return Controls.OfType<DropDownItem>(); } }

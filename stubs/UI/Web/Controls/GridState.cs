@@ -228,6 +228,22 @@ namespace Welririx.UI.Web.Controls
             return value;
         }
 
+        /// <summary>Sets the property at a bind path on an item (as Evaluate reads it), converting the value.</summary>
+        internal static void Assign(object item, string path, object value)
+        {
+            string[] parts = path.Split('.');
+            int start = parts.Length > 1 && item.GetType().GetProperty(parts[0]) == null ? 1 : 0;
+            object target = item;
+            for (int i = start; i < parts.Length - 1 && target != null; i++)
+            {
+                PropertyInfo step = target.GetType().GetProperty(parts[i]);
+                target = step == null ? null : step.GetValue(target, null);
+            }
+            PropertyInfo property = target == null ? null : target.GetType().GetProperty(parts[parts.Length - 1]);
+            if (property != null && property.CanWrite)
+                property.SetValue(target, ConvertTo(value, property.PropertyType), null);
+        }
+
         internal GridRow NewRow()
         {
             return new GridRow(this, (++m_nextRowId).ToString());
@@ -289,22 +305,8 @@ namespace Welririx.UI.Web.Controls
             public void CopyTo(object item)
             {
                 foreach (GridCell cell in Cells)
-                {
-                    if (string.IsNullOrEmpty(cell.Column.Bind))
-                        continue;
-                    string[] parts = cell.Column.Bind.Split('.');
-                    int start = parts.Length > 1 && item.GetType().GetProperty(parts[0]) == null ? 1 : 0;
-                    object target = item;
-                    for (int i = start; i < parts.Length - 1 && target != null; i++)
-                    {
-                        PropertyInfo step = target.GetType().GetProperty(parts[i]);
-                        target = step == null ? null : step.GetValue(target, null);
-                    }
-                    PropertyInfo property = target == null ? null : target.GetType().GetProperty(parts[parts.Length - 1]);
-                    if (property == null || !property.CanWrite)
-                        continue;
-                    property.SetValue(target, ConvertTo(cell.Value, property.PropertyType), null);
-                }
+                    if (!string.IsNullOrEmpty(cell.Column.Bind))
+                        Assign(item, cell.Column.Bind, cell.Value);
             }
         }
 

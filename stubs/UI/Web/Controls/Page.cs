@@ -48,6 +48,9 @@ namespace Welririx.UI.Web.Controls
 
         public PageScripts ScriptMgr { get; private set; }
 
+        /// <summary>True once the browser is being sent to another view: this page is not rendered.</summary>
+        internal bool Redirecting { get { return m_redirecting; } }
+
         /// <summary>The context of the applet this page is the view of (null for a page without applet).</summary>
         public VisualContext AppletContext { get { return m_context; } }
 
@@ -235,6 +238,7 @@ namespace Welririx.UI.Web.Controls
             foreach (PageCommand command in commands)
                 command.Apply(this);
             ShowValues(this);
+            m_context.SetControlIds.Clear();
             string title = HeaderTitle ?? (m_view == null ? null : m_view.Title);
             if (title != null && Header != null)
                 Title = title;
@@ -276,7 +280,10 @@ namespace Welririx.UI.Web.Controls
                 {
                     object value;
                     if (ValueOf(control, out value))
+                    {
                         m_context.ControlValues[control.ID] = value;
+                        WriteBound(control, value);
+                    }
                 }
                 if (!(control is Grid) && !(control is Tree))
                     Collect(control);
@@ -301,14 +308,41 @@ namespace Welririx.UI.Web.Controls
             return true;
         }
 
-        /// <summary>Shows the applet's control values in the controls.</summary>
+        /// <summary>The component a control's Bind names (its first part is the CompList ID), and the property path in it.</summary>
+        private object BoundComponent(Control control, out string path)
+        {
+            IBoundControl bound = control as IBoundControl;
+            int dot = bound == null || bound.Bind == null ? -1 : bound.Bind.IndexOf('.');
+            path = dot < 0 ? null : bound.Bind.Substring(dot + 1);
+            return dot < 0 ? null : m_context.CompList.GetByID(bound.Bind.Substring(0, dot));
+        }
+
+        /// <summary>Writes a posted value into the bound property (a value that does not convert is left out).</summary>
+        private void WriteBound(Control control, object value)
+        {
+            string path;
+            object component = BoundComponent(control, out path);
+            if (component == null)
+                return;
+            try
+            {
+                GridState.Assign(component, path, value);
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException)
+            {
+            }
+        }
+
+        /// <summary>Shows the applet's control values in the controls; a bound control the applet did not set shows its property.</summary>
         private void ShowValues(Control parent)
         {
             foreach (Control control in parent.Controls)
             {
-                if (control.ID != null && m_context.ControlValues.ContainsKey(control.ID))
+                string path = null;
+                object component = control.ID == null || m_context.SetControlIds.Contains(control.ID) ? null : BoundComponent(control, out path);
+                if (component != null || (control.ID != null && m_context.ControlValues.ContainsKey(control.ID)))
                 {
-                    object value = m_context.ControlValues[control.ID];
+                    object value = component != null ? GridState.Evaluate(component, path) : m_context.ControlValues[control.ID];
                     if (control is ICheckBoxControl)
                         ((ICheckBoxControl)control).Checked = value is bool ? (bool)value : string.Equals(Convert.ToString(value), "true", StringComparison.OrdinalIgnoreCase);
                     else if (control is DropDownBox)

@@ -10,9 +10,16 @@ namespace Welririx.UI.Web.Controls
     using System.Web.UI.WebControls;
     using Welririx.UI.Web;
 
-    /// <summary>A command of a node's context menu: its text and the applet event (Rule) it raises.</summary>
-    public class MenuCommand
+    /// <summary>
+    /// A command of a node's context menu: its text and the applet event (Rule) it raises. In
+    /// markup, the MenuCommand children of a TreeNodeWeb are that node's menu.
+    /// </summary>
+    public class MenuCommand : Control
     {
+        public MenuCommand()
+        {
+        }
+
         public MenuCommand(string text, string rule)
         {
             Text = text;
@@ -57,6 +64,8 @@ namespace Welririx.UI.Web.Controls
         internal TreeNodeWeb Copy()
         {
             TreeNodeWeb node = new TreeNodeWeb(NodeId ?? ID, Text) { IconUrl = IconUrl, IsSortedByText = IsSortedByText, Expanded = IsInitiallyExpanded };
+            foreach (MenuCommand command in Controls.OfType<MenuCommand>())
+                node.ContextMenu.Add(new MenuCommand(command.Text, command.Rule) { ViewAccessId = command.ViewAccessId });
             foreach (TreeNodeWeb child in Controls.OfType<TreeNodeWeb>())
                 node.Children.Add(child.Copy());
             return node;
@@ -90,6 +99,7 @@ namespace Welririx.UI.Web.Controls
         public TreeSelectionState(string id)
         {
             ID = id;
+            ActionNodeId = string.Empty;
             RootNodes = new List<TreeNodeWeb>();
             SelectedNodeIds = new List<string>();
         }
@@ -182,12 +192,14 @@ namespace Welririx.UI.Web.Controls
 
     /// <summary>
     /// A tree shown as nested lists. Markup: its first nodes (TreeNodeWeb children), ExpandEvent (raised when a node whose children are
-    /// not loaded is opened) and SelectEvent (raised when a node is clicked). The selected node
-    /// shows its context menu commands. ActionNodeId is the node acted on.
+    /// not loaded is opened; a node that gets none is a leaf) and SelectEvent (raised when a node is
+    /// clicked). Each node shows its context menu commands as links. ActionNodeId is the node acted on.
     /// </summary>
     [ParseChildren(false)]
     public class Tree : WebControl, IPostBackEventHandler
     {
+        private string m_expandedId;
+
         public Tree()
             : base(HtmlTextWriterTag.Div)
         {
@@ -217,6 +229,15 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
+        /// <summary>A node opened in this request that got no children (the page's commands are applied by now) is a leaf.</summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            TreeNodeWeb node = m_expandedId == null || ((Page)Page).Redirecting ? null : State.FindNode(m_expandedId);
+            if (node != null && node.Children.Count == 0)
+                node.NoMoreNodes = true;
+        }
+
         protected override void RenderContents(HtmlTextWriter writer)
         {
             TreeSelectionState state = State;
@@ -233,7 +254,7 @@ namespace Welririx.UI.Web.Controls
                 if (node.Children.Count > 0 || !node.NoMoreNodes)
                     writer.Write("<a class=\"wx-toggle\" href=\"{0}\">{1}</a> ", Link("expand", node.NodeId), node.Expanded ? "[-]" : "[+]");
                 writer.Write("<a class=\"{0}\" href=\"{1}\">{2}</a>", selected ? "wx-node wx-selected" : "wx-node", Link("select", node.NodeId), HttpUtility.HtmlEncode(node.Text));
-                if (selected && node.ContextMenu != null)
+                if (node.ContextMenu != null)
                     for (int i = 0; i < node.ContextMenu.Count; i++)
                         writer.Write(" <a class=\"wx-menu\" href=\"{0}\">{1}</a>", Link("menu", node.NodeId + "|" + i), HttpUtility.HtmlEncode(node.ContextMenu[i].Text));
                 if (node.Expanded && node.Children.Count > 0)
@@ -262,7 +283,10 @@ namespace Welririx.UI.Web.Controls
                 case "expand":
                     node.Expanded = !node.Expanded;
                     if (node.Expanded && node.Children.Count == 0 && !node.NoMoreNodes)
+                    {
+                        m_expandedId = node.NodeId;
                         page.RaiseAppletEvent(ExpandEvent, ID);
+                    }
                     break;
                 case "select":
                     state.SelectedNodeIds.Clear();

@@ -1,0 +1,1 @@
+<%@ Control Language="C#" Inherits="Welririx.CDR.CodeEnforcement.CaseWorkflowTypesGrid" %>
