@@ -167,8 +167,46 @@ namespace Welririx.Core.Business
         }
     }
 
+    /// <summary>The store's transactions, shared by components and collections.</summary>
+    public abstract class ComponentBase
+    {
+        public Result BeginTransaction()
+        {
+            return BeginTransaction(null);
+        }
+
+        public Result CommitTransaction()
+        {
+            return CommitTransaction(null);
+        }
+
+        public Result RollBackTransaction()
+        {
+            return RollBackTransaction(null);
+        }
+
+        /// <summary>Named transactions nest like unnamed ones; the name only labels them.</summary>
+        public Result BeginTransaction(string name)
+        {
+            ComponentStore.BeginTransaction();
+            return Result.Success;
+        }
+
+        public Result CommitTransaction(string name)
+        {
+            ComponentStore.CommitTransaction();
+            return Result.Success;
+        }
+
+        public Result RollBackTransaction(string name)
+        {
+            ComponentStore.RollBackTransaction();
+            return Result.Success;
+        }
+    }
+
     /// <summary>Base of a single business component (one row).</summary>
-    public abstract class Component : IComponent
+    public abstract class Component : ComponentBase, IComponent
     {
         private readonly Dictionary<string, object> m_references = new Dictionary<string, object>();
         private readonly Dictionary<string, object> m_referenceKeys = new Dictionary<string, object>();
@@ -438,40 +476,6 @@ namespace Welririx.Core.Business
             return new Result(Result.NoDataFoundCode, ResultSeverity.Error, GetType().Name + " " + PrimaryKeyValue + " does not exist.");
         }
 
-        public Result BeginTransaction()
-        {
-            return BeginTransaction(null);
-        }
-
-        public Result CommitTransaction()
-        {
-            return CommitTransaction(null);
-        }
-
-        public Result RollBackTransaction()
-        {
-            return RollBackTransaction(null);
-        }
-
-        /// <summary>Named transactions nest like unnamed ones; the name only labels them.</summary>
-        public Result BeginTransaction(string name)
-        {
-            ComponentStore.BeginTransaction();
-            return Result.Success;
-        }
-
-        public Result CommitTransaction(string name)
-        {
-            ComponentStore.CommitTransaction();
-            return Result.Success;
-        }
-
-        public Result RollBackTransaction(string name)
-        {
-            ComponentStore.RollBackTransaction();
-            return Result.Success;
-        }
-
         /// <summary>With ProcessCollectionsRecursively, saves the loaded child collections under this row.</summary>
         protected Result SaveChildren()
         {
@@ -498,7 +502,7 @@ namespace Welririx.Core.Business
     }
 
     /// <summary>Base of a collection of components; its own public properties are the filters of Load.</summary>
-    public abstract class ComponentCollection<TItem> : IComponentCollection where TItem : Component, new()
+    public abstract class ComponentCollection<TItem> : ComponentBase, IComponentCollection where TItem : Component, new()
     {
         private readonly List<TItem> m_items = new List<TItem>();
         private string m_orderBy;
@@ -701,39 +705,6 @@ namespace Welririx.Core.Business
 
         public Result CheckInDatabase()
         {
-            return Result.Success;
-        }
-
-        public Result BeginTransaction()
-        {
-            return BeginTransaction(null);
-        }
-
-        public Result CommitTransaction()
-        {
-            return CommitTransaction(null);
-        }
-
-        public Result RollBackTransaction()
-        {
-            return RollBackTransaction(null);
-        }
-
-        public Result BeginTransaction(string name)
-        {
-            ComponentStore.BeginTransaction();
-            return Result.Success;
-        }
-
-        public Result CommitTransaction(string name)
-        {
-            ComponentStore.CommitTransaction();
-            return Result.Success;
-        }
-
-        public Result RollBackTransaction(string name)
-        {
-            ComponentStore.RollBackTransaction();
             return Result.Success;
         }
     }
