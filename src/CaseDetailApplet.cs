@@ -497,8 +497,9 @@ namespace Welririx.CDR.CodeEnforcement
 				// Reads ebProcessState before validation, so a null control value throws here.
 				if(GetControlValue("ebProcessState").ToString().Length>0)
 				{
+					// The chosen milestone is looked up by its code within the case type.
 					detail.AddOnProcessState.CaseType = detail.CaseType;
-					
+					detail.AddOnProcessState.LoadByID();
 				}
 				else
 				{
@@ -640,6 +641,9 @@ namespace Welririx.CDR.CodeEnforcement
 			{
 				int i = 0;
 				Result res = Result.Success;
+
+				// The case type is loaded first, because its CaseType text forms part of the path.
+				detail.CaseType.LoadByKey();
 
 				// The path ends with the access name twice, in the form
 				// .../CASEDETAIL/<name>/<name>.

@@ -79,7 +79,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>
 		/// The moniker of a DetailPageWizard
 		/// </summary>
-		private const string DetailPageWizardAppletMoniker					= "Welririx.Core.AgencyUtils.CreateDetailPageWizard";
+		private const string DetailPageWizardAppletMoniker					= "Welririx.CDR.CodeEnforcement.CaseInspectionDetailWiz";
 		/// <summary>
 		/// The moniker of the familiar Fee Calc popup
 		/// </summary>
@@ -371,7 +371,7 @@ namespace Welririx.CDR.CodeEnforcement
 			// retrieve the save Workflow Task
 			IInspectionDetailType lcomInspectionDetailType				= (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
 
-			// open the agency wizard
+			// open the detail page wizard
 			CallChildApplet(DetailPageWizardAppletMoniker, new EventDelegate(InspectionDetailWizardClosed), new object[] { lcomInspectionDetailType });
 		}
 
@@ -388,12 +388,12 @@ namespace Welririx.CDR.CodeEnforcement
 			{
 				if (val.Length > 1)
 				{
-					// The wizard must return exactly two values: a class name and an int flag.
-					// With flag 4 the name is kept in state and the page is marked deleted. Any
-					// other flag writes the name to the type.
+					// The wizard returns a class name and an int flag. With flag 4 (remove) the
+					// removed name (the third value) is kept in state and the page is marked
+					// deleted. The returned name is written to the type.
 					IInspectionDetailType		lcomInspectionDetailType		= (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
 					//Check that inspection detail is real and that we received enough data
-					if (lcomInspectionDetailType != null && val.Length == 2)
+					if (lcomInspectionDetailType != null)
 					{
 						//Check the value of the busy flag returned by the wizard
 						if((int)val[1] == 4)
@@ -402,13 +402,10 @@ namespace Welririx.CDR.CodeEnforcement
 							SaveStateValue("IsPageDeleted",			true);
 
 							// if custom inspection page has been removed, we may no longer need the class prefix
-							SaveStateValue(m_CLASSNAME,				val[0] as string);
+							SaveStateValue(m_CLASSNAME,				val[2] as string);
 						}
-						else
-						{
-							// retain value for page class name
-							lcomInspectionDetailType.ClassName		= (string)val[0];
-						}
+						// retain value for page class name
+						lcomInspectionDetailType.ClassName		= (string)val[0];
 					}
 				}
 			}

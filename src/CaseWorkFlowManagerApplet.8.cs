@@ -207,7 +207,7 @@ namespace Welririx.CDR.CodeEnforcement
 											inspectionType.AddOnProcessState.CaseType.LoadByKey();
 											inspectionType.AddOnProcessState.Load();
 										}
-										else
+										else if(inspectionTypes.AddOnProcessState <= 1)
 										{
 											inspectionType.AddOnProcessState.Clear();
 										}

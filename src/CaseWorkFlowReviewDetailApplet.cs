@@ -62,7 +62,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// <summary>
         /// Monikers of the child applets opened from the editor's ellipsis and page buttons.
         /// </summary>
-        private const string DetailPageWizardAppletMoniker = "Welririx.Core.AgencyUtils.CreateDetailPageWizard";
+        private const string DetailPageWizardAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseReviewDetailWiz";
         private const string FeeCalcPopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseFeeSetupCalcIDPopupApplet";
         private const string PageEditorAppletMoniker = "Welririx.Content.Editor.PageEditorApplet";
         private const string ProcessStatePopupAppletMoniker = "Welririx.CDR.CodeEnforcement.CaseProcessStatePopupApplet";
@@ -349,20 +349,17 @@ namespace Welririx.CDR.CodeEnforcement
             if (val != null && val.Length > 1)
             {
                 IReviewDetailType DetailType = (IReviewDetailType)CompList.GetByID(CaseWorkFlowReviewDetailApplet.m_REVIEWDETAILTYPE_ID);
-                if (DetailType != null && val.Length == 2)
+                if (DetailType != null)
                 {
                     // The wizard has returned from a delete operation
                     if ((int)val[1] == 4)
                     {
                         // Remember that the page has been delete for later use
                         SaveStateValue("IsPageDeleted", true);
-                        SaveStateValue(CaseWorkFlowReviewDetailApplet.m_CLASSNAME, (string)val[0]);
+                        SaveStateValue(CaseWorkFlowReviewDetailApplet.m_CLASSNAME, (string)val[2]);
                     }
-                    else // This was not a delete so must have been a save
-                    {
-                        // save the name of the page class in the application object
-                        DetailType.ClassName = (string)val[0];
-                    }
+                    // save the name of the page class in the application object ("" after a delete)
+                    DetailType.ClassName = (string)val[0];
                 }
             }
             return actionResult;

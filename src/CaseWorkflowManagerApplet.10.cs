@@ -86,13 +86,14 @@ namespace Welririx.CDR.CodeEnforcement
                             else
                             {
                                 // Load up AddOnProcessState if supplied, otherwise clear it
+                                // (unless the collection's milestone was set above)
                                 if (reviewType.AddOnProcessState.Code.Length > 0)
                                 {
                                     reviewType.AddOnProcessState.CaseType.CaseTypeKey = caseType;
                                     reviewType.AddOnProcessState.CaseType.LoadByKey();
                                     reviewType.AddOnProcessState.Load();
                                 }
-                                else
+                                else if (reviewTypeColl.AddOnProcessState <= 1)
                                 {
                                     reviewType.AddOnProcessState.Clear();
                                 }

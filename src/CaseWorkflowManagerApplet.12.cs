@@ -147,7 +147,7 @@ namespace Welririx.CDR.CodeEnforcement
                             }
                             else
                             {
-                                oType.RollBackTransaction("OnDeleteApplicationType");
+                                oType.RollBackTransaction("OnDeleteCaseType");
                                 OpenMessageBox("Failed to delete the selected case type.");
                             }
 

@@ -648,7 +648,7 @@ namespace Welririx.CDR.CodeEnforcement
 						}
 						// cType is dereferenced without a null check; if it is missing, the
 						// resulting exception is caught below and shown.
-						cType.CaseTypeKey = inspectionTypesCollection.AddOnProcessState;
+						cType.CaseTypeKey = inspectionTypesCollection.CaseType;
 						inspectionTypesCollection.Load();
 						CmdSwapView swapView;
 						this.SwapView("uccTypes", this.PagePath + "/CaseWorkflowInspectionTypesGrid.ascx", out swapView);
@@ -706,7 +706,7 @@ namespace Welririx.CDR.CodeEnforcement
 							{
 								reviewTypeCollection.AddOnProcessState = 1;
 							}
-							cType.CaseTypeKey = reviewTypeCollection.AddOnProcessState;
+							cType.CaseTypeKey = reviewTypeCollection.CaseType;
 							reviewTypeCollection.Load();
 							CmdSwapView swapView;
 							this.SwapView("uccTypes", this.PagePath + "/CaseWorkflowReviewTypesGrid.ascx", out swapView); 
@@ -761,7 +761,7 @@ namespace Welririx.CDR.CodeEnforcement
 						{
 							conditionTypesCollection.AddOnProcessState = 1;
 						}
-						cType.CaseTypeKey = conditionTypesCollection.AddOnProcessState;
+						cType.CaseTypeKey = conditionTypesCollection.CaseType;
 						conditionTypesCollection.Load();
 						CmdSwapView swapView;
 						this.SwapView("uccTypes", this.PagePath + "/CaseWorkflowConditionTypesGrid.ascx", out swapView);

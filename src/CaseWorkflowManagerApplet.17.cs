@@ -17,6 +17,12 @@ namespace Welririx.CDR.CodeEnforcement
         private Result LoadFeeSchedules(string NodeId)
         {
             Result res = Result.Success;
+            IFeeGroupCollection groups = (IFeeGroupCollection)this.NewComponent("Welririx.CDR.CodeEnforcement.FeeGroupCollection");
+            res = groups.Load();
+            foreach (IFeeGroup group in groups)
+            {
+                AddFeeGroupTreeCommands(group.Description.Length > 0 ? group.Code + " - " + group.Description : group.Code, group.Code);
+            }
             return res;
         }
         #region Fee Type  

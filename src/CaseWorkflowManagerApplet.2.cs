@@ -573,9 +573,10 @@ namespace Welririx.CDR.CodeEnforcement
 		
 		public Result OnProcessStateCancel()
 		{
-			// Cancel clears every cached component, not only the milestone being edited. The next
-			// action then builds fresh ones.
+			// Cancel clears every cached component, not only the milestone being edited, and builds
+			// fresh ones for the next action.
 			this.CompList.Clear();
+			SetDefaultValues();
 
 			return CloseView();
 		}
@@ -648,7 +649,8 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				if (this.ValidatePageControls() && oPS != null)
 				{
-					// Status
+					// Status: cleared first, so that a changed code is looked up again
+					oPS.CaseInfoStatus.Clear();
 					oPS.CaseInfoStatus.Code = this.GetControlValue("ebCaseStatus").ToString();
 					if (! oPS.CaseInfoStatus.IsLoaded)
 						oPS.CaseInfoStatus.Load();

@@ -477,6 +477,10 @@ namespace Welririx.CDR.CodeEnforcement
                     //Child node of Process State Node or AdditonalProcessStage Node
                     b = PopulateProcessStates(strNodeId);
                 }
+                else if (strNodeId == m_FEESCHEDULES_ID)
+                {
+                    b = LoadFeeSchedules(strNodeId);
+                }
                 else if (strNodeId.StartsWith("AF_"))
                 {
                     //Child node of FeeSchedule.

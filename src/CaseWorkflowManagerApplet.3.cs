@@ -196,6 +196,8 @@ namespace Welririx.CDR.CodeEnforcement
                     // previously edited check do not carry into the new one.
                     theProcessStateStatusCheck.Clear();
                     theProcessStateStatusCheck.ProcessState.ProcessStateKey = nProcessStateKey;
+                    // The milestone is read, so that the rows of the new check find its case type.
+                    theProcessStateStatusCheck.ProcessState.LoadByKey();
 
                     // The mode is kept in state because OnProcessStateStatusCheckSave reads it to
                     // choose Add or Update.
@@ -933,7 +935,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// <summary>
         /// Deletes the first deleted key from the grid for the current check type. Most grids
         /// return error 100 when no key was deleted. The hearing grid instead does nothing, and
-        /// also ignores keys of 1 or less.
+        /// also ignores rows without a key (below 1).
         /// </summary>
         public Result OnCheckTypeGridDelete()
         {
@@ -1006,7 +1008,7 @@ namespace Welririx.CDR.CodeEnforcement
                     {
                         int key = (int)theGridstate.DeletedKeys[0];
 
-                        if (key > 1)
+                        if (key >= 1)
                         {
                             theResult = DeleteHearingStatusCheck(key);
                         }

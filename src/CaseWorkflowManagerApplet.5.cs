@@ -348,8 +348,8 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>
-		/// Same flow as AddInspectionCheckType for the hearing grid. New rows get no key from
-		/// NextProcessStateStatusCheckKey here, and validation does not depend on bAdd.
+		/// Same flow as AddInspectionCheckType for the hearing grid; validation does not depend on
+		/// bAdd.
 		/// </summary>
 		private Result AddHearingCheckType(bool bAdd)
 		{
@@ -426,6 +426,7 @@ namespace Welririx.CDR.CodeEnforcement
 									{
 										if (bAdd == true)
 										{
+											processStateHearingCheck.ProcessStateHearingStatusCheckKey = NextProcessStateStatusCheckKey;
 											result = ProcessStateStatusCheck.ProcessStateHearingStatusChecks.Add(processStateHearingCheck);
 										}
 										gridState.AcceptEdits();
@@ -575,9 +576,9 @@ namespace Welririx.CDR.CodeEnforcement
 							// codes are compared case-insensitively.
 							if (obj.CheckType == CodeEnforcementProcessStateCheckType.RequiredApprovedConditions)
 							{
-								// The duplicate comes back as a warning result, and the first one
-								// found ends the loop.
-								result = new Result (m_ErrGenericDuplicateCheck, ResultSeverity.Warning, "Found existing Condition Type check");
+								// The duplicate comes back as an error result, so the row is not
+								// saved, and the first one found ends the loop.
+								result = new Result (m_ErrGenericDuplicateCheck, ResultSeverity.Error, "Found existing Condition Type check");
 								string gridName = GetGridName("gCheckTypeCond");
 								string gridRef = gridName + "!" + "gcConditionType";
 								SetValidationMessage(gridRef, "Found existing Condition Type check");
@@ -588,7 +589,7 @@ namespace Welririx.CDR.CodeEnforcement
 								if ((oCond.ApprovalCode.Code.Length == 0 && (item.ApprovalCode.Code.Length == 0 || item.ApprovalCode.Code.CompareTo(" ") == 0)) 
 									||  (oCond.ApprovalCode.Code.Length > 0 && item.ApprovalCode.Code.ToUpper() == oCond.ApprovalCode.Code.ToUpper()))
 								{
-									result = new Result (m_ErrGenericDuplicateCheck, ResultSeverity.Warning, "Found existing Condition Type and Approval Code check");
+									result = new Result (m_ErrGenericDuplicateCheck, ResultSeverity.Error, "Found existing Condition Type and Approval Code check");
 									string gridName = GetGridName("gCheckTypeCond");
 									string gridRef = gridName + "!" + "gcConditionType";
 									SetValidationMessage(gridRef, "Found existing Condition Type and Approval Code check");

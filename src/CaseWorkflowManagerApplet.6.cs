@@ -615,8 +615,7 @@ namespace Welririx.CDR.CodeEnforcement
 
             VContext.Session[this.SessionPopupSource] = VContext.SourceID;
 
-            // PROCESSSTATE chooses the close handler. An unrecognised value opens no popup and
-            // returns Success.
+            // PROCESSSTATE chooses the close handler; an unrecognised value gets the plain one.
             string sProcessType = (string)this.GetStateValue("PROCESSSTATE");
 
             if (sProcessType != null)
@@ -637,6 +636,12 @@ namespace Welririx.CDR.CodeEnforcement
 
                     case "Fees":
                         oResult = base.CallChildApplet("Welririx.CDR.CodeEnforcement.CaseProcessStatePopupApplet", new EventDelegate(FeeAddOnPopupClosed), arrParams);
+                        break;
+
+                    default:
+                        // Values of other nodes (details, code violation groups) have no close
+                        // handler of their own: the plain milestone lookup serves them.
+                        oResult = base.CallChildApplet("Welririx.CDR.CodeEnforcement.CaseProcessStatePopupApplet", new EventDelegate(ProcessStatePopupClosed), arrParams);
                         break;
                 }
             }

@@ -774,9 +774,8 @@ namespace Welririx.CDR.CodeEnforcement
                                         "CDR/Code Enforcement/Case Types/" + sAppType + "/Hearing/" +
                                         sHTGroup;
                                     // GetGroupId reports failure through oResult. A group that
-                                    // cannot be found therefore fails the whole delete, which then
-                                    // goes to the rollback path only if oResult was still
-                                    // successful going into the commit branch.
+                                    // cannot be found therefore fails the whole delete, which is
+                                    // then rolled back.
                                     int iGrpId = CurrentUser.GetGroupId(sGrpFullQName, ref oResult);
                                     if (oResult.IsSuccess)
                                     {
@@ -811,6 +810,11 @@ namespace Welririx.CDR.CodeEnforcement
                                 {
                                     oResult += oHearingType.RollBackTransaction("DeleteHearingType");
                                 }
+                            }
+                            else
+                            {
+                                // A failed delete or group removal is rolled back as well.
+                                oHearingType.RollBackTransaction("DeleteHearingType");
                             }
                         }
                     }

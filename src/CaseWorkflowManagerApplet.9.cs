@@ -110,8 +110,10 @@ namespace Welririx.CDR.CodeEnforcement
 															// A blank process-state code marks the condition as
 															// having no add-on state. The key-1 value also stops
 															// the ProcessStateKey column below from overwriting
-															// it.
+															// it, and the emptied code keeps the stored state from
+															// being looked up again below.
 															lConditionType.AddOnProcessState.ProcessStateKey = 1;
+															lConditionType.AddOnProcessState.Code = "";
 														}
 														else
 														{
@@ -140,15 +142,15 @@ namespace Welririx.CDR.CodeEnforcement
 													lConditionType.AddOnConditionFormula.Clear();
 												}
 												// A non-empty code is resolved to its state within
-												// this case type. The key is reset to 1 first so
-												// Load goes by code rather than a stale key.
+												// this case type. The key is reset to 1 first and
+												// the state is looked up by code, not by a stale key.
 												if (lConditionType.AddOnProcessState.Code.Length > 0)
 												{
 													lConditionType.AddOnProcessState.ProcessStateKey = 1;
 													lConditionType.AddOnProcessState.CaseType.CaseTypeKey = lCaseType;
 
 													lConditionType.AddOnProcessState.CaseType.LoadByKey();
-													lRes = lConditionType.AddOnProcessState.Load();
+													lRes = lConditionType.AddOnProcessState.LoadByID();
 												}
 												else
 												{
@@ -274,7 +276,8 @@ namespace Welririx.CDR.CodeEnforcement
 
 											lRes = lConditionType.LoadByID();
 											// A state code entered in the row is resolved inside
-											// this case type. Otherwise the add-on state is
+											// this case type. Otherwise, unless the collection's
+											// milestone was set above, the add-on state is
 											// cleared so no partial reference is stored.
 											if (lConditionType.AddOnProcessState.Code.Length > 0)
 											{
@@ -282,7 +285,7 @@ namespace Welririx.CDR.CodeEnforcement
 												lConditionType.AddOnProcessState.CaseType.LoadByKey();
 												lConditionType.AddOnProcessState.Load();
 											}
-											else
+											else if (lConditionTypeCollection.AddOnProcessState <= 1)
 											{
 												lConditionType.AddOnProcessState.Clear();
 											}

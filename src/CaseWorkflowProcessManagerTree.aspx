@@ -8,6 +8,9 @@
         <wx:MenuCommand runat="server" Text="Create Case Type" Rule="OnCreateCaseType" ViewAccessId="1455" />
         <wx:MenuCommand runat="server" Text="Create Category" Rule="OnAddCategory" ViewAccessId="1459" />
     </wx:TreeNodeWeb>
+    <wx:TreeNodeWeb runat="server" NodeId="treeNodeFeeSchedules" Text="Fee Schedules">
+        <wx:MenuCommand runat="server" Text="Create a Fee Group" Rule="OnAddFeeGroup" ViewAccessId="1471" />
+    </wx:TreeNodeWeb>
 </wx:Tree>
 <wx:UserControlContainer runat="server" ID="uccTypes" />
 </form>

@@ -1,6 +1,8 @@
 namespace Welririx.CDR.CodeEnforcement
 {
     using System;
+    using System.Collections;
+    using System.Linq;
     using Welririx.Core;
     using Welririx.Core.Business;
 
@@ -67,6 +69,20 @@ namespace Welririx.CDR.CodeEnforcement
         [Children("CaseTypeKey")] public IConstraintCollection Constraints { get { return Children<IConstraintCollection>(); } set { SetChildren(value); } }
         [Children("CaseTypeKey")] public IStatusCodeLinkCollection StatusCodes { get { return Children<IStatusCodeLinkCollection>(); } set { SetChildren(value); } }
         [Children("CaseType")] public ICaseTypeGroupLinkCollection FilterGroupLinks { get { return Children<ICaseTypeGroupLinkCollection>(); } set { SetChildren(value); } }
+
+        #endregion
+
+        #region Fees by class (the fee grids of each class)
+
+        public IEnumerable StandardFeeTypes { get { return FeesOfClass(ApplicationFeeType.STANDARD); } }
+        public IEnumerable AtCostFeeTypes { get { return FeesOfClass(ApplicationFeeType.ATCOST); } }
+        public IEnumerable InitialDepositFeeTypes { get { return FeesOfClass(ApplicationFeeType.INITIALDEPOSIT); } }
+        public IEnumerable AdditionalDepositTypes { get { return FeesOfClass(ApplicationFeeType.ADDITIONALDEPOSIT); } }
+
+        private IEnumerable FeesOfClass(ApplicationFeeType feeClass)
+        {
+            return FeeTypes.Cast<IFeeType>().Where(fee => fee.FeeClass == feeClass).ToList();
+        }
 
         #endregion
 

@@ -44,4 +44,12 @@ namespace Welririx.CDR.CodeEnforcement
             return table.Rows.Count > 0 ? Result.Success : Result.NoDataFound;
         }
     }
+
+    public interface IFeeGroupCollection : IComponentCollection
+    {
+    }
+
+    public class FeeGroupCollection : ComponentCollection<FeeGroup>, IFeeGroupCollection
+    {
+    }
 }

@@ -37,23 +37,31 @@ namespace Welririx.CDR.CodeEnforcement
         {
             if (Code.Trim().Length == 0)
                 return new Result(100L, ResultSeverity.Error, "Enter a result code.");
-            ClearUnnamedFormulas();
-            return Add();
+            Result result = PrepareLinks();
+            return result.IsSuccess ? Add() : result;
         }
 
         public Result UpdateInspectionResult()
         {
-            ClearUnnamedFormulas();
-            return Update();
+            Result result = PrepareLinks();
+            return result.IsSuccess ? Update() : result;
         }
 
-        /// <summary>A formula without a display name was removed by the user and is not kept.</summary>
-        private void ClearUnnamedFormulas()
+        /// <summary>
+        /// A formula without a display name was removed by the user and is not kept. The compliance
+        /// status is the status code whose code was typed; an unknown code is refused.
+        /// </summary>
+        private Result PrepareLinks()
         {
             if (string.IsNullOrEmpty(AddFollowUpInspectionFormula.HandlerDisplayName))
                 AddFollowUpInspectionFormula.Clear();
             if (string.IsNullOrEmpty(InspScheduleDateFormula.HandlerDisplayName))
                 InspScheduleDateFormula.Clear();
+            IStatusCode status = AutoComplianceCodeViolationStatus;
+            string code = status.Code.Trim();
+            status.Clear();
+            status.Code = code;
+            return status.CheckInDatabase();
         }
     }
 

@@ -20,7 +20,7 @@ namespace Welririx.Core.AgencyUtils
             string className = Moniker.GetCompName(componentMoniker) + "Page" + page.PageKey;
             page.ClassName = ns + "." + className;
             result += page.Update();
-            return result.IsSuccess ? CloseModalView(ns, className) : result;
+            return result.IsSuccess ? CloseModalView(new object[] { ns, className }) : result;
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Welririx.Core
     public class WelririxEventHandler : Component, IEventHandler
     {
         [ComponentKey] public int HandlerKey { get; set; }
-        [ComponentID] public string HandlerDisplayName { get; set; }
+        [ComponentID] public string HandlerDisplayName { get; set; } = "";
         public IWelririxEvent Event { get { return Reference<IWelririxEvent>(); } set { SetReference(value); } }
 
         /// <summary>Finds the handler by display name, within its event when the event is known.</summary>

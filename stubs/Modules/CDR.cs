@@ -31,8 +31,8 @@ namespace Welririx.CDR
     public class FeeType : Component, IFeeType
     {
         [ComponentKey] public int FeeTypeKey { get; set; }
-        [ComponentID] public string FeeCode { get; set; }
-        public string FeeDescription { get; set; }
+        [ComponentID] public string FeeCode { get; set; } = "";
+        public string FeeDescription { get; set; } = "";
         public CDRProductFamily CDRProductFamily { get; set; }
         public int FeeClass { get; set; }
 

@@ -19,7 +19,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddRenameAndDeleteCategories()
         {
             WebPage tree = OpenManager();
-            Assert.Equal(new[] { "Case Types" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Fee Schedules" }, Nodes(tree));
             Assert.Equal(new[] { "Create Case Type", "Create Category" }, Menu(tree, "Case Types").Select(l => l.Text));
 
             WebPage dialog = Choose(tree, "Case Types", "Create Category");
@@ -30,35 +30,35 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             // A new manager shows the category when its root is expanded.
             tree = OpenManager();
             tree = m_web.PostBack(tree, Tree, "expand|treeNodeCaseTypes");
-            Assert.Equal(new[] { "Case Types", "Housing" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing", "Fee Schedules" }, Nodes(tree));
 
             dialog = Choose(tree, "Housing", "Rename Category");
             Assert.Equal("Housing", dialog.Fields()["ebCatName"]);
             tree = m_web.Post(dialog, ("ebCatName", "Housing Codes"), ("btnSave", "Save"));
-            Assert.Equal(new[] { "Case Types", "Housing Codes" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing Codes", "Fee Schedules" }, Nodes(tree));
 
             tree = m_web.Post(Choose(tree, "Housing Codes", "Create Category"), ("ebCatName", "Rental"), ("btnSave", "Save"));
-            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental", "Fee Schedules" }, Nodes(tree));
 
             // A name that exists is refused in the dialog; nothing is saved.
             dialog = m_web.Post(Choose(tree, "Case Types", "Create Category"), ("ebCatName", "Rental"), ("btnSave", "Save"));
             Assert.Contains("/CaseTypeCat.aspx", dialog.Url.AbsolutePath);
             Assert.Contains("Category Rental already exists.", dialog.Text);
             tree = m_web.Post(dialog, ("btnCancel", "Cancel"));
-            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental", "Fee Schedules" }, Nodes(tree));
 
             tree = Choose(tree, "Housing Codes", "Delete Category");
             Assert.Contains("Remove child nodes before deleting this category.", tree.Text);
-            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental", "Fee Schedules" }, Nodes(tree));
 
             tree = Choose(tree, "Rental", "Delete Category");
             Assert.Contains("Do you want to delete this category?", tree.Text);
             tree = m_web.PostBack(tree, tree.PostBackLinks.Single(l => l.Text == "Yes"));
-            Assert.Equal(new[] { "Case Types", "Housing Codes" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Housing Codes", "Fee Schedules" }, Nodes(tree));
 
             tree = Choose(tree, "Housing Codes", "Delete Category");
             tree = m_web.PostBack(tree, tree.PostBackLinks.Single(l => l.Text == "Yes"));
-            Assert.Equal(new[] { "Case Types" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Types", "Fee Schedules" }, Nodes(tree));
         }
 
         /// <summary>The start page, then the link to the workflow manager.</summary>

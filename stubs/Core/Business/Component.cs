@@ -289,7 +289,8 @@ namespace Welririx.Core.Business
 
         #region References and children
 
-        /// <summary>Getter of a reference property: the referenced component, loaded by key on first use.</summary>
+        /// <summary>Getter of a reference property: the referenced component, loaded by key on first
+        /// use (AutoLoad governs child collections only).</summary>
         protected T Reference<T>([CallerMemberName] string name = null) where T : class
         {
             object value;
@@ -301,7 +302,7 @@ namespace Welririx.Core.Business
             if (component != null && m_referenceKeys.TryGetValue(name, out key) && key != null)
             {
                 component.PrimaryKeyValue = key;
-                if (AutoLoad && component.HasKey)
+                if (component.HasKey)
                     component.LoadByKey();
             }
             m_references[name] = created;
@@ -492,7 +493,8 @@ namespace Welririx.Core.Business
                     else
                         parent.SetValue(item, ComponentStore.Convert(PrimaryKeyValue, parent.PropertyType), null);
                     item.ProcessCollectionsRecursively = true;
-                    result += item.HasKey && ComponentStore.Exists(item.GetType(), item.PrimaryKeyValue) ? item.Update() : item.Add();
+                    // A row made in memory (never read or stored) is new, whatever key it was given.
+                    result += item.IsLoaded && ComponentStore.Exists(item.GetType(), item.PrimaryKeyValue) ? item.Update() : item.Add();
                 }
             }
             return result;
@@ -648,12 +650,8 @@ namespace Welririx.Core.Business
         {
             Dictionary<string, object> filters = new Dictionary<string, object>();
             object fresh = Activator.CreateInstance(GetType());
-            foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            foreach (PropertyInfo p in FilterProperties())
             {
-                if (!p.CanRead || !p.CanWrite || p.GetIndexParameters().Length > 0 || p.DeclaringType.IsGenericType)
-                    continue;
-                if (typeof(TItem).GetProperty(p.Name) == null)
-                    continue;
                 object value = p.GetValue(this, null);
                 if (value is Component)
                     value = ((Component)value).PrimaryKeyValue;
@@ -662,6 +660,13 @@ namespace Welririx.Core.Business
                 filters[p.Name] = value;
             }
             return filters;
+        }
+
+        /// <summary>The collection's own read/write properties named like a property of its items.</summary>
+        private IEnumerable<PropertyInfo> FilterProperties()
+        {
+            return GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.CanWrite
+                && p.GetIndexParameters().Length == 0 && !p.DeclaringType.IsGenericType && typeof(TItem).GetProperty(p.Name) != null);
         }
 
         /// <summary>Saves the new rows of the collection.</summary>
@@ -696,10 +701,15 @@ namespace Welririx.Core.Business
             return result;
         }
 
+        /// <summary>Empties the collection and sets its filters back to a new collection's.</summary>
         public virtual Result Clear()
         {
             m_items.Clear();
             IsLoaded = false;
+            object fresh = Activator.CreateInstance(GetType());
+            foreach (PropertyInfo p in FilterProperties())
+                if (!(p.GetValue(this, null) is Component))
+                    p.SetValue(this, p.GetValue(fresh, null), null);
             return Result.Success;
         }
 

@@ -173,7 +173,7 @@ namespace Welririx.Core.Business
             return row;
         }
 
-        /// <summary>Stores a new row; an integer key that is unset or taken gets the next key, which is
+        /// <summary>Stores a new row; an integer key that is unset (1 or less, 1 being "none") or taken gets the next key, which is
         /// above every key the table ever held (a deleted row's key is not given out again).</summary>
         public static void Insert(Component component)
         {
@@ -186,7 +186,7 @@ namespace Welririx.Core.Business
                 {
                     long last;
                     s_lastKeys.TryGetValue(type.FullName, out last);
-                    if (!component.HasKey || table.ContainsKey(NormalKey(type, component.PrimaryKeyValue)))
+                    if (System.Convert.ToInt64(component.PrimaryKeyValue) <= 1 || table.ContainsKey(NormalKey(type, component.PrimaryKeyValue)))
                         component.PrimaryKeyValue = Math.Max(2L, Math.Max(last, table.Keys.Select(k => System.Convert.ToInt64(k)).DefaultIfEmpty(0L).Max()) + 1);
                     s_lastKeys[type.FullName] = Math.Max(last, System.Convert.ToInt64(component.PrimaryKeyValue));
                 }

@@ -5,7 +5,10 @@ namespace Welririx.UI.Web.Controls
     using System.Data;
     using System.Web.UI;
 
-    /// <summary>Base of the tree commands: they change the tree's value kept by the applet.</summary>
+    /// <summary>
+    /// Base of the tree commands: they change the tree's value kept by the applet. A command
+    /// applied to a view without that tree (another view of the applet) does nothing.
+    /// </summary>
     public abstract class TreeCommand : PageCommand
     {
         protected TreeCommand(string treeId)
@@ -17,7 +20,7 @@ namespace Welririx.UI.Web.Controls
 
         protected internal override void Apply(Page page)
         {
-            if (page.AppletContext != null)
+            if (page.AppletContext != null && page.FindControlDeep(TreeId) is Tree)
                 Apply(TreeSelectionState.Of(page.AppletContext, TreeId));
         }
 
@@ -187,9 +190,23 @@ namespace Welririx.UI.Web.Controls
         public string ContainerId { get; private set; }
         public string Url { get; private set; }
 
+        /// <summary>Loads the view; its grids bind their data afresh (a grid kept from an earlier swap showed other rows).</summary>
         protected internal override void Apply(Page page)
         {
-            page.LoadSwap(ContainerId, Url);
+            page.LoadSwap(ContainerId, Url, true);
+            Control container = page.FindControlDeep(ContainerId);
+            if (container != null)
+                RefreshGrids(container);
+        }
+
+        private static void RefreshGrids(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is Grid)
+                    ((Grid)child).State.Refresh(true);
+                RefreshGrids(child);
+            }
         }
     }
 

@@ -21,8 +21,8 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>
-    /// A text box. Markup: Bind, Required, Format, MaxSize, and PopupEvent (a "..." button next to the box
-    /// that raises the applet event with the box as SourceID).
+    /// A text box. Markup: Bind, Required, Format, MaxSize, Event (raised when the text was changed) and
+    /// PopupEvent (a "..." button next to the box that raises the applet event with the box as SourceID).
     /// </summary>
     public class EditBox : TextBox, IPostBackEventHandler, IBoundControl
     {
@@ -38,6 +38,19 @@ namespace Welririx.UI.Web.Controls
         public TextFormats Format { get; set; }
         public int MaxSize { get { return MaxLength; } set { MaxLength = value; } }
         public string PopupEvent { get; set; }
+
+        /// <summary>The applet event raised when the text was changed (optional).</summary>
+        public string Event { get; set; }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            if (!string.IsNullOrEmpty(Event))
+            {
+                AutoPostBack = true;
+                TextChanged += (sender, args) => ((Page)Page).RaiseAppletEvent(Event, ID);
+            }
+        }
 
         protected override void Render(HtmlTextWriter writer)
         {
@@ -130,6 +143,8 @@ namespace Welririx.UI.Web.Controls
         {
             base.OnPreRender(e);
             Page.RegisterRequiresPostBack(this);
+            // The choice shown: a post changes the choice only when it posts another one.
+            ViewState["Shown"] = SelectedValue;
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
@@ -159,7 +174,7 @@ namespace Welririx.UI.Web.Controls
             if (posted == null || posted == m_selected)
                 return false;
             m_selected = posted;
-            return true;
+            return posted != ViewState["Shown"] as string;
         }
 
         public void RaisePostDataChangedEvent()

@@ -58,7 +58,8 @@ namespace Welririx.UI.Web.Controls
     /// delete box when Editable. Its value (GridState) lives in the applet's control values.
     /// Markup: Bind, KeyColumn, Editable, SelectEvent (row selected), OnDoubleClickRuleId (row
     /// opened, with its key), and the events of the Apply link: DeleteEvent, AddEvent, UpdateEvent
-    /// (without them the applet's DeleteGridRows, BindAddedGridRows, BindUpdatedGridRows run).
+    /// (without them the applet's DeleteGridRows, BindAddedGridRows, BindUpdatedGridRows run); a grid
+    /// that is not Editable shows an Add link for its AddEvent (the applet opens its add dialog).
     /// </summary>
     [ParseChildren(false)]
     public class Grid : WebControl, IPostBackEventHandler
@@ -124,7 +125,7 @@ namespace Welririx.UI.Web.Controls
             if (context == null)
                 return;
             GridState kept = context.ControlValues[ID] as GridState;
-            if (kept != null && kept.Bind == m_state.Bind && m_state.Columns.Cast<GridColumn>().All(c => kept.Columns[c.ID] != null))
+            if (kept != null && !((Page)Page).LoadingNewSwap && kept.Bind == m_state.Bind && m_state.Columns.Cast<GridColumn>().All(c => kept.Columns[c.ID] != null))
                 m_state = kept;
             else
                 context.ControlValues[ID] = m_state;
@@ -137,6 +138,7 @@ namespace Welririx.UI.Web.Controls
             NameValueCollection form = Page.Request.Form;
             if (!Page.IsPostBack || form[UniqueID + "$rows"] == null)
                 return;
+            GridState.GridRow[] pending = m_state.UpdatedRows.Cast<GridState.GridRow>().Where(r => r.SetByApplet).ToArray();
             m_state.AcceptEdits();
             m_state.SelectedRows.Clear();
             string selected = form[UniqueID + "$sel"];
@@ -146,7 +148,7 @@ namespace Welririx.UI.Web.Controls
                     m_state.SelectedRows.Add(row);
                 if (form[UniqueID + "$d$" + row.RowId] != null && row.Key != null)
                     m_state.DeletedKeys.Add(row.Key);
-                bool changed = false;
+                bool changed = pending.Contains(row);
                 for (int i = 0; i < Columns.Count; i++)
                 {
                     string posted = form[UniqueID + "$c$" + row.RowId + "$" + i];
@@ -160,15 +162,18 @@ namespace Welririx.UI.Web.Controls
                 if (changed)
                     m_state.UpdatedRows.Add(row);
             }
+            // The new row has a cell for each input of the empty row; it is added when one was typed in.
             GridState.GridRow added = m_state.NewRow();
             added.IsNew = true;
+            bool typed = false;
             for (int i = 0; i < Columns.Count; i++)
             {
                 string posted = form[UniqueID + "$n$" + i];
-                if (!string.IsNullOrEmpty(posted))
+                if (posted != null)
                     added.Cells.Set(Columns[i], posted);
+                typed |= !string.IsNullOrEmpty(posted);
             }
-            if (added.Cells.Count > 0)
+            if (typed)
                 m_state.AddedRows.Add(added);
         }
 
@@ -178,9 +183,19 @@ namespace Welririx.UI.Web.Controls
             VisualContext context = ((Page)Page).AppletContext;
             if (context == null || string.IsNullOrEmpty(m_state.Bind) || (m_state.HasData && !m_state.BoundDataUpdated))
                 return;
-            IEnumerable collection = context.CompList.GetByID(m_state.Bind) as IEnumerable;
+            IEnumerable collection = BoundCollection(context, m_state.Bind);
             if (collection != null)
                 m_state.BindTo(collection);
+        }
+
+        /// <summary>The collection a Bind names: a CompList ID, or "&lt;CompList id&gt;.&lt;property path&gt;" (a child collection of a component).</summary>
+        private static IEnumerable BoundCollection(VisualContext context, string bind)
+        {
+            object bound = context.CompList.GetByID(bind);
+            int dot = bind.IndexOf('.');
+            if (bound == null && dot > 0 && context.CompList.GetByID(bind.Substring(0, dot)) != null)
+                bound = GridState.Evaluate(context.CompList.GetByID(bind.Substring(0, dot)), bind.Substring(dot + 1));
+            return bound as IEnumerable;
         }
 
         public void RaisePostBackEvent(string eventArgument)
@@ -207,9 +222,16 @@ namespace Welririx.UI.Web.Controls
                     GridColumn column = Columns[int.Parse(parts[2], CultureInfo.InvariantCulture)];
                     page.RaiseAppletEvent(column.PopupEvent, ID + "!" + column.ID);
                     break;
+                case "add":
+                    page.RaiseAppletEvent(AddEvent, ID);
+                    break;
                 case "apply":
                     if (m_state.DeletedKeys.Count > 0)
+                    {
                         page.RaiseGridEdits(this, DeleteEvent, applet => applet.DeleteGridRows(m_state));
+                        // Deleted rows leave the screen as they leave the bound collection.
+                        m_state.BoundDataUpdated = true;
+                    }
                     if (m_state.AddedRows.Count > 0)
                         page.RaiseGridEdits(this, AddEvent, applet => applet.BindGridEdits(m_state, true));
                     if (m_state.UpdatedRows.Count > 0)
@@ -257,6 +279,8 @@ namespace Welririx.UI.Web.Controls
             writer.Write("<tr><td colspan=\"{0}\"><input type=\"hidden\" name=\"{1}$rows\" value=\"1\"/>", shown.Length + 2, UniqueID);
             if (Editable || deletable)
                 writer.Write("<a href=\"{0}\">Apply</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "apply")));
+            if (!Editable && !string.IsNullOrEmpty(AddEvent))
+                writer.Write(" <a href=\"{0}\">Add</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "add")));
             writer.Write("</td></tr>");
         }
 

@@ -77,8 +77,11 @@ namespace Welririx.UI.Web.Controls
         /// <summary>The edits of the last post are taken as done.</summary>
         public Result AcceptEdits()
         {
-            AddedRows.Clear();
-            UpdatedRows.Clear();
+            foreach (GridRow row in UpdatedRows)
+                row.SetByApplet = false;
+            // New lists, so that an applet may accept the edits while it goes through them.
+            AddedRows = new GridRowCollection();
+            UpdatedRows = new GridRowCollection();
             DeletedKeys.Clear();
             return Result.Success;
         }
@@ -89,6 +92,7 @@ namespace Welririx.UI.Web.Controls
             if (row == null || column == null)
                 return;
             row.Cells.Set(column, value);
+            row.SetByApplet = true;
             if (!UpdatedRows.Contains(row) && !AddedRows.Contains(row) && !row.IsNew)
                 UpdatedRows.Add(row);
         }
@@ -140,7 +144,7 @@ namespace Welririx.UI.Web.Controls
                 row.Cells.Set(column, value);
         }
 
-        /// <summary>Sets the choices of a cell (value -> text) and its chosen value.</summary>
+        /// <summary>Sets the choices of a cell (shown text -> value) and its chosen value.</summary>
         public void SetCellValueList(string rowId, string columnId, IDictionary choices, string value)
         {
             GridRow row = FindRow(rowId);
@@ -150,25 +154,30 @@ namespace Welririx.UI.Web.Controls
             GridCell cell = row.Cells.Set(column, value);
             cell.Choices = new Dictionary<string, string>();
             foreach (DictionaryEntry entry in choices)
-                cell.Choices[Convert.ToString(entry.Key)] = Convert.ToString(entry.Value);
+                cell.Choices[Convert.ToString(entry.Value)] = Convert.ToString(entry.Key);
         }
 
-        /// <summary>Adds the rows of a table; its columns are matched to the grid's by ID or Bind (and added when missing).</summary>
+        /// <summary>Adds the rows of a table; its columns are matched to the grid's by ID or Bind, against the column's name or caption (its common id), and added when missing.</summary>
         public void AddData(DataTable table)
         {
             HasData = true;
             foreach (DataColumn dataColumn in table.Columns)
-                if (ColumnFor(dataColumn.ColumnName) == null)
+                if (ColumnFor(dataColumn) == null)
                     Columns.Add(new GridColumn(dataColumn.ColumnName, dataColumn.ColumnName, dataColumn.ColumnName));
             foreach (DataRow dataRow in table.Rows)
             {
                 GridRow row = NewRow();
                 foreach (DataColumn dataColumn in table.Columns)
-                    row.Cells.Set(ColumnFor(dataColumn.ColumnName), dataRow[dataColumn] == DBNull.Value ? null : dataRow[dataColumn]);
+                    row.Cells.Set(ColumnFor(dataColumn), dataRow[dataColumn] == DBNull.Value ? null : dataRow[dataColumn]);
                 if (KeyColumn == null)
                     row.BoundKey = dataRow[0] == DBNull.Value ? null : dataRow[0];
                 Rows.Add(row);
             }
+        }
+
+        private GridColumn ColumnFor(DataColumn column)
+        {
+            return ColumnFor(column.ColumnName) ?? ColumnFor(column.Caption);
         }
 
         private GridColumn ColumnFor(string name)
@@ -212,7 +221,7 @@ namespace Welririx.UI.Web.Controls
             BoundDataUpdated = false;
         }
 
-        /// <summary>Value of a bind path on an item: "Item.Ref.Property" (the leading item name is optional).</summary>
+        /// <summary>Value of a bind path on an item: "Item.Ref.Property" (the leading item name is optional; a property may be an interface's).</summary>
         public static object Evaluate(object item, string path)
         {
             string[] parts = path.Split('.');
@@ -220,7 +229,8 @@ namespace Welririx.UI.Web.Controls
             object value = item;
             for (int i = start; i < parts.Length && value != null; i++)
             {
-                PropertyInfo property = value.GetType().GetProperty(parts[i]);
+                PropertyInfo property = value.GetType().GetProperty(parts[i])
+                    ?? value.GetType().GetInterfaces().Select(t => t.GetProperty(parts[i])).FirstOrDefault(p => p != null);
                 if (property == null)
                     return null;
                 value = property.GetValue(value, null);
@@ -285,6 +295,9 @@ namespace Welririx.UI.Web.Controls
 
             /// <summary>True for a row the user typed into the grid's empty row.</summary>
             public bool IsNew { get; internal set; }
+
+            /// <summary>True while cells the applet set (e.g. from a popup) wait for the user to apply them.</summary>
+            internal bool SetByApplet { get; set; }
 
             internal object BoundKey { get; set; }
 

@@ -51,6 +51,9 @@ namespace Welririx.UI.Web.Controls
         /// <summary>True once the browser is being sent to another view: this page is not rendered.</summary>
         internal bool Redirecting { get { return m_redirecting; } }
 
+        /// <summary>True while a user control newly swapped in by the applet is loaded (its grids do not take over kept values).</summary>
+        internal bool LoadingNewSwap { get; private set; }
+
         /// <summary>The context of the applet this page is the view of (null for a page without applet).</summary>
         public VisualContext AppletContext { get { return m_context; } }
 
@@ -109,20 +112,22 @@ namespace Welririx.UI.Web.Controls
             }
         }
 
-        /// <summary>Loads a user control into a container of this page (null empties it).</summary>
-        internal void LoadSwap(string containerId, string url)
+        /// <summary>Loads a user control into a container of this page (null empties it); a new view (swapped by the applet now) starts with empty grids.</summary>
+        internal void LoadSwap(string containerId, string url, bool newView = false)
         {
             UserControlContainer container = FindControlDeep(containerId) as UserControlContainer;
             if (container == null)
                 return;
             container.Controls.Clear();
             container.Url = url;
+            LoadingNewSwap = newView;
             if (url != null)
             {
                 Control view = LoadControl(url);
                 view.ID = containerId + "View";
                 container.Controls.Add(view);
             }
+            LoadingNewSwap = false;
         }
 
         protected override void OnLoad(EventArgs e)

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<p>This group offers all codes.</p>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+Choose a check type.
