@@ -142,8 +142,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal(new[] { "SMOKE|Smoke detector" }, Rows(dialog, "gCheckTypeCond").Select(r => r.Value[0] + "|" + r.Value[1]));
             string conditions = GridName(dialog, "gCheckTypeCond");
             WebPage popup = m_web.PostBack(dialog, conditions, "popup|" + Rows(dialog, "gCheckTypeCond").Single().Key + "|1");
-            string picked = Rows(popup, "gdConditionTypes").Single(r => r.Value[0] == "RAIL").Key;
-            dialog = m_web.Post(popup, ("gdConditionTypes$sel", picked), ("btnSelect", "Select"));
+            string picked = Rows(popup, "gdPicker").Single(r => r.Value[0] == "RAIL").Key;
+            dialog = m_web.Post(popup, ("gdPicker$sel", picked), ("btnSelect", "Select"));
             dialog = m_web.PostBack(dialog, conditions, "apply");
             Assert.Equal(new[] { "RAIL|Railing" }, Rows(dialog, "gCheckTypeCond").Select(r => r.Value[0] + "|" + r.Value[1]));
             tree = m_web.Post(dialog, ("btnSave", "Save"));
