@@ -53,7 +53,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void PickTheFeesOfAnInspectionType()
         {
             WebPage tree = CreateCaseType("ATFEE", out string type);
-            tree = m_web.PostBack(tree, Tree, "expand|AF_" + type);
+            tree = m_web.ExpandNode(tree, Tree, "AF_" + type);
             WebPage fees = Select(tree, "REGULAR_" + type.Replace("@AT", "@APPLICATIONTYPE"));
             WebPage dialog = m_web.PostBack(fees, "uccTypesView$gridFeeTypes", "add");
             WebPage list = Select(m_web.Post(dialog, ("ebFeeCode", "CE110"), ("ebFeeDescription", "Reinspection Fee"), ("btnSave", "Save")), "ICAT_" + type);
@@ -96,7 +96,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage tree = CreateCaseType("ATSTAGE", out string type);
             tree = m_web.Post(m_web.PostBack(tree, Tree, "menu|IPS_" + type.Replace("@AT", "@PS") + "|0"), ("ebProcessState", "ATHEARING"), ("btnSave", "Save"));
             string stage = Link(tree, "ATHEARING").Argument.Substring("select|".Length);
-            tree = m_web.PostBack(tree, Tree, "expand|" + stage);
+            tree = m_web.ExpandNode(tree, Tree, stage);
             string key = stage.Substring("PS@".Length);
             foreach ((string prefix, string listPrefix, string grid) in new[] { ("PSI_", "ICAT_", Inspections), ("PSR_", "RCAT_", Reviews), ("PSC_", "CCAT_", Conditions) })
             {
@@ -121,20 +121,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>The tree after creating the case type through its dialog, expanded; type = "&lt;key&gt;@AT".</summary>
         private WebPage CreateCaseType(string name, out string type)
         {
-            WebPage tree = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             tree = m_web.Post(m_web.PostBack(tree, Tree, "menu|treeNodeCaseTypes|0"), ("ebCaseType", name), ("ebDescription", "Activities"), ("btnSave", "Save"));
             type = Link(tree, name + " - Activities").Argument.Substring("select|TYPE_".Length);
-            return m_web.PostBack(tree, Tree, "expand|TYPE_" + type);
+            return m_web.ExpandNode(tree, Tree, "TYPE_" + type);
         }
 
         private WebPage Select(WebPage page, string nodeId)
         {
-            return m_web.PostBack(page, Tree, "select|" + nodeId);
+            return m_web.SelectNode(page, Tree, nodeId);
         }
 
         private static PostBackLink Link(WebPage page, string textStart)
         {
-            return page.PostBackLinks.First(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text.StartsWith(textStart));
+            return page.TreeNodeLinks(Tree).First(l => l.Text.StartsWith(textStart));
         }
 
         /// <summary>The grid's Apply link, with the cells typed into the form.</summary>

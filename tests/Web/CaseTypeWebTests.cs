@@ -22,13 +22,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage dialog = Choose(OpenManager(), "Case Types", "Create Case Type");
             Assert.Contains("/CaseTypeData.aspx", dialog.Url.AbsolutePath);
             WebPage tree = m_web.Post(dialog, ("ebCaseType", "NUIS"), ("ebDescription", "Nuisance"), ("btnSave", "Save"));
-            Assert.Contains("NUIS - Nuisance", Nodes(tree));
+            Assert.Contains("NUIS - Nuisance", tree.TreeNodes(Tree));
             Assert.Equal(new[] { "Open Case Type", "Create Case Type based on NUIS", "Change Case Type Category", "Delete Case Type" },
-                Menu(tree, "NUIS - Nuisance").Select(l => l.Text));
+                tree.TreeMenu(Tree, tree.TreeNodeId(Tree, "NUIS - Nuisance")).Select(l => l.Text));
 
             tree = Expand(tree, "NUIS - Nuisance");
             Assert.Equal(new[] { "NUIS - Nuisance", "Activities and Fees", "Inspections", "Reviews", "Conditions", "Fees", "Constraints",
-                "Code Violation Groups", "Status Codes", "Details", "Hearings", "Milestones" }, Nodes(tree).SkipWhile(n => n != "NUIS - Nuisance").Take(12));
+                "Code Violation Groups", "Status Codes", "Details", "Hearings", "Milestones" }, tree.TreeNodes(Tree).SkipWhile(n => n != "NUIS - Nuisance").Take(12));
 
             // A name that exists is refused in the dialog.
             dialog = m_web.Post(Choose(tree, "Case Types", "Create Case Type"), ("ebCaseType", "NUIS"), ("btnSave", "Save"));
@@ -38,7 +38,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             // Under a category.
             tree = m_web.Post(Choose(m_web.Post(dialog, ("btnCancel", "Cancel")), "Case Types", "Create Category"), ("ebCatName", "Rental"), ("btnSave", "Save"));
             tree = Create(tree, "Rental", "RENT", "Rental Housing");
-            Assert.Equal(new[] { "Rental", "RENT - Rental Housing" }, Nodes(tree).SkipWhile(n => n != "Rental").Take(2));
+            Assert.Equal(new[] { "Rental", "RENT - Rental Housing" }, tree.TreeNodes(Tree).SkipWhile(n => n != "Rental").Take(2));
         }
 
         [Fact]
@@ -49,7 +49,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage dialog = Choose(tree, "WEED - Weeds", "Open Case Type");
             Assert.Equal("WEED", dialog.Fields()["ebCaseType"]);
             tree = m_web.Post(dialog, ("ebDescription", "Overgrown Weeds"), ("btnSave", "Save"));
-            Assert.Contains("WEED - Overgrown Weeds", Nodes(tree));
+            Assert.Contains("WEED - Overgrown Weeds", tree.TreeNodes(Tree));
 
             dialog = m_web.Post(Choose(tree, "WEED - Overgrown Weeds", "Open Case Type"), ("ebCaseType", "JUNK"), ("btnSave", "Save"));
             Assert.Contains("Case Type JUNK already exists.", dialog.Text);
@@ -65,8 +65,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             dialog = PickCategory(m_web.Post(dialog, ("ebCaseType", "SIGN2"), ("ebDescription", "Banners")), "ebCategory", "Clones");
             tree = m_web.Post(dialog, ("btnSave", "Save"));
             tree = Expand(tree, "Clones");
-            Assert.Equal(new[] { "Clones", "SIGN2 - Banners" }, Nodes(tree).SkipWhile(n => n != "Clones").Take(2));
-            Assert.Contains("SIGN - Signs", Nodes(tree));
+            Assert.Equal(new[] { "Clones", "SIGN2 - Banners" }, tree.TreeNodes(Tree).SkipWhile(n => n != "Clones").Take(2));
+            Assert.Contains("SIGN - Signs", tree.TreeNodes(Tree));
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             dialog = PickCategory(dialog, "ebCatName", "Moved");
             Assert.Equal("Moved", dialog.Fields()["ebCatName"]);
             tree = Expand(m_web.Post(dialog, ("btnSave", "Save")), "Moved");
-            Assert.Equal(new[] { "Moved", "PARK - Parking" }, Nodes(tree).SkipWhile(n => n != "Moved").Take(2));
+            Assert.Equal(new[] { "Moved", "PARK - Parking" }, tree.TreeNodes(Tree).SkipWhile(n => n != "Moved").Take(2));
         }
 
         [Fact]
@@ -89,7 +89,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             tree = Choose(tree, "TRSH - Trash", "Delete Case Type");
             Assert.Contains("Do you want to delete this case type?", tree.Text);
             tree = m_web.PostBack(tree, tree.PostBackLinks.Single(l => l.Text == "Yes"));
-            Assert.DoesNotContain("TRSH - Trash", Nodes(tree));
+            Assert.DoesNotContain("TRSH - Trash", tree.TreeNodes(Tree));
         }
 
         [Fact]
@@ -116,9 +116,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>The start page, then the link to the workflow manager, with the case types shown.</summary>
         private WebPage OpenManager()
         {
-            WebPage start = m_web.Get("/");
-            WebPage tree = m_web.Get(start.Href("CaseWorkflowManagerApplet"));
-            return m_web.PostBack(tree, Tree, "expand|treeNodeCaseTypes");
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            return m_web.ExpandNode(tree, Tree, "treeNodeCaseTypes");
         }
 
         private WebPage Create(WebPage tree, string node, string code, string description)
@@ -131,17 +130,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         {
             WebPage picker = m_web.PostBack(dialog, dialog.PostBackLinks.Single(l => l.Target == box && l.Text == "..."));
             Assert.Contains("/CategoryLookup.aspx", picker.Url.AbsolutePath);
-            picker = m_web.PostBack(picker, "trCategoryTree", "expand|Root");
-            picker = m_web.PostBack(picker, picker.PostBackLinks.Single(l => l.Target == "trCategoryTree" && l.Text == category && l.Argument.StartsWith("select|")));
+            picker = m_web.ExpandNode(picker, "trCategoryTree", "Root");
+            picker = m_web.SelectNode(picker, "trCategoryTree", picker.TreeNodeId("trCategoryTree", category));
             return m_web.Post(picker, ("btnSelect", "Select"));
         }
 
         /// <summary>Expands the case type and selects its Status Codes folder.</summary>
         private WebPage ShowStatusCodes(WebPage tree, string caseType)
         {
-            if (Nodes(tree).SkipWhile(n => n != caseType).Skip(1).FirstOrDefault() != "Activities and Fees")
+            if (tree.TreeNodes(Tree).SkipWhile(n => n != caseType).Skip(1).FirstOrDefault() != "Activities and Fees")
                 tree = Expand(tree, caseType);
-            PostBackLink folder = NodeLinks(tree).SkipWhile(l => l.Text != caseType).First(l => l.Text == "Status Codes");
+            PostBackLink folder = tree.TreeNodeLinks(Tree).SkipWhile(l => l.Text != caseType).First(l => l.Text == "Status Codes");
             return m_web.PostBack(tree, folder);
         }
 
@@ -162,30 +161,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
         private WebPage Expand(WebPage page, string node)
         {
-            return m_web.PostBack(page, Tree, "expand|" + NodeLinks(page).Single(l => l.Text == node).Argument.Substring(7));
-        }
-
-        private static IEnumerable<PostBackLink> NodeLinks(WebPage page)
-        {
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("select|")).ToList();
-        }
-
-        /// <summary>The texts of the tree's nodes, in order.</summary>
-        private static IEnumerable<string> Nodes(WebPage page)
-        {
-            return NodeLinks(page).Select(l => l.Text).ToList();
-        }
-
-        /// <summary>The menu commands of the node with the text.</summary>
-        private static IEnumerable<PostBackLink> Menu(WebPage page, string node)
-        {
-            string nodeId = NodeLinks(page).Single(l => l.Text == node).Argument.Substring(7);
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("menu|" + nodeId + "|")).ToList();
+            return m_web.ExpandNode(page, Tree, page.TreeNodeId(Tree, node));
         }
 
         private WebPage Choose(WebPage page, string node, string command)
         {
-            return m_web.PostBack(page, Menu(page, node).Single(l => l.Text == command));
+            return m_web.PostBack(page, page.TreeCommand(Tree, node, command));
         }
     }
 }

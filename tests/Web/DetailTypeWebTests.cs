@@ -73,15 +73,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddCaseDetailTypeOnMilestone()
         {
             string key = CreateCaseType("DTMS");
-            WebPage tree = Expand(OpenManager(), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
-            WebPage dialog = m_web.PostBack(tree, Menu(tree, "Milestones", "Create a Milestone"));
+            WebPage tree = Expand(m_web.OpenApplet("CaseWorkflowManagerApplet"), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
+            WebPage dialog = m_web.PostBack(tree, tree.TreeCommand(Tree, "Milestones", "Create a Milestone"));
             m_web.Post(dialog, ("ebProcessState", "INTAKE"), ("btnSave", "Save"));
 
             // On a milestone's details the milestone is fixed.
-            tree = Expand(OpenManager(), "treeNodeCaseTypes", "TYPE_" + key + "@AT", "IPS_" + key + "@PS");
-            string state = Node(tree, "INTAKE").Substring(3);
+            tree = Expand(m_web.OpenApplet("CaseWorkflowManagerApplet"), "treeNodeCaseTypes", "TYPE_" + key + "@AT", "IPS_" + key + "@PS");
+            string state = tree.TreeNodeId(Tree, "INTAKE").Substring(3);
             tree = Expand(tree, "PS@" + state, "DETAILSGROUP_" + state + "@PROCESSSTATE");
-            WebPage grid = m_web.PostBack(tree, Tree, "select|CASEDETAILS_" + state + "@PROCESSSTATE");
+            WebPage grid = m_web.SelectNode(tree, Tree, "CASEDETAILS_" + state + "@PROCESSSTATE");
             dialog = m_web.PostBack(grid, "uccTypesView$gridCaseDetails", "add");
             Assert.Equal("INTAKE", dialog.Fields()["ebProcessState"]);
             Assert.Matches("<input[^>]*disabled[^>]*ebProcessState|<input[^>]*ebProcessState[^>]*disabled", dialog.Html);
@@ -103,8 +103,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddAndEditHearingDetailTypes()
         {
             string key = CreateCaseType("DTHEAR");
-            WebPage tree = Expand(OpenManager(), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
-            WebPage hearing = m_web.PostBack(m_web.PostBack(tree, Tree, "select|HCAT_" + key + "@AT"), "uccTypesView$gdHearingTypeListAddOn", "add");
+            WebPage tree = Expand(m_web.OpenApplet("CaseWorkflowManagerApplet"), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
+            WebPage hearing = m_web.PostBack(m_web.SelectNode(tree, Tree, "HCAT_" + key + "@AT"), "uccTypesView$gdHearingTypeListAddOn", "add");
             m_web.Post(m_web.Post(hearing, ("ebHearingType", "DTBOARD"), ("ebName", "Board hearing"), ("btnSave", "Save")), ("btnClose", "Close"));
             WebPage grid = OpenDetails(key, "HEARINGDETAILS_");
             const string Grid = "uccTypesView$gridHearingDetails";
@@ -138,9 +138,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddInspectionAndReviewDetailTypes()
         {
             string key = CreateCaseType("DTACT");
-            WebPage tree = Expand(OpenManager(), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
-            tree = AddTypeRow(m_web.PostBack(tree, Tree, "select|ICAT_" + key + "@AT"), "uccTypesView$gridInspectionTypes", "DTHOUSE");
-            AddTypeRow(m_web.PostBack(tree, Tree, "select|RCAT_" + key + "@AT"), "uccTypesView$gridReviewTypes", "DTPLAN");
+            WebPage tree = Expand(m_web.OpenApplet("CaseWorkflowManagerApplet"), "treeNodeCaseTypes", "TYPE_" + key + "@AT");
+            tree = AddTypeRow(m_web.SelectNode(tree, Tree, "ICAT_" + key + "@AT"), "uccTypesView$gridInspectionTypes", "DTHOUSE");
+            AddTypeRow(m_web.SelectNode(tree, Tree, "RCAT_" + key + "@AT"), "uccTypesView$gridReviewTypes", "DTPLAN");
 
             AddDetailType(key, "INSPECTIONDETAILS_", "uccTypesView$gridInspectionDetails", "InspectionTypeEditBox", "DTHOUSE", "House Notes", "/CaseInspectionDetailAccessGroup.aspx");
             AddDetailType(key, "REVIEWDETAILS_", "uccTypesView$gridReviewDetails", "ReviewTypeEditBox", "DTPLAN", "Plan Notes", "/CaseReviewDetailAccessGroup.aspx");
@@ -189,7 +189,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>Creates a case type in the workflow manager; returns its key.</summary>
         private string CreateCaseType(string code)
         {
-            WebPage tree = OpenManager();
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             WebPage dialog = m_web.PostBack(tree, tree.PostBackLinks.Single(l => l.Target == Tree && l.Text == "Create Case Type"));
             tree = m_web.Post(dialog, ("ebCaseType", code), ("ebDescription", code), ("btnSave", "Save"));
             string node = tree.PostBackLinks.Single(l => l.Target == Tree && l.Text == code + " - " + code).Argument;
@@ -199,32 +199,15 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>A new manager with the details node of the kind (node id prefix) of the case type selected.</summary>
         private WebPage OpenDetails(string caseTypeKey, string prefix)
         {
-            WebPage tree = Expand(OpenManager(), "treeNodeCaseTypes", "TYPE_" + caseTypeKey + "@AT", "DETAILSGROUP_" + caseTypeKey + "@APPLICATIONTYPE");
-            return m_web.PostBack(tree, Tree, "select|" + prefix + caseTypeKey + "@APPLICATIONTYPE");
+            WebPage tree = Expand(m_web.OpenApplet("CaseWorkflowManagerApplet"), "treeNodeCaseTypes", "TYPE_" + caseTypeKey + "@AT", "DETAILSGROUP_" + caseTypeKey + "@APPLICATIONTYPE");
+            return m_web.SelectNode(tree, Tree, prefix + caseTypeKey + "@APPLICATIONTYPE");
         }
 
         private WebPage Expand(WebPage tree, params string[] nodeIds)
         {
             foreach (string nodeId in nodeIds)
-                tree = m_web.PostBack(tree, Tree, "expand|" + nodeId);
+                tree = m_web.ExpandNode(tree, Tree, nodeId);
             return tree;
-        }
-
-        /// <summary>The ID of the tree node with the text.</summary>
-        private static string Node(WebPage tree, string text)
-        {
-            return tree.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == text).Argument.Substring(7);
-        }
-
-        private static PostBackLink Menu(WebPage tree, string node, string command)
-        {
-            return tree.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("menu|" + Node(tree, node) + "|") && l.Text == command);
-        }
-
-        private WebPage OpenManager()
-        {
-            WebPage start = m_web.Get("/");
-            return m_web.Get(start.Href("CaseWorkflowManagerApplet"));
         }
 
         /// <summary>The row ID of the last row of the grid whose text contains the given text.</summary>

@@ -1,6 +1,5 @@
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
-    using System.Linq;
     using Xunit;
 
     /// <summary>Fee groups under the workflow manager's fee schedules, in a host of their own: any fee type
@@ -18,43 +17,25 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         [Fact]
         public void AddListAndDeleteFeeGroups()
         {
-            WebPage tree = OpenManager();
-            WebPage dialog = m_web.PostBack(tree, Menu(tree, "Fee Schedules", "Create a Fee Group"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            WebPage dialog = m_web.PostBack(tree, tree.TreeCommand(Tree, "Fee Schedules", "Create a Fee Group"));
             Assert.Contains("/CaseFeeGroup.aspx", dialog.Url.AbsolutePath);
             tree = m_web.Post(dialog, ("ebFeeGroup", "PERMITS"), ("btnSave", "Save"));
-            Assert.Contains("PERMITS", Nodes(tree));
+            Assert.Contains("PERMITS", tree.TreeNodes(Tree));
 
             // A new manager lists the stored groups when the fee schedules are expanded.
-            tree = OpenManager();
-            tree = m_web.PostBack(tree, Tree, "expand|treeNodeFeeSchedules");
-            Assert.Equal(new[] { "Case Types", "Fee Schedules", "PERMITS" }, Nodes(tree));
+            tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            tree = m_web.ExpandNode(tree, Tree, "treeNodeFeeSchedules");
+            Assert.Equal(new[] { "Case Types", "Fee Schedules", "PERMITS" }, tree.TreeNodes(Tree));
 
-            dialog = m_web.Post(m_web.PostBack(tree, Menu(tree, "Fee Schedules", "Create a Fee Group")), ("ebFeeGroup", "PERMITS"), ("btnSave", "Save"));
+            dialog = m_web.Post(m_web.PostBack(tree, tree.TreeCommand(Tree, "Fee Schedules", "Create a Fee Group")), ("ebFeeGroup", "PERMITS"), ("btnSave", "Save"));
             Assert.Contains("Fee Group PERMITS already exists.", dialog.Text);
 
-            tree = m_web.PostBack(OpenManager(), Tree, "expand|treeNodeFeeSchedules");
-            tree = m_web.PostBack(tree, Menu(tree, "PERMITS", "Delete Fee Group"));
-            Assert.DoesNotContain("PERMITS", Nodes(tree));
-            tree = m_web.PostBack(OpenManager(), Tree, "expand|treeNodeFeeSchedules");
-            Assert.DoesNotContain("PERMITS", Nodes(tree));
-        }
-
-        private WebPage OpenManager()
-        {
-            WebPage start = m_web.Get("/");
-            return m_web.Get(start.Href("CaseWorkflowManagerApplet"));
-        }
-
-        private static string[] Nodes(WebPage page)
-        {
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("select|")).Select(l => l.Text).ToArray();
-        }
-
-        /// <summary>The menu command with the text on the node with the text.</summary>
-        private static PostBackLink Menu(WebPage page, string node, string command)
-        {
-            string nodeId = page.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == node).Argument.Substring(7);
-            return page.PostBackLinks.Single(l => l.Target == Tree && l.Text == command && l.Argument.StartsWith("menu|" + nodeId + "|"));
+            tree = m_web.ExpandNode(m_web.OpenApplet("CaseWorkflowManagerApplet"), Tree, "treeNodeFeeSchedules");
+            tree = m_web.PostBack(tree, tree.TreeCommand(Tree, "PERMITS", "Delete Fee Group"));
+            Assert.DoesNotContain("PERMITS", tree.TreeNodes(Tree));
+            tree = m_web.ExpandNode(m_web.OpenApplet("CaseWorkflowManagerApplet"), Tree, "treeNodeFeeSchedules");
+            Assert.DoesNotContain("PERMITS", tree.TreeNodes(Tree));
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddUpdateAndDeleteAStandardFeeType()
         {
             WebPage tree = CreateCaseType("FEESTD");
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "Fees"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "Fees"));
             tree = Select(tree, "Standard");
 
             // A library fee of another class is refused in the dialog.
@@ -92,7 +92,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddFeesOfEachClass()
         {
             WebPage tree = CreateCaseType("FEEKIND");
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "Fees"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "Fees"));
             tree = m_web.Post(GridAction(Select(tree, "At Cost"), "gridFeeTypes", "add"), ("ebFeeCode", "CE200"), ("ebUsedFor", "Inspection"), ("btnSave", "Save"));
             // The library popup offers the library fees of the page's class only.
             WebPage library = m_web.PostBack(GridAction(Select(tree, "Initial Deposit"), "gridFeeTypes", "add"), "ebFeeCode", "popup");
@@ -122,7 +122,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         {
             WebPage tree = Select(CreateCaseType("FEELINK"), "Inspections");
             tree = Apply(tree, "gridInspectionTypes", (Regex.Match(tree.Html, "name=\"(uccTypesView\\$gridInspectionTypes\\$n\\$\\d+)\"").Groups[1].Value, "FEELINKINSP"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "Fees"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "Fees"));
             tree = m_web.Post(GridAction(Select(tree, "At Cost"), "gridFeeTypes", "add"), ("ebFeeCode", "CE200"), ("ebUsedFor", "Inspection"), ("btnSave", "Save"));
 
             WebPage dialog = GridAction(tree, "gridFeeTypes", "open|" + Regex.Match(tree.Html, "gridFeeTypes&#39;,&#39;open\\|(\\d+)").Groups[1].Value);
@@ -138,18 +138,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddAMilestoneFee()
         {
             WebPage tree = CreateCaseType("FEEMSFEE");
-            WebPage dialog = m_web.PostBack(tree, Link(tree, "Create a Milestone", "menu|" + NodeId(tree, "Milestones") + "|0"));
+            WebPage dialog = m_web.PostBack(tree, Link(tree, "Create a Milestone", "menu|" + tree.TreeNodeId(Tree, "Milestones") + "|0"));
             tree = m_web.Post(dialog, ("ebProcessState", "FEEMSFEE1"), ("ebCaseStatus", "OPEN"), ("ebDisplayOrder", "1"), ("btnSave", "Save"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "FEEMSFEE1"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "FEEMSFEE1"));
             string fees = tree.PostBackLinks.Single(l => l.Text == "Fees" && l.Argument.StartsWith("select|PF_")).Argument.Substring(7);
-            tree = m_web.PostBack(tree, Tree, "expand|" + fees);
+            tree = m_web.ExpandNode(tree, Tree, fees);
             tree = m_web.PostBack(tree, Tree, tree.PostBackLinks.Single(l => l.Text == "Standard" && l.Argument.EndsWith("@PROCESSSTATE")).Argument);
 
             dialog = GridAction(tree, "gridFeeTypes", "add");
             Assert.Equal("FEEMSFEE1", dialog.Fields()["ebProcessState"]);
             tree = m_web.Post(dialog, ("ebFeeCode", "CE110"), ("btnSave", "Save"));
             Assert.Contains("CE110 Reinspection Fee", tree.Text);
-            tree = m_web.PostBack(tree, Tree, "select|" + fees);
+            tree = m_web.SelectNode(tree, Tree, fees);
             Assert.Contains("CE110 Reinspection Fee FEEMSFEE1", tree.Text);
         }
 
@@ -159,11 +159,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage tree = CreateCaseType("FEEMS");
             foreach (string order in new[] { "1", "2" })
             {
-                WebPage dialog = m_web.PostBack(tree, Link(tree, "Create a Milestone", "menu|" + NodeId(tree, "Milestones") + "|0"));
+                WebPage dialog = m_web.PostBack(tree, Link(tree, "Create a Milestone", "menu|" + tree.TreeNodeId(Tree, "Milestones") + "|0"));
                 tree = m_web.Post(dialog, ("ebProcessState", "FEEMS" + order), ("ebCaseStatus", "OPEN"), ("ebDisplayOrder", order), ("btnSave", "Save"));
             }
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "FEEMS1"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "FEEMS2"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "FEEMS1"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "FEEMS2"));
             string[] constraints = tree.PostBackLinks.Where(l => l.Text == "Constraints" && l.Argument.StartsWith("select|PSCS_")).Select(l => l.Argument).ToArray();
             Assert.Equal(2, constraints.Length);
 
@@ -198,11 +198,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>A new manager with a new case type of the name, its node expanded.</summary>
         private WebPage CreateCaseType(string name)
         {
-            WebPage start = m_web.Get("/");
-            WebPage tree = m_web.Get(start.Href("CaseWorkflowManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             WebPage dialog = m_web.PostBack(tree, Link(tree, "Create Case Type", "menu|treeNodeCaseTypes|0"));
             tree = m_web.Post(dialog, ("ebCaseType", name), ("btnSave", "Save"));
-            return m_web.PostBack(tree, Tree, "expand|" + tree.PostBackLinks.Single(l => l.Argument.StartsWith("select|") && l.Text.StartsWith(name + " ")).Argument.Substring(7));
+            return m_web.ExpandNode(tree, Tree, tree.PostBackLinks.Single(l => l.Argument.StartsWith("select|") && l.Text.StartsWith(name + " ")).Argument.Substring(7));
         }
 
         private static PostBackLink Link(WebPage page, string text, string argument)
@@ -210,14 +209,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             return page.PostBackLinks.Single(l => l.Target == Tree && l.Text == text && l.Argument == argument);
         }
 
-        private static string NodeId(WebPage page, string text)
-        {
-            return page.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == text).Argument.Substring(7);
-        }
-
         private WebPage Select(WebPage page, string node)
         {
-            return m_web.PostBack(page, Tree, "select|" + NodeId(page, node));
+            return m_web.SelectNode(page, Tree, page.TreeNodeId(Tree, node));
         }
 
         /// <summary>A grid action (add, open|row, ...) of a grid in the view swapped into the tree page.</summary>

@@ -1,6 +1,5 @@
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
-    using System.Collections.Generic;
     using System.Linq;
     using System.Text.RegularExpressions;
     using Xunit;
@@ -20,12 +19,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void CreateRenameAndDeleteGroups()
         {
             WebPage tree = OpenManager();
-            Assert.Equal(new[] { "Case Type - Case Group", "Hearing - Result", "Review - Result", "Inspection - Result" }, Nodes(tree));
+            Assert.Equal(new[] { "Case Type - Case Group", "Hearing - Result", "Review - Result", "Inspection - Result" }, tree.TreeNodes(Tree));
 
             WebPage dialog = Choose(tree, "Review - Result", "Create a group");
             Assert.Contains("/CaseFilterCodeManagerFilterGroup.aspx", dialog.Url.AbsolutePath);
             tree = m_web.Post(dialog, ("ebGroupName", "FltNorth"), ("btnSave", "Save"));
-            Assert.Contains("FltNorth", Nodes(tree));
+            Assert.Contains("FltNorth", tree.TreeNodes(Tree));
 
             // A name any group has is refused in the dialog.
             dialog = m_web.Post(Choose(tree, "Hearing - Result", "Create a group"), ("ebGroupName", "FltNorth"), ("btnSave", "Save"));
@@ -35,20 +34,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             dialog = Choose(tree, "FltNorth", "Modify FltNorth");
             Assert.Equal("FltNorth", dialog.Fields()["ebGroupName"]);
             tree = m_web.Post(dialog, ("ebGroupName", "FltSouth"), ("btnSave", "Save"));
-            Assert.Contains("FltSouth", Nodes(tree));
-            Assert.DoesNotContain("FltNorth", Nodes(tree));
+            Assert.Contains("FltSouth", tree.TreeNodes(Tree));
+            Assert.DoesNotContain("FltNorth", tree.TreeNodes(Tree));
 
             // A new screen lists the group under its category.
             tree = OpenManager();
-            tree = m_web.PostBack(tree, Tree, "expand|CAT_RRRoot");
-            Assert.Contains("FltSouth", Nodes(tree).SkipWhile(n => n != "Review - Result").TakeWhile(n => n != "Inspection - Result"));
+            tree = m_web.ExpandNode(tree, Tree, "CAT_RRRoot");
+            Assert.Contains("FltSouth", tree.TreeNodes(Tree).SkipWhile(n => n != "Review - Result").TakeWhile(n => n != "Inspection - Result"));
             tree = Expand(tree, "FltSouth");
-            Assert.Equal(new[] { "Review Type", "Result" }, Nodes(tree).SkipWhile(n => n != "FltSouth").Skip(1).Take(2));
+            Assert.Equal(new[] { "Review Type", "Result" }, tree.TreeNodes(Tree).SkipWhile(n => n != "FltSouth").Skip(1).Take(2));
 
             tree = Choose(tree, "FltSouth", "Delete FltSouth");
             Assert.Contains("Do you want to remove this group?", tree.Text);
             tree = m_web.PostBack(tree, tree.PostBackLinks.Single(l => l.Text == "Yes"));
-            Assert.DoesNotContain("FltSouth", Nodes(tree));
+            Assert.DoesNotContain("FltSouth", tree.TreeNodes(Tree));
 
             Assert.Contains("Code Enforcement", m_web.Post(tree, ("btnClose", "Close")).Text);
         }
@@ -86,7 +85,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             // A group that shows all codes has no list of case groups.
             WebPage dialog = Choose(OpenManager(), "Case Type - Case Group", "Create a group");
             tree = m_web.Post(dialog, ("ebGroupName", "FltAll"), ("cbShowAllCode", "on"), ("btnSave", "Save"));
-            Assert.Contains("FltAll (ALL)", Nodes(tree));
+            Assert.Contains("FltAll (ALL)", tree.TreeNodes(Tree));
             tree = Select(Expand(tree, "FltAll (ALL)"), "Case Group");
             Assert.Contains("This group offers all codes.", tree.Text);
             Assert.DoesNotContain(Grid, tree.Html);
@@ -115,7 +114,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         [Fact]
         public void LinkCaseTypesToAGroup()
         {
-            WebPage types = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
+            WebPage types = m_web.OpenApplet("CaseWorkflowManagerApplet");
             m_web.Post(m_web.PostBack(types, "trProcessManagerTree", "menu|treeNodeCaseTypes|0"), ("ebCaseType", "FLTLOT"), ("ebDescription", "Vacant Lot"), ("btnSave", "Save"));
 
             WebPage tree = Select(Expand(CreateGroup("Case Type - Case Group", "FltTypes"), "FltTypes"), "Case Type");
@@ -133,7 +132,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         [Fact]
         public void LinkInspectionResultsToAGroup()
         {
-            WebPage list = m_web.Get(m_web.Get("/").Href("CaseInspectionResultCodeSetupApplet"));
+            WebPage list = m_web.OpenApplet("CaseInspectionResultCodeSetupApplet");
             m_web.Post(m_web.Post(list, ("btnAdd", "Add")), ("ebResultCode", "FLTPASS"), ("ebDescription", "Passed"), ("btnSave", "Save"));
 
             WebPage tree = Select(Expand(CreateGroup("Inspection - Result", "FltInsp"), "FltInsp"), "Result");
@@ -198,8 +197,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>The start page, then the link to the filter group manager.</summary>
         private WebPage OpenManager()
         {
-            WebPage start = m_web.Get("/");
-            WebPage tree = m_web.Get(start.Href("CaseFilterCodeTypeManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseFilterCodeTypeManagerApplet");
             Assert.Contains("/CaseFilterCodeTypeManagerTree.aspx", tree.Url.AbsolutePath);
             return tree;
         }
@@ -209,37 +207,31 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             return m_web.Post(Choose(OpenManager(), category, "Create a group"), ("ebGroupName", name), ("btnSave", "Save"));
         }
 
-        /// <summary>The texts of the tree's nodes, in order.</summary>
-        private static IList<string> Nodes(WebPage page)
-        {
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("select|")).Select(l => l.Text).ToList();
-        }
-
+        /// <summary>The ID of the last tree node with the text.</summary>
         private static string NodeId(WebPage page, string node)
         {
-            return page.PostBackLinks.Last(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == node).Argument.Substring(7);
+            return page.TreeNodeLinks(Tree).Last(l => l.Text == node).Argument.Substring(7);
         }
 
         private WebPage Choose(WebPage page, string node, string command)
         {
-            string nodeId = NodeId(page, node);
-            return m_web.PostBack(page, page.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("menu|" + nodeId + "|") && l.Text == command));
+            return m_web.PostBack(page, page.TreeMenu(Tree, NodeId(page, node)).Single(l => l.Text == command));
         }
 
         private WebPage Expand(WebPage page, string node)
         {
-            return m_web.PostBack(page, Tree, "expand|" + NodeId(page, node));
+            return m_web.ExpandNode(page, Tree, NodeId(page, node));
         }
 
         private WebPage Select(WebPage page, string node)
         {
-            return m_web.PostBack(page, Tree, "select|" + NodeId(page, node));
+            return m_web.SelectNode(page, Tree, NodeId(page, node));
         }
 
         /// <summary>Creates a case type in the workflow manager and shows its folder (Inspections, Reviews, Hearings).</summary>
         private WebPage CaseTypeFolder(string caseType, string folder)
         {
-            WebPage tree = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             tree = m_web.Post(m_web.PostBack(tree, "trProcessManagerTree", "menu|treeNodeCaseTypes|0"), ("ebCaseType", caseType), ("btnSave", "Save"));
             PostBackLink node = tree.PostBackLinks.First(l => l.Text.StartsWith(caseType + " -"));
             tree = m_web.PostBack(tree, node.Target, "expand|" + node.Argument.Substring("select|".Length));

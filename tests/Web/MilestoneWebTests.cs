@@ -50,11 +50,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
             // A new manager lists the milestones when the folder is expanded, and a milestone's parts when it is.
             tree = OpenCaseType("MSNUISANCE");
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "Milestones"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "Milestones"));
             Assert.Equal(new[] { "INTAKE" }, Milestones(tree));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
             Assert.Equal(new[] { "Inspections", "Reviews", "Conditions", "Fees", "Constraints", "Status Checks", "Details" },
-                Nodes(tree).SkipWhile(n => n != "INTAKE").Skip(1).Take(7));
+                tree.TreeNodes(Tree).SkipWhile(n => n != "INTAKE").Skip(1).Take(7));
         }
 
         [Fact]
@@ -72,9 +72,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         {
             WebPage tree = CaseTypeWithMilestones("MSDETAILS", "INTAKE");
             string milestone = NodeId(tree, "INTAKE").Substring(3);
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
-            tree = m_web.PostBack(tree, Tree, "expand|DETAILSGROUP_" + milestone + "@PROCESSSTATE");
-            tree = m_web.PostBack(tree, Tree, "select|CASEDETAILS_" + milestone + "@PROCESSSTATE");
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.ExpandNode(tree, Tree, "DETAILSGROUP_" + milestone + "@PROCESSSTATE");
+            tree = m_web.SelectNode(tree, Tree, "CASEDETAILS_" + milestone + "@PROCESSSTATE");
             WebPage popup = m_web.PostBack(Choose(tree, "INTAKE", "Open Milestone"), "ebDefaultNextState", "popup");
             Assert.Contains("/CaseProcessStatePopup.aspx", popup.Url.AbsolutePath);
         }
@@ -83,8 +83,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void AddChangeAndDeleteStatusChecks()
         {
             WebPage tree = CaseTypeWithMilestones("MSCHECKS", "INTAKE");
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Status Checks"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
             Assert.Empty(Rows(tree, "gCaseStatusChecks"));
 
             // An open case check whose statuses are kept with the check until it is saved.
@@ -125,12 +125,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void ConditionChecksTakeTheCaseTypesConditionTypes()
         {
             WebPage tree = CaseTypeWithMilestones("MSCONDITIONS", "INTAKE");
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Conditions"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Conditions"));
             string types = GridName(tree, "gridConditionTypes");
             tree = m_web.Post(tree, ("__EVENTTARGET", types), ("__EVENTARGUMENT", "apply"), (types + "$n$1", "SMOKE"), (types + "$n$2", "Smoke detector"));
             tree = m_web.Post(tree, ("__EVENTTARGET", types), ("__EVENTARGUMENT", "apply"), (types + "$n$1", "RAIL"), (types + "$n$2", "Railing"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Status Checks"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
 
             // A condition type of the new check is typed or picked from the case type's ones.
             WebPage dialog = NewCheck(tree, "AllConditions");
@@ -157,11 +157,11 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void HearingRowsOfANewCheckCanBeRemovedBeforeItIsSaved()
         {
             WebPage tree = CaseTypeWithMilestones("MSHEARINGS", "INTAKE");
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Hearings"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Hearings"));
             WebPage template = m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add");
             tree = m_web.Post(template, ("ebHearingType", "BOARD"), ("ebName", "Board hearing"), ("btnSave", "Save"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Status Checks"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
 
             WebPage dialog = NewCheck(tree, "Hearing");
             dialog = AddRow(dialog, "gdCheckHearing", "BOARD");
@@ -187,8 +187,8 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal("Compliance Reached", dialog.Fields()["ebNextStateFormula"]);
             tree = m_web.Post(dialog, ("btnCancel", "Cancel"));
 
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "INTAKE"));
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Status Checks"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
             dialog = NewCheck(tree, "Formula");
             string formula = dialog.Fields().Keys.Single(k => k.EndsWith("ebCaseCheckFormula"));
             popup = m_web.PostBack(dialog, formula, "popup");
@@ -207,19 +207,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         /// <summary>A new manager with the case type's node expanded.</summary>
         private WebPage OpenCaseType(string caseType)
         {
-            WebPage start = m_web.Get("/");
-            WebPage tree = m_web.Get(start.Href("CaseWorkflowManagerApplet"));
-            tree = m_web.PostBack(tree, Tree, "expand|treeNodeCaseTypes");
-            return m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, caseType + " -"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            tree = m_web.ExpandNode(tree, Tree, "treeNodeCaseTypes");
+            return m_web.ExpandNode(tree, Tree, NodeId(tree, caseType + " -"));
         }
 
         /// <summary>Creates the case type and its milestones through the manager.</summary>
         private WebPage CaseTypeWithMilestones(string caseType, params string[] milestones)
         {
-            WebPage start = m_web.Get("/");
-            WebPage tree = m_web.Get(start.Href("CaseWorkflowManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             tree = m_web.Post(Choose(tree, "Case Types", "Create Case Type"), ("ebCaseType", caseType), ("btnSave", "Save"));
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, caseType + " -"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, caseType + " -"));
             foreach (string milestone in milestones)
                 tree = m_web.Post(Choose(tree, "Milestones", "Create a Milestone"), ("ebProcessState", milestone), ("btnSave", "Save"));
             return tree;
@@ -239,26 +237,21 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             return m_web.Post(page, ("__EVENTTARGET", name), ("__EVENTARGUMENT", "apply"), (name + "$n$" + column, value));
         }
 
-        private static IEnumerable<string> Nodes(WebPage page)
-        {
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("select|")).Select(l => l.Text).ToList();
-        }
-
         /// <summary>The milestone nodes shown (those of the one expanded case type).</summary>
         private static IEnumerable<string> Milestones(WebPage page)
         {
-            return page.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("select|PS@")).Select(l => l.Text).ToList();
+            return page.TreeNodeLinks(Tree).Where(l => l.Argument.StartsWith("select|PS@")).Select(l => l.Text).ToList();
         }
 
+        /// <summary>The ID of the last tree node with the text.</summary>
         private static string NodeId(WebPage page, string node)
         {
-            return page.PostBackLinks.Last(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == node).Argument.Substring(7);
+            return page.TreeNodeLinks(Tree).Last(l => l.Text == node).Argument.Substring(7);
         }
 
         private WebPage Choose(WebPage page, string node, string command)
         {
-            string nodeId = NodeId(page, node);
-            return m_web.PostBack(page, page.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("menu|" + nodeId + "|") && l.Text == command));
+            return m_web.PostBack(page, page.TreeMenu(Tree, NodeId(page, node)).Single(l => l.Text == command));
         }
 
         /// <summary>The form name of a grid (its ID inside the user controls it sits in).</summary>

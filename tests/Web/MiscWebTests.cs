@@ -60,10 +60,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         [Fact]
         public void AddAndEditHearingTemplates()
         {
-            WebPage tree = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             tree = m_web.Post(m_web.PostBack(tree, Tree, "menu|treeNodeCaseTypes|0"), ("ebCaseType", "MWHEAR"), ("btnSave", "Save"));
             string type = Link(tree, "MWHEAR").Argument.Substring("select|".Length);
-            tree = m_web.PostBack(tree, Tree, "expand|" + type);
+            tree = m_web.ExpandNode(tree, Tree, type);
             tree = m_web.Post(m_web.PostBack(tree, Link(tree, "Create a Milestone")), ("ebProcessState", "MWSTAGE"), ("btnSave", "Save"));
             tree = m_web.PostBack(tree, Link(tree, "Hearings"));
 
@@ -90,7 +90,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Contains("MWBOARD Appeals Board", tree.Text);
 
             // Added from the milestone's own list (which lists the types of that milestone), the type gets the milestone.
-            tree = m_web.PostBack(tree, Tree, "expand|" + Link(tree, "MWSTAGE").Argument.Substring("select|".Length));
+            tree = m_web.ExpandNode(tree, Tree, Link(tree, "MWSTAGE").Argument.Substring("select|".Length));
             tree = m_web.PostBack(tree, Link(tree, "Hearings", "select|PSH_"));
             edit = m_web.PostBack(tree, Link(tree, "Add"));
             Assert.Contains("disabled", Input(edit, "ebAddOnState"));
@@ -100,8 +100,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
         private WebPage OpenResultCodes()
         {
-            WebPage start = m_web.Get("/");
-            WebPage list = m_web.Get(start.Href("CaseInspectionResultCodeSetupApplet"));
+            WebPage list = m_web.OpenApplet("CaseInspectionResultCodeSetupApplet");
             Assert.Contains("/CaseInspectionResultCodeSetup.aspx", list.Url.AbsolutePath);
             return list;
         }

@@ -70,12 +70,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public void InspectionFeeIsPickedFromTheCaseTypesFees()
         {
             WebPage tree = CreateCaseType("PKFEE");
-            tree = m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, "Fees"));
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Standard"));
+            tree = m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, "Fees"));
+            tree = m_web.SelectNode(tree, Tree, tree.TreeNodeId(Tree, "Standard"));
             WebPage dialog = m_web.PostBack(tree, "uccTypesView$gridFeeTypes", "add");
             tree = m_web.Post(dialog, ("ebFeeCode", "CE110"), ("btnSave", "Save"));
 
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Inspections"));
+            tree = m_web.SelectNode(tree, Tree, tree.TreeNodeId(Tree, "Inspections"));
             tree = m_web.Post(tree, (Inspections + "$n$" + Column(tree, "Inspection Type"), "PKINSP"), ("__EVENTTARGET", Inspections), ("__EVENTARGUMENT", "apply"));
             string fee = Column(tree, "Maximum Inspections Fee");
             WebPage popup = m_web.PostBack(tree, Inspections, "popup|" + SingleRow(tree) + "|" + fee);
@@ -86,25 +86,25 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             m_web.PostBack(tree, Inspections, "apply");
 
             tree = OpenCaseType("PKFEE");
-            tree = m_web.PostBack(tree, Tree, "select|" + NodeId(tree, "Inspections"));
+            tree = m_web.SelectNode(tree, Tree, tree.TreeNodeId(Tree, "Inspections"));
             Assert.Equal("Reinspection Fee", tree.Fields()[Inspections + "$c$" + SingleRow(tree) + "$" + fee]);
         }
 
         /// <summary>Creates the case type from the manager's tree; returns the tree with it expanded.</summary>
         private WebPage CreateCaseType(string name)
         {
-            WebPage tree = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
-            WebPage dialog = m_web.PostBack(tree, Menu(tree, "treeNodeCaseTypes").Single(l => l.Text == "Create Case Type"));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            WebPage dialog = m_web.PostBack(tree, tree.TreeMenu(Tree, "treeNodeCaseTypes").Single(l => l.Text == "Create Case Type"));
             tree = m_web.Post(dialog, ("ebCaseType", name), ("ebDescription", name), ("btnSave", "Save"));
-            return m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, name + " - " + name));
+            return m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, name + " - " + name));
         }
 
         /// <summary>A new manager's tree with the case type expanded.</summary>
         private WebPage OpenCaseType(string name)
         {
-            WebPage tree = m_web.Get(m_web.Get("/").Href("CaseWorkflowManagerApplet"));
-            tree = m_web.PostBack(tree, Tree, "expand|treeNodeCaseTypes");
-            return m_web.PostBack(tree, Tree, "expand|" + NodeId(tree, name + " - " + name));
+            WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
+            tree = m_web.ExpandNode(tree, Tree, "treeNodeCaseTypes");
+            return m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, name + " - " + name));
         }
 
         private WebPage CreateMilestone(WebPage tree, string caseType, string code)
@@ -119,17 +119,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             List<PostBackLink> links = tree.PostBackLinks.Where(l => l.Target == Tree).ToList();
             int start = links.FindIndex(l => l.Text == caseType + " - " + caseType);
             PostBackLink select = links.Skip(start).First(l => l.Argument.StartsWith("select|") && l.Text == node);
-            return m_web.PostBack(tree, Menu(tree, select.Argument.Substring(7)).Single(l => l.Text == command));
-        }
-
-        private static string NodeId(WebPage tree, string text)
-        {
-            return tree.PostBackLinks.Single(l => l.Target == Tree && l.Argument.StartsWith("select|") && l.Text == text).Argument.Substring(7);
-        }
-
-        private static IEnumerable<PostBackLink> Menu(WebPage tree, string nodeId)
-        {
-            return tree.PostBackLinks.Where(l => l.Target == Tree && l.Argument.StartsWith("menu|" + nodeId + "|")).ToList();
+            return m_web.PostBack(tree, tree.TreeMenu(Tree, select.Argument.Substring(7)).Single(l => l.Text == command));
         }
 
         /// <summary>The index of the inspection grid's column with the caption: its header's place gives its cell in the row to add.</summary>

@@ -51,6 +51,36 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             }
         }
 
+        /// <summary>The node links of the tree with the ID (its links that select a node), in order.</summary>
+        public IList<PostBackLink> TreeNodeLinks(string treeId)
+        {
+            return PostBackLinks.Where(l => l.Target == treeId && l.Argument.StartsWith("select|")).ToList();
+        }
+
+        /// <summary>The texts of the tree's nodes, in order.</summary>
+        public IList<string> TreeNodes(string treeId)
+        {
+            return TreeNodeLinks(treeId).Select(l => l.Text).ToList();
+        }
+
+        /// <summary>The ID of the tree's one node with the text.</summary>
+        public string TreeNodeId(string treeId, string text)
+        {
+            return TreeNodeLinks(treeId).Single(l => l.Text == text).Argument.Substring("select|".Length);
+        }
+
+        /// <summary>The menu commands of the tree's node with the ID.</summary>
+        public IList<PostBackLink> TreeMenu(string treeId, string nodeId)
+        {
+            return PostBackLinks.Where(l => l.Target == treeId && l.Argument.StartsWith("menu|" + nodeId + "|")).ToList();
+        }
+
+        /// <summary>The menu command with the text of the tree's one node with the text.</summary>
+        public PostBackLink TreeCommand(string treeId, string node, string command)
+        {
+            return TreeMenu(treeId, TreeNodeId(treeId, node)).Single(l => l.Text == command);
+        }
+
         /// <summary>The values a browser posts with the form: inputs (checked boxes only, no buttons), selects and text areas.</summary>
         public Dictionary<string, string> Fields()
         {
@@ -123,6 +153,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             return Send(new Uri(m_root, url), null);
         }
 
+        /// <summary>The start page, then its link to the applet.</summary>
+        public WebPage OpenApplet(string name)
+        {
+            return Get(Get("/").Href(name));
+        }
+
         /// <summary>Posts the page's form with its current values, changed or added by the overrides (e.g. the clicked button).</summary>
         public WebPage Post(WebPage page, params (string Name, string Value)[] overrides)
         {
@@ -142,6 +178,18 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         public WebPage PostBack(WebPage page, PostBackLink link)
         {
             return PostBack(page, link.Target, link.Argument);
+        }
+
+        /// <summary>What clicking the tree's node with the ID posts.</summary>
+        public WebPage SelectNode(WebPage page, string treeId, string nodeId)
+        {
+            return PostBack(page, treeId, "select|" + nodeId);
+        }
+
+        /// <summary>What clicking the expander of the tree's node with the ID posts.</summary>
+        public WebPage ExpandNode(WebPage page, string treeId, string nodeId)
+        {
+            return PostBack(page, treeId, "expand|" + nodeId);
         }
 
         private WebPage Send(Uri url, string form)
