@@ -63,6 +63,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage dialog = Choose(tree, "SIGN - Signs", "Create Case Type based on SIGN");
             Assert.Equal("", dialog.Fields()["ebCaseType"]);
             dialog = PickCategory(m_web.Post(dialog, ("ebCaseType", "SIGN2"), ("ebDescription", "Banners")), "ebCategory", "Clones");
+            Assert.Equal("Clones", dialog.Fields()["ebCategory"]);
             tree = m_web.Post(dialog, ("btnSave", "Save"));
             tree = Expand(tree, "Clones");
             Assert.Equal(new[] { "Clones", "SIGN2 - Banners" }, tree.TreeNodes(Tree).SkipWhile(n => n != "Clones").Take(2));

@@ -166,6 +166,7 @@ namespace Welririx.UI.Web
             Modal = modal;
             Title = title;
             Swaps = new Dictionary<string, string>();
+            ControlStates = new Dictionary<string, bool[]>();
         }
 
         public string Url { get; private set; }
@@ -177,6 +178,9 @@ namespace Welririx.UI.Web
 
         /// <summary>Container ID -> user control path loaded into it.</summary>
         public Dictionary<string, string> Swaps { get; private set; }
+
+        /// <summary>Control unique ID -> its visible and enabled flags when the view was last shown.</summary>
+        public Dictionary<string, bool[]> ControlStates { get; private set; }
     }
 
     /// <summary>A message box waiting to be shown; a Yes/No box calls the applet's callback on Yes.</summary>

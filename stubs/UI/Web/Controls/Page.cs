@@ -136,7 +136,37 @@ namespace Welririx.UI.Web.Controls
             if (m_applet == null)
                 return;
             if (!IsPostBack)
+            {
+                // A view shown again (after a child view closed) keeps what its InitialLoad set.
+                if (m_view != null && m_view.Loaded)
+                    KeepControlStates(this, false);
                 Report(m_applet.LoadView());
+            }
+        }
+
+        /// <summary>
+        /// With record, notes the visible and enabled flags of the view's controls (not inside a
+        /// hidden one); otherwise gives the controls the flags noted when the view was last shown.
+        /// </summary>
+        private void KeepControlStates(Control parent, bool record)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                WebControl web = control as WebControl;
+                bool[] state;
+                if (web != null && web.ID != null)
+                {
+                    if (record)
+                        m_view.ControlStates[web.UniqueID] = new[] { web.Visible, web.Enabled };
+                    else if (m_view.ControlStates.TryGetValue(web.UniqueID, out state))
+                    {
+                        web.Visible = state[0];
+                        web.Enabled = state[1];
+                    }
+                }
+                if (!record || control.Visible)
+                    KeepControlStates(control, record);
+            }
         }
 
         /// <summary>Runs an applet event raised by a control of this page, then follows the applet to its next view.</summary>
@@ -244,6 +274,8 @@ namespace Welririx.UI.Web.Controls
                 command.Apply(this);
             ShowValues(this);
             m_context.SetControlIds.Clear();
+            if (m_view != null)
+                KeepControlStates(this, true);
             string title = HeaderTitle ?? (m_view == null ? null : m_view.Title);
             if (title != null && Header != null)
                 Title = title;
