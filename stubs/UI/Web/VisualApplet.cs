@@ -367,6 +367,9 @@ namespace Welririx.UI.Web
             GridState.GridCell cell = EditorCell(id);
             if (cell != null)
                 return cell.Value;
+            // A check box not posted yet (first load of its view) gives its value in the view.
+            if (id != null && !VContext.ControlValues.ContainsKey(id) && FindControl(id) is ICheckBoxControl)
+                return ((ICheckBoxControl)FindControl(id)).Checked;
             return id == null ? null : VContext.ControlValues[id];
         }
 
