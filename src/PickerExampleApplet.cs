@@ -58,10 +58,6 @@ namespace Welririx.CDR.CodeEnforcement
 						initialType = oReviewType.ReviewTypeKey;
 					}
 				}
-				if ((int)initialType == 0)
-				{
-					return OpenMessageBox("The case type has no such type: " + typeCode);
-				}
 			}
 			return CallChildApplet("Welririx.CDR.CodeEnforcement.CaseFilterCodePopupApplet", new EventDelegate(OnFilterCodePickerClosed), type, initialType, (string)GetControlValue("ebInitialCode"));
 		}
@@ -83,10 +79,7 @@ namespace Welririx.CDR.CodeEnforcement
 			ICaseProcessState oState = (ICaseProcessState)NewComponent("Welririx.CDR.CodeEnforcement.CaseProcessState");
 			oState.CaseType = LoadCaseType();
 			oState.Code = (string)GetControlValue("ebMilestone");
-			if (oState.LoadByID().IsNoDataFound)
-			{
-				return OpenMessageBox("The case type has no such milestone: " + oState.Code);
-			}
+			oState.LoadByID();
 			return CallChildApplet("Welririx.CDR.CodeEnforcement.CaseWorkflowManagerCheckTypePopupApplet", new EventDelegate(OnCheckTypePickerClosed), (string)GetControlValue("ebCheckCode"), type, type + " Types", oState.ProcessStateKey);
 		}
 
