@@ -223,14 +223,9 @@ namespace Welririx.CDR.CodeEnforcement
 
                     try
                     {
-                        // These flags are declared outside the row loop and never reset, so once
-                        // one row sets them every later row in the same save is cleared too.
-                        // noPKeyChange likewise stays false for all rows after the first
-                        // duplicate.
-                        bool doFormulaClear = false, doAssignmentGroupClear = false, noPKeyChange = true;
-
                         foreach (GridState.GridRow row in grid.UpdatedRows)
                         {
+                            bool doFormulaClear = false, doAssignmentGroupClear = false, noPKeyChange = true;
                             //is the component still good?
                             if (!res.IsSuccess)
                                 break;

@@ -42,18 +42,17 @@ namespace Welririx.CDR.CodeEnforcement
 
                         try
                         {
-                            bool ConditionFormulaIsEmpty = false;
-                            bool maximumInspectionFormulaIsEmpty = false;
-                            bool followUpInspectionFormulaIsEmpty = false;
-                            bool followUpInspectionFeeEmpty = false;
-                            bool AssignmentGroupFormulaIsEmpty = false;
-                            bool ScheduleConditionFormulaIsEmpty = false;
-                            bool maximuminspFeeEmpty = false;
-                            bool isSecurityFlag = true;
-
                             //All the rows which are updated.
                             foreach (GridState.GridRow row in gridInspectionTypes.UpdatedRows)
                             {
+                                bool ConditionFormulaIsEmpty = false;
+                                bool maximumInspectionFormulaIsEmpty = false;
+                                bool followUpInspectionFormulaIsEmpty = false;
+                                bool followUpInspectionFeeEmpty = false;
+                                bool AssignmentGroupFormulaIsEmpty = false;
+                                bool ScheduleConditionFormulaIsEmpty = false;
+                                bool maximuminspFeeEmpty = false;
+                                bool isSecurityFlag = true;
                                 // The result of the previous row gates this one. A row whose load
                                 // or update failed stops every later row from being processed.
                                 if (result.IsSuccess)
@@ -77,9 +76,6 @@ namespace Welririx.CDR.CodeEnforcement
                                         if (!result.IsNoDataFound && (i != inspType.CaseInspTypeKey))
                                         {
                                             OpenMessageBox("Inspection Type already exists");
-                                            // Once this flag is false it is never set back to
-                                            // true, so no later row in the same save is written
-                                            // either.
                                             isSecurityFlag = false;
                                         }
 
@@ -245,6 +241,8 @@ namespace Welririx.CDR.CodeEnforcement
                                                             inspType.AddOnProcessState.ProcessStateKey = int.Parse(cell.Value.ToString());
                                                         continue;
                                                     }
+                                                    if (strbind.EndsWith("FollowUpInspectionFeeFormula.HandlerDisplayName") && cell.Value.ToString().Trim() == "")
+                                                        followUpInspectionFormulaIsEmpty = true;
                                                     inspType.SetProperty(strbind, cell.Value);
                                                 }
                                                 if (AssignmentGroupFormulaIsEmpty)

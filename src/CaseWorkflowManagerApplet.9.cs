@@ -45,15 +45,12 @@ namespace Welririx.CDR.CodeEnforcement
 						{
 							try
 							{
-								// This flag is declared outside the row loop and never reset.
-								// After one row with a blank formula name, every later row in the
-								// same save also has its formula cleared.
-								bool hasEditRequirement=false;
 								// Once one row's update fails, lRes stays failed, so the remaining
 								// rows are skipped. The collection is still reloaded and the grid
 								// refreshed below.
 								foreach (GridState.GridRow lUpdatedRow in lGridState.UpdatedRows)
 								{
+									bool hasEditRequirement=false;
 									//no point continuing while the update doesn't work
 									if (lRes.IsSuccess)
 									{

@@ -88,6 +88,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             list = Apply(list, Conditions, (Cell(list, Conditions, "BOND", 2), "Cash bond"), (Conditions + "$d$" + RowId(list, Conditions, "PERMIT"), "on"));
             string[] bond = Rows(Select(list, "CCAT_" + type), Conditions).Single();
             Assert.Equal(new[] { "BOND", "Cash bond", "Repeat Violation" }, new[] { bond[1], bond[2], bond[5] });
+
+            // A formula blanked in one row is kept in a later row edited in the same Apply.
+            list = Apply(list, Conditions, (Conditions + "$n$1", "RAIL"));
+            list = PickFormula(list, Conditions, "RAIL", 5, "Repeat Violation");
+            list = Apply(list, Conditions, (Cell(list, Conditions, "BOND", 5), ""), (Cell(list, Conditions, "RAIL", 2), "Railing"));
+            list = Select(list, "CCAT_" + type);
+            Assert.Equal(new[] { "", "Repeat Violation" }, new[] { Row(list, Conditions, "BOND")[5], Row(list, Conditions, "RAIL")[5] });
         }
 
         [Fact]
