@@ -877,19 +877,23 @@ namespace Welririx.CDR.CodeEnforcement
 
                 if (oReviewDetailType != null && oGroup != null)
                 {
-                    // Only the first deleted key is used, and the grid must report at least one.
-                    // The access group key is read before the rows are deleted, because the record
-                    // cannot be loaded once it is removed.
-                    oReviewDetailType.PrimaryKey = oGridState.DeletedKeys[0];
-                    oReviewDetailType.LoadByKey();
-                    int nKey = oReviewDetailType.AccessItem.AccessGroup.AccessGroupKey;
+                    // The access group keys are read before the rows are deleted, because the
+                    // records cannot be loaded once they are removed.
+                    int[] nKeys = new int[oGridState.DeletedKeys.Count];
+                    for (int i = 0; i < nKeys.Length; i++)
+                    {
+                        oReviewDetailType.PrimaryKey = oGridState.DeletedKeys[i];
+                        oReviewDetailType.LoadByKey();
+                        nKeys[i] = oReviewDetailType.AccessItem.AccessGroup.AccessGroupKey;
+                    }
 
                     oRes = DeleteGridRows(oGridState, m_REVIEWDETAILTYPECOLLECTION_ID);
-                    if (oRes.IsSuccess)
+                    foreach (int nKey in nKeys)
                     {
-                        // The access group is deleted only after the grid rows are deleted
+                        // The access groups are deleted only after the grid rows are deleted
                         // successfully.
-                        oRes = oGroup.DeleteAccessGrp(nKey);
+                        if (oRes.IsSuccess)
+                            oRes = oGroup.DeleteAccessGrp(nKey);
                     }
                 }
             }

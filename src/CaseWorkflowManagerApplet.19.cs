@@ -366,20 +366,21 @@ namespace Welririx.CDR.CodeEnforcement
 				if (l_objHearingDetailType != null && l_objAccessGrp != null)
 				{
 
-					// Only the first deleted key is used to look up the access group. If several
-					// rows are deleted together, the access groups of the other rows are not
-					// removed.
-					l_objHearingDetailType.PrimaryKey = l_objGridState.DeletedKeys[0];
-					// The detail type is loaded before the rows are deleted, because the access
-					// group key can no longer be read once the row is gone.
-					l_objHearingDetailType.LoadByKey();
-					int l_iAccessGrpKey = 
-						l_objHearingDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					// The detail types are loaded before the rows are deleted, because the access
+					// group keys can no longer be read once the rows are gone.
+					int[] l_iAccessGrpKeys = new int[l_objGridState.DeletedKeys.Count];
+					for (int i = 0; i < l_iAccessGrpKeys.Length; i++)
+					{
+						l_objHearingDetailType.PrimaryKey = l_objGridState.DeletedKeys[i];
+						l_objHearingDetailType.LoadByKey();
+						l_iAccessGrpKeys[i] = l_objHearingDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					}
 
 					l_objResult = DeleteGridRows(l_objGridState, m_HEARINGDETAILTYPECOLLECTION_ID);
 
-					if (l_objResult.IsSuccess)
-						l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
+					foreach (int l_iAccessGrpKey in l_iAccessGrpKeys)
+						if (l_objResult.IsSuccess)
+							l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
 				}
 			}
 			return l_objResult;
@@ -408,17 +409,19 @@ namespace Welririx.CDR.CodeEnforcement
 				if (l_objInspectionDetailType != null && l_objAccessGrp != null)
 				{
 
-					// An empty DeletedKeys list throws here. The caller is expected to invoke this
-					// method only after at least one row has been marked as deleted.
-					l_objInspectionDetailType.PrimaryKey = l_objGridState.DeletedKeys[0];
-					l_objInspectionDetailType.LoadByKey();
-					int l_iAccessGrpKey = 
-						l_objInspectionDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					int[] l_iAccessGrpKeys = new int[l_objGridState.DeletedKeys.Count];
+					for (int i = 0; i < l_iAccessGrpKeys.Length; i++)
+					{
+						l_objInspectionDetailType.PrimaryKey = l_objGridState.DeletedKeys[i];
+						l_objInspectionDetailType.LoadByKey();
+						l_iAccessGrpKeys[i] = l_objInspectionDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					}
 
 					l_objResult = DeleteGridRows(l_objGridState, m_INSPECTIONDETAILTYPECOLLECTION_ID);
 
-					if (l_objResult.IsSuccess)
-						l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
+					foreach (int l_iAccessGrpKey in l_iAccessGrpKeys)
+						if (l_objResult.IsSuccess)
+							l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
 				}
 			}
 			return l_objResult;
@@ -446,17 +449,21 @@ namespace Welririx.CDR.CodeEnforcement
 				if (l_objCaseDetailType != null && l_objAccessGrp != null)
 				{
 
-					// The case detail type is read before DeleteGridRows so that its access group
-					// key is still available afterwards.
-					l_objCaseDetailType.PrimaryKey = l_objGridState.DeletedKeys[0];
-					l_objCaseDetailType.LoadByKey();
-					int l_iAccessGrpKey = 
-						l_objCaseDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					// The case detail types are read before DeleteGridRows so that their access
+					// group keys are still available afterwards.
+					int[] l_iAccessGrpKeys = new int[l_objGridState.DeletedKeys.Count];
+					for (int i = 0; i < l_iAccessGrpKeys.Length; i++)
+					{
+						l_objCaseDetailType.PrimaryKey = l_objGridState.DeletedKeys[i];
+						l_objCaseDetailType.LoadByKey();
+						l_iAccessGrpKeys[i] = l_objCaseDetailType.AccessItem.AccessGroup.AccessGroupKey;
+					}
 
 					l_objResult = DeleteGridRows(l_objGridState, m_CASEDETAILTYPECOLLECTION_ID);
 
-					if (l_objResult.IsSuccess)
-						l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
+					foreach (int l_iAccessGrpKey in l_iAccessGrpKeys)
+						if (l_objResult.IsSuccess)
+							l_objResult = l_objAccessGrp.DeleteAccessGrp(l_iAccessGrpKey);
 				}
 			}
 			return l_objResult;

@@ -67,6 +67,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             grid = m_web.Post(grid, (Grid + "$d$" + RowId(grid, Grid, "Owner Info"), "on"), ("__EVENTTARGET", Grid), ("__EVENTARGUMENT", "apply"));
             Assert.DoesNotContain("Owner Info", grid.Text);
             Assert.Contains("Parcel Info Commercial Property 0 " + page, grid.Text);
+
+            // Rows deleted together take all their access groups: their names can be used again.
+            grid = m_web.Post(m_web.Post(m_web.PostBack(grid, Grid, "add"), ("ebDescription", "Zoning Info"), ("btnSave", "Save")), ("btnSave", "Save"));
+            grid = m_web.Post(grid, (Grid + "$d$" + RowId(grid, Grid, "Parcel Info"), "on"), (Grid + "$d$" + RowId(grid, Grid, "Zoning Info"), "on"), ("__EVENTTARGET", Grid), ("__EVENTARGUMENT", "apply"));
+            grid = m_web.Post(m_web.Post(m_web.PostBack(grid, Grid, "add"), ("ebDescription", "Zoning Info"), ("btnSave", "Save")), ("btnSave", "Save"));
+            Assert.Contains("Zoning Info 0", grid.Text);
+            Assert.DoesNotContain("Parcel Info", grid.Text);
         }
 
         [Fact]
