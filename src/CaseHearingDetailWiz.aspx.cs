@@ -112,7 +112,7 @@ namespace Welririx.CDR.CodeEnforcement
 						// is not reported as in use.
 						if ( (hearingDetail.ClassName == page) && (hearingDetail.HearingDetailTypeKey != DetailTypeKey)  )
 						{
-							usedBy += m_HEARINGTYPE + ":\t" + hearingDetail.HearingType + "\r\n";
+							usedBy += m_HEARINGTYPE + ":\t" + hearingDetail.HearingType.HearingType + "\r\n";
 							usedBy += m_DETAILTYPE + ":\t" + hearingDetail.Description + "\r\n";
 	
 							inUse=true;

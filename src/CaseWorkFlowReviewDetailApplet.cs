@@ -433,7 +433,7 @@ namespace Welririx.CDR.CodeEnforcement
                 this.VContext.Session[this.SessionPopupSource] = this.VContext.SourceID;
                 // Assumes ReviewType.CaseType and AddOnProcessState are populated. A null here
                 // throws, and nothing in this method catches it.
-                actionResult += CallChildApplet(CaseWorkFlowReviewDetailApplet.ReviewTypePopupAppletMoniker, new EventDelegate(this.OnReviewTypePopupClosed), true, DetailType.ReviewType.CaseType.PrimaryKey, DetailType.AddOnProcessState.ProcessStateKey);
+                actionResult += CallChildApplet(CaseWorkFlowReviewDetailApplet.ReviewTypePopupAppletMoniker, new EventDelegate(this.OnReviewTypePopupClosed), true, DetailType.ReviewType.CaseType.PrimaryKey, DetailType.ReviewType.AddOnProcessState.ProcessStateKey);
             }
             return actionResult;
         }

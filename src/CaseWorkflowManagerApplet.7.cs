@@ -834,8 +834,7 @@ namespace Welririx.CDR.CodeEnforcement
         }
 
         /// <summary>
-        /// Same as OnDeleteHearingType, but for the process-state grid. The access group is always
-        /// deleted, without checking whether other hearing types share it.
+        /// Same as OnDeleteHearingType, but for the process-state grid.
         /// </summary>
         public Result OnDeleteHearingTypeFromPS()
         {
@@ -878,11 +877,16 @@ namespace Welririx.CDR.CodeEnforcement
                             if (oResult.IsSuccess)
                             {
                                 oResult = oHearingType.DeleteHearingType();
+                                bool bDeleteGrp = true;
+                                foreach (ICaseHearingType oCheckHT in oHearingType.CaseType.HearingTypes)
+                                    if (oCheckHT.HearingType.CompareTo(sHTGroup) == 0 && oCheckHT.HearingTypeKey != primaryKey)
+                                        bDeleteGrp = false;
 
-                                // The group is removed only when the row delete succeeded. When
-                                // the group lookup or delete fails, that failure sends the whole
-                                // transaction to rollback.
-                                if (oResult.IsSuccess == true)
+                                // The group is removed only when the row delete succeeded and no
+                                // other hearing type of the case type has its name. When the group
+                                // lookup or delete fails, that failure sends the whole transaction
+                                // to rollback.
+                                if (oResult.IsSuccess == true && bDeleteGrp)
                                 {
                                     // delete it here since we're not in the Case AP Type page
                                     string sGrpFullQName =

@@ -96,6 +96,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Contains("disabled", Input(edit, "ebAddOnState"));
             tree = m_web.Post(edit, ("ebHearingType", "MWPANEL"), ("btnSave", "Save"));
             Assert.Contains("MWPANEL", tree.Text);
+
+            // Deleted there, the type leaves the access group another type of its code uses.
+            tree = m_web.PostBack(tree, Link(tree, "Hearings"));
+            tree = m_web.Post(m_web.PostBack(tree, Link(tree, "Add")), ("ebHearingType", "MWBOARD"), ("ebName", "Second Board"), ("btnSave", "Save"));
+            tree = Delete(m_web.PostBack(tree, Link(tree, "Hearings", "select|PSH_")), "MWBOARD");
+            tree = Delete(m_web.PostBack(tree, Link(tree, "Hearings")), "MWBOARD");
+            Assert.DoesNotContain("MWBOARD", tree.Text);
         }
 
         private WebPage OpenResultCodes()
@@ -127,6 +134,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
                 "<tr[^>]*><td><input type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"[^>]*/></td><td>(?:<[^>]*>)?" + Regex.Escape(text) + "\\b");
             Assert.True(row.Success, text + " not listed");
             return row.Groups[1].Value;
+        }
+
+        /// <summary>Ticks the delete box of the row whose first shown cell starts with the text and applies the grid.</summary>
+        private WebPage Delete(WebPage page, string text)
+        {
+            string grid = Link(page, "Add").Target;
+            return m_web.Post(page, (grid + "$d$" + RowId(page, text), "on"), ("__EVENTTARGET", grid), ("__EVENTARGUMENT", "apply"));
         }
 
         private static string Input(WebPage page, string name)
