@@ -94,6 +94,8 @@ namespace Welririx.CDR.CodeEnforcement
                 if (string.Equals(link.StatusCode.Code, statusCode.Code, StringComparison.OrdinalIgnoreCase))
                     return Result.Success;
             }
+            if (!IsLoaded)
+                LoadByKey();
             return new Result(InvalidStatusCode, ResultSeverity.Error, "Status code " + statusCode.Code + " is not a status code of case type " + CaseTypeName + ".");
         }
 
@@ -141,12 +143,14 @@ namespace Welririx.CDR.CodeEnforcement
         /// <summary>
         /// Saves a copy of the case type as it is in memory, with the children the rule tree names
         /// (e.g. the unexpired milestones, their status checks and constraints), and points the
-        /// copies' repaired references, such as a milestone's DefaultNextState, at the copies.
+        /// copies' repaired references, such as a milestone's DefaultNextState, at the copies. The
+        /// copy gets the status codes too, which its milestones need.
         /// </summary>
         public Result CloneCaseType(CloningRule rule, ref IComponent clone)
         {
             CaseType copy = new CaseType();
             copy.CurrentUser = CurrentUser;
+            rule.AddChildCloningRule(new CloningRule("StatusCodes"));
             Result result = rule.Clone(this, copy);
             if (result.IsSuccess)
                 result += copy.LoadByKey();

@@ -39,16 +39,20 @@ namespace Welririx.CDR.CodeEnforcement
         }
 
         /// <summary>
-        /// Resolves the hearing type (by key, else by name in its case type) and the result (by
-        /// code) and answers Valid, InvalidHearingType, InvalidHearingResult or DuplicateCheck when
-        /// another row of the status check has the same type and result.
+        /// Resolves the hearing type (by key, else, or when the row names another type, by name in
+        /// its case type) and the result (by code) and answers Valid, InvalidHearingType,
+        /// InvalidHearingResult or DuplicateCheck when another row of the status check has the same
+        /// type and result.
         /// </summary>
         public long ValidateHearingStatusCheck(IProcessStateStatusCheck statusCheck)
         {
             Component hearingType = (Component)HearingType;
             if (HearingType.HearingTypeKey <= 1 && HearingType.HearingType.Trim().Length == 0)
                 return InvalidHearingType;
-            Result found = HearingType.HearingTypeKey > 1 ? HearingType.LoadByKey()
+            CaseHearingType stored = new CaseHearingType();
+            bool sameName = ComponentStore.Read(stored, HearingType.HearingTypeKey)
+                && string.Equals(stored.HearingType, HearingType.HearingType.Trim(), System.StringComparison.OrdinalIgnoreCase);
+            Result found = HearingType.HearingTypeKey > 1 && sameName ? HearingType.LoadByKey()
                 : ComponentLookup.ReadWhere(hearingType, "HearingType", HearingType.HearingType.Trim(), "CaseType", ComponentStore.StoredValue(hearingType, "CaseType"));
             if (!found.IsSuccess || found.IsNoDataFound)
                 return InvalidHearingType;

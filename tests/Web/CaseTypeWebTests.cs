@@ -68,6 +68,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             tree = Expand(tree, "Clones");
             Assert.Equal(new[] { "Clones", "SIGN2 - Banners" }, tree.TreeNodes(Tree).SkipWhile(n => n != "Clones").Take(2));
             Assert.Contains("SIGN - Signs", tree.TreeNodes(Tree));
+            Assert.Equal(new[] { "OPEN", "NOTICE", "CLOSED" }, Codes(ShowStatusCodes(tree, "SIGN2 - Banners")).Keys);
         }
 
         [Fact]

@@ -154,12 +154,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         }
 
         [Fact]
-        public void HearingRowsOfANewCheckCanBeRemovedBeforeItIsSaved()
+        public void HearingRowsOfACheckCanBeRemovedAndChanged()
         {
             WebPage tree = CaseTypeWithMilestones("MSHEARINGS", "INTAKE");
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Hearings"));
             WebPage template = m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add");
             tree = m_web.Post(template, ("ebHearingType", "BOARD"), ("ebName", "Board hearing"), ("btnSave", "Save"));
+            tree = m_web.Post(m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add"), ("ebHearingType", "COURT"), ("ebName", "Court hearing"), ("btnSave", "Save"));
             tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
 
@@ -173,6 +174,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
             dialog = m_web.PostBack(tree, GridName(tree, "gCaseStatusChecks"), "open|" + Rows(tree, "gCaseStatusChecks").Single().Key);
             Assert.Equal(new[] { "BOARD" }, Rows(dialog, "gdCheckHearing").Select(r => r.Value[0]));
+
+            // A saved row takes another hearing type typed into it.
+            hearings = GridName(dialog, "gdCheckHearing");
+            dialog = m_web.Post(dialog, ("__EVENTTARGET", hearings), ("__EVENTARGUMENT", "apply"), (hearings + "$c$" + Rows(dialog, "gdCheckHearing").Single().Key + "$0", "COURT"));
+            tree = m_web.Post(dialog, ("btnClose", "Close"));
+            dialog = m_web.PostBack(tree, GridName(tree, "gCaseStatusChecks"), "open|" + Rows(tree, "gCaseStatusChecks").Single().Key);
+            Assert.Equal(new[] { "COURT" }, Rows(dialog, "gdCheckHearing").Select(r => r.Value[0]));
         }
 
         [Fact]
