@@ -42,6 +42,8 @@ namespace Welririx.CDR.CodeEnforcement
 
                         try
                         {
+                            bool isSecurityFlag = true;
+
                             //All the rows which are updated.
                             foreach (GridState.GridRow row in gridInspectionTypes.UpdatedRows)
                             {
@@ -52,7 +54,6 @@ namespace Welririx.CDR.CodeEnforcement
                                 bool AssignmentGroupFormulaIsEmpty = false;
                                 bool ScheduleConditionFormulaIsEmpty = false;
                                 bool maximuminspFeeEmpty = false;
-                                bool isSecurityFlag = true;
                                 // The result of the previous row gates this one. A row whose load
                                 // or update failed stops every later row from being processed.
                                 if (result.IsSuccess)
@@ -76,6 +77,9 @@ namespace Welririx.CDR.CodeEnforcement
                                         if (!result.IsNoDataFound && (i != inspType.CaseInspTypeKey))
                                         {
                                             OpenMessageBox("Inspection Type already exists");
+                                            // Once this flag is false it is never set back to
+                                            // true, so no later row in the same save is written
+                                            // either.
                                             isSecurityFlag = false;
                                         }
 
