@@ -42,18 +42,18 @@ namespace Welririx.CDR.CodeEnforcement
 
                         try
                         {
-                            bool ConditionFormulaIsEmpty = false;
-                            bool maximumInspectionFormulaIsEmpty = false;
-                            bool followUpInspectionFormulaIsEmpty = false;
-                            bool followUpInspectionFeeEmpty = false;
-                            bool AssignmentGroupFormulaIsEmpty = false;
-                            bool ScheduleConditionFormulaIsEmpty = false;
-                            bool maximuminspFeeEmpty = false;
                             bool isSecurityFlag = true;
 
                             //All the rows which are updated.
                             foreach (GridState.GridRow row in gridInspectionTypes.UpdatedRows)
                             {
+                                bool ConditionFormulaIsEmpty = false;
+                                bool maximumInspectionFormulaIsEmpty = false;
+                                bool followUpInspectionFormulaIsEmpty = false;
+                                bool followUpInspectionFeeEmpty = false;
+                                bool AssignmentGroupFormulaIsEmpty = false;
+                                bool ScheduleConditionFormulaIsEmpty = false;
+                                bool maximuminspFeeEmpty = false;
                                 // The result of the previous row gates this one. A row whose load
                                 // or update failed stops every later row from being processed.
                                 if (result.IsSuccess)
@@ -245,6 +245,8 @@ namespace Welririx.CDR.CodeEnforcement
                                                             inspType.AddOnProcessState.ProcessStateKey = int.Parse(cell.Value.ToString());
                                                         continue;
                                                     }
+                                                    if (strbind.EndsWith("FollowUpInspectionFeeFormula.HandlerDisplayName") && cell.Value.ToString().Trim() == "")
+                                                        followUpInspectionFormulaIsEmpty = true;
                                                     inspType.SetProperty(strbind, cell.Value);
                                                 }
                                                 if (AssignmentGroupFormulaIsEmpty)
