@@ -7,4 +7,6 @@
     <wx:GridColumn runat="server" ID="gcProcessStateKey" Bind="AddOnProcessState.ProcessStateKey" HideAlways="true" />
     <wx:GridColumn runat="server" ID="gcCondition" Bind="AddOnConditionFormula.HandlerDisplayName" Caption="Add-on Condition" PopupEvent="OnReviewConditionRule" />
     <wx:GridColumn runat="server" ID="gcConditionKey" Bind="AddOnConditionFormula.HandlerKey" HideAlways="true" />
+    <wx:GridColumn runat="server" ID="gcEffective" Bind="EffectiveDate" Caption="Effective" />
+    <wx:GridColumn runat="server" ID="gcExpire" Bind="ExpireDate" Caption="Expires" />
 </wx:Grid>

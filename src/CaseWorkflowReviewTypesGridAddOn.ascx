@@ -10,4 +10,6 @@
     <wx:GridColumn runat="server" ID="gcConditionKey" Bind="AddOnConditionFormula.HandlerKey" HideAlways="true" />
     <wx:GridColumn runat="server" ID="gridColumn1" Bind="AssignmentGroupFormula.HandlerDisplayName" Caption="Assignment Group" PopupEvent="OnAssignmentGroupFormulaPopup" />
     <wx:GridColumn runat="server" ID="gcAssignGroupFormulaKey" Bind="AssignmentGroupFormula.HandlerKey" HideAlways="true" />
+    <wx:GridColumn runat="server" ID="gcEffective" Bind="EffectiveDate" Caption="Effective" />
+    <wx:GridColumn runat="server" ID="gcExpire" Bind="ExpireDate" Caption="Expires" />
 </wx:Grid>

@@ -1,5 +1,6 @@
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -71,7 +72,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         {
             WebPage tree = CreateCaseType("ATREV", out string type);
             WebPage list = Select(tree, "RCAT_" + type);
-            list = Apply(list, Reviews, (Reviews + "$n$1", "PLAN"), (Reviews + "$n$2", "Plan review"));
+            list = Apply(list, Reviews, (Reviews + "$n$1", "PLAN"), (Reviews + "$n$2", "Plan review"), (Reviews + "$n$9", "02/01/2026"), (Reviews + "$n$10", "12/31/2027"));
             list = Apply(list, Reviews, (Reviews + "$n$1", "SITE"));
             list = Apply(list, Reviews, (Reviews + "$n$1", "PLAN"));
             Assert.Contains("Review type PLAN with Case type ATREV already exists.", list.Text);
@@ -80,6 +81,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             list = Apply(list, Reviews, (Cell(list, Reviews, "PLAN", 2), "Plan check"), (Reviews + "$d$" + RowId(list, Reviews, "SITE"), "on"));
             string[] plan = Rows(Select(list, "RCAT_" + type), Reviews).Single();
             Assert.Equal(new[] { "PLAN", "Plan check", "Commercial Property", "Plan Reviewers" }, new[] { plan[1], plan[2], plan[5], plan[7] });
+            Assert.Equal(new[] { new DateTime(2026, 2, 1), new DateTime(2027, 12, 31) }, new[] { DateTime.Parse(plan[9]), DateTime.Parse(plan[10]) });
 
             list = Select(list, "CCAT_" + type);
             list = Apply(list, Conditions, (Conditions + "$n$1", "BOND"), (Conditions + "$n$2", "Bond posted"));
