@@ -11,5 +11,6 @@ namespace Welririx.CDR.CodeEnforcement
     {
         protected NavigationBar nbFeeGroup;
         protected EditBox ebFeeGroup;
+        protected EditBox ebDescription;
     }
 }
