@@ -2,6 +2,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 {
     using System.Collections.Generic;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>The case types of the workflow manager, played in the running program as a user does it.</summary>
@@ -112,6 +113,14 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal(new[] { "OPEN", "NOTICE", "CLOSED" }, Codes(tree).Keys);
             tree = Apply(tree, StatusGrid + "$n$0", "CLOSED");
             Assert.Contains("The Status Code has already been defined for this Case Type", tree.Text);
+
+            // The code cell's "..." picks the code from the status code list.
+            string row = Codes(tree)["NOTICE"];
+            WebPage search = m_web.PostBack(tree, StatusGrid, "popup|" + row + "|0");
+            Assert.Contains("/SystemSearch.aspx", search.Url.AbsolutePath);
+            string closed = Regex.Match(search.Html, "value=\"(\\d+)\"/></td><td>\\d+</td><td>CLOSED</td>").Groups[1].Value;
+            tree = m_web.Post(search, ("gResults$sel", closed), ("bSelect", "Select"));
+            Assert.Equal("CLOSED", tree.Fields()[StatusGrid + "$c$" + row + "$0"]);
         }
 
         /// <summary>The start page, then the link to the workflow manager, with the case types shown.</summary>
