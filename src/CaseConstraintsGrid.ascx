@@ -1,5 +1,5 @@
 <%@ Control Language="C#" %>
-<wx:Grid runat="server" ID="gConstraintsGrid" Editable="true" UpdateEvent="OnUpdateConstraint">
+<wx:Grid runat="server" ID="gConstraintsGrid" Editable="true" UpdateOnly="true" UpdateEvent="OnUpdateConstraint">
     <wx:GridColumn runat="server" ID="gcConstraint" Caption="Constraint" ReadOnly="true" />
     <wx:GridColumn runat="server" ID="gcSetting" Caption="Setting" />
     <wx:GridColumn runat="server" ID="gcConstraintKey" HideAlways="true" />

@@ -21,6 +21,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage tree = Select(CreateCaseType("FEECON"), "Constraints");
             Assert.Equal(new[] { "Case Description", "Description or Default Text", "Billing Accounts" },
                 Regex.Matches(tree.Html, "<td>([^<]*)</td><td><select").Cast<Match>().Select(m => m.Groups[1].Value));
+            // The constraints are only changed: no row to add, no box to delete.
+            Assert.DoesNotContain("gConstraintsGrid$n$", tree.Html);
+            Assert.DoesNotContain("gConstraintsGrid$d$", tree.Html);
 
             string setting = Regex.Match(tree.Html, "<td>Case Description</td><td><select name=\"([^\"]+)\"").Groups[1].Value;
             tree = Apply(tree, "gConstraintsGrid", (setting, Option(tree, "Case Description", "Not Present")));

@@ -83,6 +83,8 @@ namespace Welririx.UI.Web.Controls
         public GridColumnCollection Columns { get { return m_state.Columns; } }
 
         public bool Editable { get; set; }
+        /// <summary>An Editable grid whose rows are only changed: no empty row to add, no delete box.</summary>
+        public bool UpdateOnly { get; set; }
         public string SelectEvent { get; set; }
         public string AddEvent { get; set; }
         public string UpdateEvent { get; set; }
@@ -243,7 +245,7 @@ namespace Welririx.UI.Web.Controls
         protected override void RenderContents(HtmlTextWriter writer)
         {
             GridColumn[] shown = Columns.Cast<GridColumn>().Where(c => c.Visible && !c.HideAlways).ToArray();
-            bool deletable = Editable || !string.IsNullOrEmpty(DeleteEvent);
+            bool deletable = (Editable && !UpdateOnly) || !string.IsNullOrEmpty(DeleteEvent);
             writer.Write("<tr><th></th>");
             foreach (GridColumn column in shown)
                 writer.Write("<th>{0}</th>", HttpUtility.HtmlEncode(column.Caption ?? column.ID));
@@ -268,7 +270,7 @@ namespace Welririx.UI.Web.Controls
                     writer.Write("<td><input type=\"checkbox\" name=\"{0}$d${1}\"/></td>", UniqueID, row.RowId);
                 writer.Write("</tr>");
             }
-            if (Editable)
+            if (Editable && !UpdateOnly)
             {
                 writer.Write("<tr><td>+</td>");
                 foreach (GridColumn column in shown)
