@@ -290,7 +290,7 @@ namespace Welririx.Core.Business
         #region References and children
 
         /// <summary>Getter of a reference property: the referenced component, loaded by key on first
-        /// use (AutoLoad governs child collections only).</summary>
+        /// use.</summary>
         protected T Reference<T>([CallerMemberName] string name = null) where T : class
         {
             object value;
@@ -328,7 +328,7 @@ namespace Welririx.Core.Business
             {
                 PropertyInfo filter = collection.GetType().GetProperty(link.ParentProperty);
                 filter.SetValue(collection, ComponentStore.Convert(PrimaryKeyValue, filter.PropertyType), null);
-                if (AutoLoad && HasKey)
+                if (HasKey)
                     collection.Load();
             }
             m_children[name] = collection;
