@@ -11,6 +11,11 @@ Expires: <wx:EditBox runat="server" ID="ebExpire" Bind="CaseHearingType.ExpireDa
 Add-on milestone: <wx:EditBox runat="server" ID="ebAddOnState" Bind="CaseHearingType.AddOnProcessState.Code" PopupEvent="OnProcessStatePopup" /><br/>
 Add-on condition: <wx:EditBox runat="server" ID="ebCondFormula" Bind="CaseHearingType.AddOnConditionFormula.HandlerDisplayName" PopupEvent="OnConditionFormulaPopup" />
 </wx:GroupBox>
+<wx:Grid runat="server" ID="gdAttendee" Bind="CaseHearingType.HearingTypeAttendees" KeyColumn="gcKey" Editable="true">
+    <wx:GridColumn runat="server" ID="gcKey" Bind="AttendeeKey" HideAlways="true" />
+    <wx:GridColumn runat="server" ID="gcTitle" Bind="Title" Caption="Title" />
+    <wx:GridColumn runat="server" ID="gcName" Bind="Name" Caption="Name" />
+</wx:Grid>
 <wx:NavigationBar runat="server" ID="NavigationBar1">
     <wx:Button runat="server" ID="btnSave" Text="Save" Event="OnSaveHearingType" />
     <wx:Button runat="server" ID="btnClose" Text="Close" Event="OnCloseHearingType" />

@@ -1,5 +1,6 @@
 namespace Welririx.CDR.CodeEnforcement.Tests
 {
+    using System.Collections.Generic;
     using System.Linq;
     using System.Text.RegularExpressions;
     using Xunit;
@@ -89,6 +90,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             tree = m_web.Post(edit, ("ebName", "Appeals Board"), ("btnSave", "Save"));
             Assert.Contains("MWBOARD Appeals Board", tree.Text);
 
+            // Attendees are kept with the type.
+            edit = m_web.PostBack(tree, Link(tree, "Add").Target, "open|" + RowId(tree, "MWBOARD"));
+            edit = ApplyAttendees(edit, ("gdAttendee$n$1", "Chair"), ("gdAttendee$n$2", "Ann Lee"));
+            edit = ApplyAttendees(edit, ("gdAttendee$n$1", "Clerk"), ("gdAttendee$n$2", "Raj Patel"));
+            tree = m_web.Post(edit, ("btnSave", "Save"));
+            edit = m_web.PostBack(tree, Link(tree, "Add").Target, "open|" + RowId(tree, "MWBOARD"));
+            Assert.Equal(new[] { "Chair / Ann Lee", "Clerk / Raj Patel" }, Attendees(edit).Values);
+            edit = ApplyAttendees(edit, ("gdAttendee$d$" + Attendees(edit).Keys.First(), "on"));
+            tree = m_web.Post(edit, ("btnSave", "Save"));
+            edit = m_web.PostBack(tree, Link(tree, "Add").Target, "open|" + RowId(tree, "MWBOARD"));
+            Assert.Equal(new[] { "Clerk / Raj Patel" }, Attendees(edit).Values);
+            tree = m_web.Post(edit, ("btnClose", "Close"));
+
             // Added from the milestone's own list (which lists the types of that milestone), the type gets the milestone.
             tree = m_web.ExpandNode(tree, Tree, Link(tree, "MWSTAGE").Argument.Substring("select|".Length));
             tree = m_web.PostBack(tree, Link(tree, "Hearings", "select|PSH_"));
@@ -127,6 +141,20 @@ namespace Welririx.CDR.CodeEnforcement.Tests
                 "<tr[^>]*><td><input type=\"radio\" name=\"[^\"]*\" value=\"([^\"]*)\"[^>]*/></td><td>(?:<[^>]*>)?" + Regex.Escape(text) + "\\b");
             Assert.True(row.Success, text + " not listed");
             return row.Groups[1].Value;
+        }
+
+        /// <summary>The attendee grid's Apply with the given cells and boxes.</summary>
+        private WebPage ApplyAttendees(WebPage page, params (string Name, string Value)[] values)
+        {
+            return m_web.Post(page, values.Concat(new[] { ("__EVENTTARGET", "gdAttendee"), ("__EVENTARGUMENT", "apply") }).ToArray());
+        }
+
+        /// <summary>The attendees in the hearing type's grid, "title / name" by row ID.</summary>
+        private static Dictionary<string, string> Attendees(WebPage page)
+        {
+            Dictionary<string, string> fields = page.Fields();
+            return Regex.Matches(page.Html, "name=\"gdAttendee\\$sel\" value=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value)
+                .ToDictionary(id => id, id => fields["gdAttendee$c$" + id + "$1"] + " / " + fields["gdAttendee$c$" + id + "$2"]);
         }
 
         private static string Input(WebPage page, string name)

@@ -479,7 +479,7 @@ namespace Welririx.UI.Web
         /// <summary>Adds one item per added row to the collection the grid is bound to.</summary>
         protected virtual Result AddGridRows(GridState grid)
         {
-            IComponentCollection collection = CompList.GetByID(grid.Bind) as IComponentCollection;
+            IComponentCollection collection = BoundCollection(grid.Bind);
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + grid.Bind + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -500,7 +500,7 @@ namespace Welririx.UI.Web
         /// <summary>Writes the updated rows into the items of the bound collection and saves them.</summary>
         protected virtual Result UpdateGridRows(GridState grid, string comp)
         {
-            IComponentCollection collection = CompList.GetByID(comp ?? grid.Bind) as IComponentCollection;
+            IComponentCollection collection = BoundCollection(comp ?? grid.Bind);
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + grid.Bind + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -532,7 +532,7 @@ namespace Welririx.UI.Web
         /// <summary>Deletes the items whose keys the grid reports deleted from the given collection.</summary>
         public Result DeleteGridRows(GridState grid, string compId)
         {
-            IComponentCollection collection = CompList.GetByID(compId) as IComponentCollection;
+            IComponentCollection collection = BoundCollection(compId);
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + compId + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -551,6 +551,16 @@ namespace Welririx.UI.Web
                 grid.Refresh(true);
             }
             return result;
+        }
+
+        /// <summary>The collection a grid's Bind names: a CompList ID, or "&lt;CompList id&gt;.&lt;property path&gt;" (a child collection of a component).</summary>
+        private IComponentCollection BoundCollection(string bind)
+        {
+            object bound = CompList.GetByID(bind);
+            int dot = bind == null ? -1 : bind.IndexOf('.');
+            if (bound == null && dot > 0 && CompList.GetByID(bind.Substring(0, dot)) != null)
+                bound = GridState.Evaluate(CompList.GetByID(bind.Substring(0, dot)), bind.Substring(dot + 1));
+            return bound as IComponentCollection;
         }
 
         private static Type ItemInterface(IComponentCollection collection)
