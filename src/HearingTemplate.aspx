@@ -15,6 +15,8 @@ Add-on condition: <wx:EditBox runat="server" ID="ebCondFormula" Bind="CaseHearin
     <wx:GridColumn runat="server" ID="gcKey" Bind="AttendeeKey" HideAlways="true" />
     <wx:GridColumn runat="server" ID="gcTitle" Bind="Title" Caption="Title" />
     <wx:GridColumn runat="server" ID="gcName" Bind="Name" Caption="Name" />
+    <wx:GridColumn runat="server" ID="gcEffective" Bind="EffectiveDate" Caption="Effective" />
+    <wx:GridColumn runat="server" ID="gcExpire" Bind="ExpireDate" Caption="Expires" />
 </wx:Grid>
 <wx:NavigationBar runat="server" ID="NavigationBar1">
     <wx:Button runat="server" ID="btnSave" Text="Save" Event="OnSaveHearingType" />

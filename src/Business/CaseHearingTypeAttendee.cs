@@ -1,5 +1,6 @@
 namespace Welririx.CDR.CodeEnforcement
 {
+    using System;
     using Welririx.Core.Business;
 
     public interface ICaseHearingTypeAttendee : IComponent
@@ -13,6 +14,8 @@ namespace Welririx.CDR.CodeEnforcement
         public ICaseHearingType HearingType { get { return Reference<ICaseHearingType>(); } set { SetReference(value); } }
         public string Title { get; set; } = "";
         public string Name { get; set; } = "";
+        public DateTime EffectiveDate { get; set; }
+        public DateTime ExpireDate { get; set; }
     }
 
     public interface ICaseHearingTypeAttendeeCollection : IComponentCollection
