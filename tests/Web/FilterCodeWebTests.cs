@@ -100,7 +100,7 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Contains("Approved", tree.Text);
 
             // The code's picker lists the codes that start with the code in the cell.
-            PostBackLink more = tree.PostBackLinks.Single(l => l.Target.EndsWith(Grid) && l.Text == "...");
+            PostBackLink more = tree.PostBackLinks.First(l => l.Target.EndsWith(Grid) && l.Text == "...");
             WebPage picker = m_web.PostBack(tree, more);
             Assert.Contains("/CasePickerPopup.aspx", picker.Url.AbsolutePath);
             Assert.Contains("Approved", picker.Text);
@@ -143,6 +143,23 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Contains("Invalid inspection result.", tree.Text);
             tree = DeleteRow(tree, Grid, "FLTPASS");
             Assert.DoesNotContain("Passed", tree.Text);
+        }
+
+        [Fact]
+        public void PickInspectionResultsIntoTheNewRow()
+        {
+            foreach ((string code, string description) in new[] { ("FLTREDO", "Reinspection due"), ("FLTCLEAR", "All cleared") })
+                m_web.Post(m_web.Post(m_web.OpenApplet("CaseInspectionResultCodeSetupApplet"), ("btnAdd", "Add")), ("ebResultCode", code), ("ebDescription", description), ("btnSave", "Save"));
+            WebPage tree = Select(Expand(CreateGroup("Inspection - Result", "FltPicks"), "FltPicks"), "Result");
+            const string Grid = "grInspectionResultGroupLink";
+            tree = Apply(PickResult(tree, Grid, "FLTREDO", true), Grid);
+            Assert.Contains("Reinspection due", tree.Text);
+
+            // A pick in the new row waits for Apply while another row's picker is used.
+            tree = Apply(PickResult(PickResult(tree, Grid, "FLTCLEAR", true), Grid, "FLTREDO", false), Grid);
+            tree = Select(tree, "Result");
+            Assert.Contains("Reinspection due", tree.Text);
+            Assert.Contains("All cleared", tree.Text);
         }
 
         [Fact]
@@ -252,6 +269,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage picker = m_web.PostBack(page, page.PostBackLinks.Single(l => l.Target.EndsWith(grid) && l.Text == "Add"));
             Assert.Contains("/CasePickerPopup.aspx", picker.Url.AbsolutePath);
             return m_web.Post(picker, ("gdPicker$sel", PickerRow(picker, code)), ("btnSelect", "Select"));
+        }
+
+        /// <summary>Opens the picker of the grid's new row (or of its first row) and selects the row of the code.</summary>
+        private WebPage PickResult(WebPage page, string grid, string code, bool newRow)
+        {
+            PostBackLink[] more = page.PostBackLinks.Where(l => l.Target.EndsWith(grid) && l.Text == "...").ToArray();
+            WebPage picker = m_web.PostBack(page, newRow ? more.Last() : more.First());
+            return m_web.Post(picker, ("gdPicker$sel", PickerRow(picker, code)), ("btnSelect", "Select"));
+        }
+
+        private WebPage Apply(WebPage page, string grid)
+        {
+            return m_web.PostBack(page, page.PostBackLinks.Single(l => l.Target.EndsWith(grid) && l.Text == "Apply"));
         }
 
         /// <summary>The row ID of the picker's row that shows the text.</summary>

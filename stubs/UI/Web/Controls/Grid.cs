@@ -139,6 +139,7 @@ namespace Welririx.UI.Web.Controls
             if (!Page.IsPostBack || form[UniqueID + "$rows"] == null)
                 return;
             GridState.GridRow[] pending = m_state.UpdatedRows.Cast<GridState.GridRow>().Where(r => r.SetByApplet).ToArray();
+            GridState.GridRow picked = m_state.NewRowEdit != null && m_state.NewRowEdit.SetByApplet ? m_state.NewRowEdit : null;
             m_state.AcceptEdits();
             m_state.SelectedRows.Clear();
             string selected = form[UniqueID + "$sel"];
@@ -149,6 +150,8 @@ namespace Welririx.UI.Web.Controls
                 if (form[UniqueID + "$d$" + row.RowId] != null && row.Key != null)
                     m_state.DeletedKeys.Add(row.Key);
                 bool changed = pending.Contains(row);
+                // A cell set from a popup still waits for Apply.
+                row.SetByApplet = changed;
                 for (int i = 0; i < Columns.Count; i++)
                 {
                     string posted = form[UniqueID + "$c$" + row.RowId + "$" + i];
@@ -163,8 +166,8 @@ namespace Welririx.UI.Web.Controls
                     m_state.UpdatedRows.Add(row);
             }
             // The new row has a cell for each input of the empty row; it is added when one was typed in.
-            GridState.GridRow added = m_state.NewRow();
-            added.IsNew = true;
+            // A new row a popup filled is kept, with the cells the popup set, while it waits for Apply.
+            GridState.GridRow added = m_state.NewRowEdit = picked ?? new GridState.GridRow(m_state, GridState.NewRowId) { IsNew = true };
             bool typed = false;
             for (int i = 0; i < Columns.Count; i++)
             {
@@ -232,8 +235,14 @@ namespace Welririx.UI.Web.Controls
                         // Deleted rows leave the screen as they leave the bound collection.
                         m_state.BoundDataUpdated = true;
                     }
+                    GridState.GridRow[] updated = m_state.UpdatedRows.Cast<GridState.GridRow>().ToArray();
                     if (m_state.AddedRows.Count > 0)
+                    {
                         page.RaiseGridEdits(this, AddEvent, applet => applet.BindGridEdits(m_state, true));
+                        // The add may accept the edits; the rows updated (e.g. picked) beside it still wait for theirs.
+                        foreach (GridState.GridRow waiting in updated.Where(r => !m_state.UpdatedRows.Contains(r)))
+                            m_state.UpdatedRows.Add(waiting);
+                    }
                     if (m_state.UpdatedRows.Count > 0)
                         page.RaiseGridEdits(this, UpdateEvent, applet => applet.BindGridEdits(m_state, false));
                     break;
@@ -260,8 +269,7 @@ namespace Welririx.UI.Web.Controls
                     GridState.GridCell cell = row.Cells[column.ID];
                     writer.Write("<td>");
                     RenderCell(writer, UniqueID + "$c$" + row.RowId + "$" + Columns.IndexOf(column), column, cell);
-                    if (!string.IsNullOrEmpty(column.PopupEvent))
-                        writer.Write(" <a href=\"{0}\">...</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "popup|" + row.RowId + "|" + Columns.IndexOf(column))));
+                    RenderPopupLink(writer, row.RowId, column);
                     writer.Write("</td>");
                 }
                 if (deletable)
@@ -270,10 +278,15 @@ namespace Welririx.UI.Web.Controls
             }
             if (Editable)
             {
+                GridState.GridRow added = m_state.NewRowEdit != null && m_state.NewRowEdit.SetByApplet ? m_state.NewRowEdit : null;
                 writer.Write("<tr><td>+</td>");
                 foreach (GridColumn column in shown)
-                    writer.Write("<td>{0}</td>", column.ReadOnly ? string.Empty
-                        : "<input type=\"text\" name=\"" + UniqueID + "$n$" + Columns.IndexOf(column) + "\"/>");
+                {
+                    writer.Write("<td>");
+                    RenderCell(writer, UniqueID + "$n$" + Columns.IndexOf(column), column, added == null ? null : added.Cells[column.ID]);
+                    RenderPopupLink(writer, GridState.NewRowId, column);
+                    writer.Write("</td>");
+                }
                 writer.Write(deletable ? "<td></td></tr>" : "</tr>");
             }
             writer.Write("<tr><td colspan=\"{0}\"><input type=\"hidden\" name=\"{1}$rows\" value=\"1\"/>", shown.Length + 2, UniqueID);
@@ -282,6 +295,12 @@ namespace Welririx.UI.Web.Controls
             if (!Editable && !string.IsNullOrEmpty(AddEvent))
                 writer.Write(" <a href=\"{0}\">Add</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "add")));
             writer.Write("</td></tr>");
+        }
+
+        private void RenderPopupLink(HtmlTextWriter writer, string rowId, GridColumn column)
+        {
+            if (!string.IsNullOrEmpty(column.PopupEvent))
+                writer.Write(" <a href=\"{0}\">...</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "popup|" + rowId + "|" + Columns.IndexOf(column))));
         }
 
         private void RenderCell(HtmlTextWriter writer, string name, GridColumn column, GridState.GridCell cell)

@@ -20,6 +20,9 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Row key that names the row whose cell opened the current popup.</summary>
         public const string EditorRecord = "_EDITOR_RECORD_";
 
+        /// <summary>Row ID of the grid's empty row to add.</summary>
+        public const string NewRowId = "new";
+
         private int m_nextRowId;
 
         public GridState(string id)
@@ -52,6 +55,9 @@ namespace Welririx.UI.Web.Controls
         /// <summary>Key of the row whose cell popup is open (the "_EDITOR_RECORD_" row).</summary>
         public string EditorRowId { get; set; }
 
+        /// <summary>The empty row to add as last posted; a popup opened from it fills it.</summary>
+        internal GridRow NewRowEdit { get; set; }
+
         /// <summary>Set when the bound collection changed: the rows are read again before the grid is shown.</summary>
         public bool BoundDataUpdated { get; set; }
 
@@ -83,6 +89,7 @@ namespace Welririx.UI.Web.Controls
             AddedRows = new GridRowCollection();
             UpdatedRows = new GridRowCollection();
             DeletedKeys.Clear();
+            NewRowEdit = null;
             return Result.Success;
         }
 
@@ -264,7 +271,8 @@ namespace Welririx.UI.Web.Controls
             if (rowIdOrKey == null)
                 return null;
             return Rows.Cast<GridRow>().FirstOrDefault(r => r.RowId == rowIdOrKey)
-                ?? Rows.Cast<GridRow>().FirstOrDefault(r => Convert.ToString(r.Key) == rowIdOrKey);
+                ?? Rows.Cast<GridRow>().FirstOrDefault(r => Convert.ToString(r.Key) == rowIdOrKey)
+                ?? (rowIdOrKey == NewRowId ? NewRowEdit : null);
         }
 
         #endregion
