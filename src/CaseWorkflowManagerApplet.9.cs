@@ -142,15 +142,15 @@ namespace Welririx.CDR.CodeEnforcement
 													lConditionType.AddOnConditionFormula.Clear();
 												}
 												// A non-empty code is resolved to its state within
-												// this case type. The key is reset to 1 first and
-												// the state is looked up by code, not by a stale key.
+												// this case type. The key is reset to 1 first so
+												// Load goes by code rather than a stale key.
 												if (lConditionType.AddOnProcessState.Code.Length > 0)
 												{
 													lConditionType.AddOnProcessState.ProcessStateKey = 1;
 													lConditionType.AddOnProcessState.CaseType.CaseTypeKey = lCaseType;
 
 													lConditionType.AddOnProcessState.CaseType.LoadByKey();
-													lRes = lConditionType.AddOnProcessState.LoadByID();
+													lRes = lConditionType.AddOnProcessState.Load();
 												}
 												else
 												{

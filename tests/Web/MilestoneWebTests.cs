@@ -176,6 +176,33 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         }
 
         [Fact]
+        public void RowsOfASavedCheckTakeAChangedCodeAndResult()
+        {
+            WebPage tree = CaseTypeWithMilestones("MSEDITS", "INTAKE");
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Hearings"));
+            WebPage template = m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add");
+            tree = m_web.Post(template, ("ebHearingType", "PANEL"), ("ebName", "Panel hearing"), ("btnSave", "Save"));
+            tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
+            tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
+            tree = m_web.Post(AddRow(NewCheck(tree, "OpenCase"), "gOpenCheckTypeStatus", "NOTICE"), ("btnSave", "Save"));
+            WebPage dialog = NewCheck(tree, "Hearing");
+            string hearings = GridName(dialog, "gdCheckHearing");
+            dialog = m_web.Post(dialog, ("__EVENTTARGET", hearings), ("__EVENTARGUMENT", "apply"), (hearings + "$n$0", "PANEL"), (hearings + "$n$2", "DISMISSED"));
+            tree = m_web.Post(dialog, ("btnSave", "Save"));
+
+            dialog = EditRow(OpenCheck(tree, 0), "gOpenCheckTypeStatus", 0, "CLOSED");
+            Assert.Equal("CLOSED", Rows(dialog, "gOpenCheckTypeStatus").Single().Value[0]);
+            dialog = EditRow(OpenCheck(m_web.Post(dialog, ("btnClose", "Close")), 1), "gdCheckHearing", 2, "");
+            Assert.Equal(new[] { "PANEL", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
+            tree = m_web.Post(dialog, ("btnClose", "Close"));
+
+            dialog = OpenCheck(tree, 0);
+            Assert.Equal("CLOSED", Rows(dialog, "gOpenCheckTypeStatus").Single().Value[0]);
+            dialog = OpenCheck(m_web.Post(dialog, ("btnClose", "Close")), 1);
+            Assert.Equal(new[] { "PANEL", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
+        }
+
+        [Fact]
         public void FormulasArePickedForTheNextMilestoneAndForACheck()
         {
             WebPage tree = CaseTypeWithMilestones("MSFORMULAS");
@@ -228,6 +255,19 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         {
             WebPage dialog = m_web.Post(tree, (GridName(tree, "gCaseStatusChecks").Replace("gCaseStatusChecks", "btnAddStatusCheck"), "Add Status Check"));
             return m_web.Post(dialog, ("__EVENTTARGET", "ddbStatusChecks"), ("__EVENTARGUMENT", ""), ("ddbStatusChecks", checkType));
+        }
+
+        /// <summary>Opens the status check shown in the row with the index.</summary>
+        private WebPage OpenCheck(WebPage tree, int index)
+        {
+            return m_web.PostBack(tree, GridName(tree, "gCaseStatusChecks"), "open|" + Rows(tree, "gCaseStatusChecks")[index].Key);
+        }
+
+        /// <summary>Types the value into the column of the grid's first row and applies it.</summary>
+        private WebPage EditRow(WebPage page, string grid, int column, string value)
+        {
+            string name = GridName(page, grid);
+            return m_web.Post(page, ("__EVENTTARGET", name), ("__EVENTARGUMENT", "apply"), (name + "$c$" + Rows(page, grid).First().Key + "$" + column, value));
         }
 
         /// <summary>Types the value into the column of the grid's empty row and applies it.</summary>

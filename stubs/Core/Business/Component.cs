@@ -325,14 +325,18 @@ namespace Welririx.Core.Business
             IComponentCollection collection = created as IComponentCollection;
             ChildrenAttribute link = GetType().GetProperty(name).GetCustomAttribute<ChildrenAttribute>();
             if (collection != null && link != null)
-            {
-                PropertyInfo filter = collection.GetType().GetProperty(link.ParentProperty);
-                filter.SetValue(collection, ComponentStore.Convert(PrimaryKeyValue, filter.PropertyType), null);
-                if (AutoLoad && HasKey)
-                    collection.Load();
-            }
+                FillChildren(collection, link);
             m_children[name] = collection;
             return created;
+        }
+
+        /// <summary>Sets the collection's filter to this row's key and loads it (when AutoLoad and the row has a key).</summary>
+        private void FillChildren(IComponentCollection collection, ChildrenAttribute link)
+        {
+            PropertyInfo filter = collection.GetType().GetProperty(link.ParentProperty);
+            filter.SetValue(collection, ComponentStore.Convert(PrimaryKeyValue, filter.PropertyType), null);
+            if (AutoLoad && HasKey)
+                collection.Load();
         }
 
         /// <summary>Setter of a child collection property.</summary>
@@ -363,7 +367,17 @@ namespace Welririx.Core.Business
         {
             m_references.Clear();
             m_referenceKeys.Clear();
-            m_children.Clear();
+        }
+
+        /// <summary>Reads the child collections in use again for this row's key, into the same
+        /// collection objects (a view may be bound to them).</summary>
+        internal void RefillChildren()
+        {
+            foreach (KeyValuePair<ChildrenAttribute, IComponentCollection> child in LoadedChildren().ToList())
+            {
+                child.Value.Clear();
+                FillChildren(child.Value, child.Key);
+            }
         }
 
         internal IEnumerable<KeyValuePair<ChildrenAttribute, IComponentCollection>> LoadedChildren()
@@ -380,10 +394,10 @@ namespace Welririx.Core.Business
 
         #region IComponent
 
-        /// <summary>Loads by key when one is set, otherwise by ID.</summary>
+        /// <summary>Loads by key when one is set, otherwise (a key of 1 or less, 1 being "none") by ID.</summary>
         public virtual Result Load()
         {
-            return HasKey ? LoadByKey() : LoadByID();
+            return HasKey && (PrimaryKeyValue is string || System.Convert.ToInt64(PrimaryKeyValue) > 1) ? LoadByKey() : LoadByID();
         }
 
         public virtual Result LoadByKey()
@@ -400,11 +414,13 @@ namespace Welririx.Core.Business
             return ComponentStore.Read(this, key) ? Result.Success : Result.NoDataFound;
         }
 
-        /// <summary>Stores the row; a code key (string) that is taken is refused, as a primary key would be.</summary>
+        /// <summary>Stores the row; a code key (string) that is taken is refused, as a primary key would be, and so is
+        /// a row read from the store (e.g. by LoadByID) that keeps its ID, as the ID's unique key would refuse it.</summary>
         public virtual Result Add()
         {
-            if (PrimaryKeyValue is string && ComponentStore.Exists(GetType(), PrimaryKeyValue))
-                return new Result(100L, ResultSeverity.Error, GetType().Name + " " + PrimaryKeyValue + " already exists.");
+            if (PrimaryKeyValue is string && ComponentStore.Exists(GetType(), PrimaryKeyValue)
+                || IsLoaded && ComponentStore.IDProperty(GetType()) != ComponentStore.KeyProperty(GetType()) && HasStoredID())
+                return new Result(100L, ResultSeverity.Error, GetType().Name + " " + ComponentStore.IDProperty(GetType()).GetValue(this, null) + " already exists.");
             ComponentStore.Insert(this);
             return SaveChildren();
         }
@@ -462,19 +478,28 @@ namespace Welririx.Core.Business
                 if (!ComponentStore.IsReference(p))
                     p.SetValue(this, p.GetValue(fresh, null), null);
             ResetLinks();
+            RefillChildren();
             return Result.Success;
         }
 
         /// <summary>Success when nothing is referenced or the referenced row exists; a row given
-        /// only by its ID (e.g. a code typed in a grid) is looked up and read.</summary>
+        /// only by its ID (e.g. a code typed in a grid), or by an ID other than its stored row's, is looked up by it and read.</summary>
         public virtual Result CheckInDatabase()
         {
             object id = ComponentStore.IDProperty(GetType()).GetValue(this, null);
-            if (!HasKey && id is string && ((string)id).Length > 0)
+            if ((!HasKey || !HasStoredID()) && id is string && ((string)id).Length > 0)
                 return LoadByID().IsNoDataFound ? new Result(Result.NoDataFoundCode, ResultSeverity.Error, GetType().Name + " " + id + " does not exist.") : Result.Success;
             if (!HasKey || ComponentStore.Exists(GetType(), PrimaryKeyValue))
                 return Result.Success;
             return new Result(Result.NoDataFoundCode, ResultSeverity.Error, GetType().Name + " " + PrimaryKeyValue + " does not exist.");
+        }
+
+        /// <summary>True when the stored row of this component's key has its ID.</summary>
+        private bool HasStoredID()
+        {
+            PropertyInfo id = ComponentStore.IDProperty(GetType());
+            Component stored = (Component)Activator.CreateInstance(GetType());
+            return ComponentStore.Read(stored, PrimaryKeyValue) && ComponentStore.SameKey(id.GetValue(stored, null), id.GetValue(this, null));
         }
 
         /// <summary>With ProcessCollectionsRecursively, saves the loaded child collections under this row.</summary>

@@ -162,6 +162,7 @@ namespace Welririx.Core.Business
                 else
                     p.SetValue(component, Convert(value, p.PropertyType), null);
             }
+            component.RefillChildren();
             return true;
         }
 
