@@ -2,7 +2,6 @@ namespace Welririx.CDR.CodeEnforcement
 {
     using System.Data;
     using Welririx.Core;
-    using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
 
     /// <summary>
@@ -11,7 +10,7 @@ namespace Welririx.CDR.CodeEnforcement
     /// of its grid: the selected key is the formula's handler key, and the row's "dispName" cell
     /// (internal column "FormulaName") holds the formula's display name.
     /// </summary>
-    public class CaseFeeSetupCalcIDPopupApplet : ChildVisualApplet
+    public class CaseFeeSetupCalcIDPopupApplet : CasePickerPopupApplet
     {
         #region Constant Fields
         private const string m_CALC_GRID_ID = "CalcGrid";
@@ -25,6 +24,8 @@ namespace Welririx.CDR.CodeEnforcement
             get { return PagePath + "/CaseFeeSetupCalcIDPopup.aspx"; }
         }
         #endregion
+
+        protected override string GridId { get { return m_CALC_GRID_ID; } }
 
         protected override void CleanUpStateSettings()
         {
@@ -82,17 +83,6 @@ namespace Welririx.CDR.CodeEnforcement
             grid.ClearData();
             grid.AddData(table);
             return result;
-        }
-        #endregion
-
-        #region OnSelect()
-        /// <summary>Hands the grid's state, with the chosen formula selected, back to the caller.</summary>
-        public Result OnSelect()
-        {
-            GridState grid = GetControlValue(m_CALC_GRID_ID) as GridState;
-            if (grid == null || grid.SelectedRows.Count == 0)
-                return OpenMessageBox("Select a formula.");
-            return CloseModalView(grid);
         }
         #endregion
     }

@@ -392,7 +392,7 @@ namespace Welririx.CDR.CodeEnforcement
 					// removed name (the third value) is kept in state and the page is marked
 					// deleted. The returned name is written to the type.
 					IInspectionDetailType		lcomInspectionDetailType		= (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
-					//Check that inspection detail is real and that we received enough data
+					//Check that inspection detail is real
 					if (lcomInspectionDetailType != null)
 					{
 						//Check the value of the busy flag returned by the wizard

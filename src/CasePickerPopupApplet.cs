@@ -8,9 +8,10 @@ namespace Welririx.CDR.CodeEnforcement
     using Welririx.UI.Web.Controls;
 
     /// <summary>
-    /// Base of the popups that list the hearing, inspection or review types, or the inspection or
-    /// review result codes, to pick one from. They close with the state of their grid (its selected
-    /// key is the chosen row's key); the columns are named after their binds, as the callers read them.
+    /// Base of the popups that list rows to pick one from (hearing, inspection or review types,
+    /// inspection or review result codes, milestones, fees, status codes, formulas). They close with
+    /// the state of their grid (its selected key is the chosen row's key); the columns this base adds
+    /// are named after their binds, as the callers read them.
     /// </summary>
     public abstract class CasePickerPopupApplet : ChildVisualApplet
     {
@@ -24,20 +25,26 @@ namespace Welririx.CDR.CodeEnforcement
             get { return PagePath + "/CasePickerPopup.aspx"; }
         }
 
-        /// <summary>Moniker of the collection listed.</summary>
-        protected abstract string CollectionMoniker { get; }
+        /// <summary>ID of the grid the row is picked in.</summary>
+        protected virtual string GridId { get { return m_GRID_ID; } }
+
+        /// <summary>ID of the collection listed, as the grid binds it.</summary>
+        protected virtual string ListId { get { return m_LIST_ID; } }
+
+        /// <summary>Moniker of the collection listed (null: the picker fills its grid itself).</summary>
+        protected virtual string CollectionMoniker { get { return null; } }
 
         /// <summary>Bind of the code the initial text is matched against.</summary>
-        protected abstract string CodeBind { get; }
+        protected virtual string CodeBind { get { return null; } }
 
-        /// <summary>The columns of the grid (ID, caption, bind).</summary>
-        protected abstract GridColumn[] PickerColumns { get; }
+        /// <summary>The columns added to the grid (ID, caption, bind); none where the view has them.</summary>
+        protected virtual GridColumn[] PickerColumns { get { return new GridColumn[0]; } }
 
         protected override Result SetDefaultValues()
         {
             Result result = base.SetDefaultValues();
-            if (result.IsSuccess)
-                result += CompList.Add(CollectionMoniker, m_LIST_ID);
+            if (result.IsSuccess && CollectionMoniker != null)
+                result += CompList.Add(CollectionMoniker, ListId);
             return result;
         }
 
@@ -47,7 +54,7 @@ namespace Welririx.CDR.CodeEnforcement
         /// </summary>
         protected Result OpenPicker(int caseTypeKey, int processStateKey, bool effectiveOnly, string startText, string title)
         {
-            IComponentCollection list = (IComponentCollection)CompList.GetByID(m_LIST_ID);
+            IComponentCollection list = (IComponentCollection)CompList.GetByID(ListId);
             if (caseTypeKey > 1)
                 list.SetProperty("CaseType", caseTypeKey);
             if (processStateKey > 1)
@@ -69,7 +76,7 @@ namespace Welririx.CDR.CodeEnforcement
         protected override Result InitialLoad()
         {
             Result result = base.InitialLoad();
-            Grid grid = FindControl(m_GRID_ID) as Grid;
+            Grid grid = FindControl(GridId) as Grid;
             if (grid != null)
             {
                 foreach (GridColumn column in PickerColumns)
@@ -86,7 +93,7 @@ namespace Welririx.CDR.CodeEnforcement
 
         public Result OnSelect()
         {
-            GridState grid = GetControlValue(m_GRID_ID) as GridState;
+            GridState grid = GetControlValue(GridId) as GridState;
             if (grid == null || grid.SelectedRows.Count == 0)
                 return OpenMessageBox("Select a row.");
             return CloseModalView(Selection(grid));

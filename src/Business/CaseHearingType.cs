@@ -44,12 +44,9 @@ namespace Welririx.CDR.CodeEnforcement
             return CaseTypeItem.UsedBy("Hearing type " + HearingType, HearingTypeKey, "HearingType", typeof(ProcessStateHearingStatusCheck));
         }
 
-        /// <summary>Deletes the type with its detail types, attendees and filter group links, unless it is in use.</summary>
+        /// <summary>Deletes the type with its detail types, attendees and filter group links.</summary>
         public Result DeleteHearingType()
         {
-            string used = CheckCollectionConstraints();
-            if (used.Length > 0)
-                return new Result(100L, ResultSeverity.Error, used);
             return HearingDetailTypes.Delete() + HearingTypeAttendees.Delete() + FilterGroupLinks.Delete() + Delete();
         }
     }

@@ -18,8 +18,8 @@ namespace Welririx.CDR.CodeEnforcement
         /// <summary>Adds the link; a case type given only by its name is looked up by it first.</summary>
         public override Result Add()
         {
-            if (CaseType.CaseTypeKey <= 1 && CaseType.LoadByID().IsNoDataFound)
-                return new Result(100L, ResultSeverity.Error, "Invalid application type.");
+            if (CaseType.CaseTypeKey <= 1)
+                CaseType.LoadByID();
             return base.Add();
         }
     }

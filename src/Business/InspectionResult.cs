@@ -32,11 +32,9 @@ namespace Welririx.CDR.CodeEnforcement
         public IEventHandler AddFollowUpInspectionFormula { get { return Reference<IEventHandler>(); } set { SetReference(value); } }
         public IEventHandler InspScheduleDateFormula { get { return Reference<IEventHandler>(); } set { SetReference(value); } }
 
-        /// <summary>Adds a new code; a blank code or one already in the table is refused.</summary>
+        /// <summary>Adds a new code; one already in the table is refused.</summary>
         public Result AddInspectionResult()
         {
-            if (Code.Trim().Length == 0)
-                return new Result(100L, ResultSeverity.Error, "Enter a result code.");
             Result result = PrepareLinks();
             return result.IsSuccess ? Add() : result;
         }

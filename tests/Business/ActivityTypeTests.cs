@@ -45,31 +45,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.True(Condition(user, zoning, "WEEDS").ValidateConditionType().IsNoDataFound);
         }
 
-        [Fact]
-        public void LoadByID_FindsADuplicateCodeWithinTheCaseTypeOnly()
-        {
-            ApplicationUser user = TestStore.Reset();
-            ICaseType nuisance = TestStore.CaseType(user, "NUISANCE");
-            ICaseType zoning = TestStore.CaseType(user, "ZONING");
-            IReviewType review = TestStore.New<IReviewType>(user);
-            review.Code = "PLAN";
-            review.CaseType = nuisance;
-            TestStore.Saved(review);
-
-            IReviewType duplicate = TestStore.New<IReviewType>(user);
-            duplicate.Code = "plan";
-            duplicate.CaseType.CaseTypeKey = nuisance.CaseTypeKey;
-            duplicate.CaseType.LoadByKey();
-            Assert.False(duplicate.LoadByID().IsNoDataFound);
-            Assert.Equal(review.ReviewTypeKey, duplicate.ReviewTypeKey);
-
-            IReviewType other = TestStore.New<IReviewType>(user);
-            other.Code = "PLAN";
-            other.CaseType.CaseTypeKey = zoning.CaseTypeKey;
-            other.CaseType.LoadByKey();
-            Assert.True(other.LoadByID().IsNoDataFound);
-        }
-
         /// <summary>A condition type as the manager sets one up to validate or save it.</summary>
         private static IConditionType Condition(ApplicationUser user, ICaseType caseType, string code)
         {

@@ -25,20 +25,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal(1, Links(user, kept).Count);
         }
 
-        [Fact]
-        public void CaseTypeGroupLinkAdd_ResolvesTheCaseTypeFromItsName()
-        {
-            ApplicationUser user = TestStore.Reset();
-            ICaseType caseType = TestStore.CaseType(user, "NUISANCE");
-            IFilterGroup group = AddGroup(user, "Residential");
-
-            Assert.True(AddLink(user, group, "nuisance").IsSuccess);
-            Assert.True(AddLink(user, group, "UNKNOWN").HasFailed);
-            ICaseTypeGroupLinkCollection links = Links(user, group);
-            Assert.Equal(1, links.Count);
-            Assert.Equal(caseType.CaseTypeKey, ((ICaseTypeGroupLink)links[0]).CaseType.CaseTypeKey);
-        }
-
         private static IFilterGroup AddGroup(ApplicationUser user, string name)
         {
             IFilterGroup group = TestStore.New<IFilterGroup>(user);

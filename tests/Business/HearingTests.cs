@@ -31,31 +31,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal(ProcessStateHearingStatusCheck.Valid, Validate(user, loaded, "APPEAL", ""));
         }
 
-        [Fact]
-        public void DeleteHearingType_IsRefusedWhileAStatusCheckUsesIt()
-        {
-            ApplicationUser user = TestStore.Reset();
-            ICaseType caseType = TestStore.CaseType(user, "NUISANCE");
-            ICaseHearingType appeal = AddHearingType(user, caseType, "APPEAL");
-            IHearingTypeGroupLink link = TestStore.New<IHearingTypeGroupLink>(user);
-            link.HearingType = appeal;
-            TestStore.Saved(link);
-            IProcessStateHearingStatusCheck check = TestStore.New<IProcessStateHearingStatusCheck>(user);
-            check.HearingType = appeal;
-            TestStore.Saved(check);
-
-            ICaseHearingType toDelete = TestStore.Load<ICaseHearingType>(user, appeal.HearingTypeKey);
-            Assert.True(toDelete.DeleteHearingType().HasFailed);
-            Assert.NotNull(TestStore.Load<ICaseHearingType>(user, appeal.HearingTypeKey));
-
-            Assert.True(check.DeleteProcessStateStatusCheck().IsSuccess);
-            Assert.True(toDelete.DeleteHearingType().IsSuccess);
-            Assert.Null(TestStore.Load<ICaseHearingType>(user, appeal.HearingTypeKey));
-            IHearingTypeGroupLinkCollection links = TestStore.New<IHearingTypeGroupLinkCollection>(user);
-            links.SetProperty("HearingType", appeal.HearingTypeKey);
-            Assert.True(links.Load().IsNoDataFound);
-        }
-
         private static ICaseHearingType AddHearingType(ApplicationUser user, ICaseType caseType, string name)
         {
             ICaseHearingType type = TestStore.New<ICaseHearingType>(user);

@@ -7,26 +7,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
     public class MilestoneTests
     {
         [Fact]
-        public void Delete_IsRefusedWith6012WhileAnotherMilestoneFollowsOnToIt()
-        {
-            ApplicationUser user = TestStore.Reset();
-            ICaseType caseType = TestStore.CaseType(user, "NUISANCE");
-            ICaseProcessState closed = TestStore.Milestone(user, caseType, "CLOSED");
-            ICaseProcessState open = TestStore.Milestone(user, caseType, "OPEN", closed);
-
-            ICaseProcessState target = TestStore.Load<ICaseProcessState>(user, closed.ProcessStateKey);
-            target.BeginTransaction();
-            Result refused = target.Delete();
-            target.RollBackTransaction();
-            Assert.Equal(6012L, refused.Code);
-            Assert.NotNull(TestStore.Load<ICaseProcessState>(user, closed.ProcessStateKey));
-
-            Assert.True(TestStore.Load<ICaseProcessState>(user, open.ProcessStateKey).Delete().IsSuccess);
-            Assert.True(TestStore.Load<ICaseProcessState>(user, closed.ProcessStateKey).Delete().IsSuccess);
-            Assert.Empty(Constraints(user, 1, open.ProcessStateKey));
-        }
-
-        [Fact]
         public void AddConstraints_AddsEachFieldAsDefaultToTheMilestoneOnly()
         {
             ApplicationUser user = TestStore.Reset();

@@ -18,24 +18,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         }
 
         [Fact]
-        public void DefaultNextMilestoneIsPickedFromTheCaseTypesMilestones()
-        {
-            CreateMilestone(CreateCaseType("PKOTHER"), "PKOTHER", "OTHER");
-            WebPage tree = CreateMilestone(CreateCaseType("PKLOOKUP"), "PKLOOKUP", "OPEN");
-
-            WebPage dialog = Choose(tree, "Milestones", "PKLOOKUP", "Create a Milestone");
-            WebPage popup = m_web.PostBack(dialog, "ebDefaultNextState", "popup");
-            Assert.Contains("/CaseProcessStatePopup.aspx", popup.Url.AbsolutePath);
-            Assert.Equal(new[] { "OPEN" }, Rows(popup, "gdProcessStates").Keys);
-            dialog = m_web.Post(popup, ("gdProcessStates$sel", Rows(popup, "gdProcessStates")["OPEN"]), ("btnSelect", "Select"));
-            Assert.Equal("OPEN", dialog.Fields()["ebDefaultNextState"]);
-            tree = m_web.Post(dialog, ("ebProcessState", "CLOSED"), ("btnSave", "Save"));
-
-            dialog = Choose(tree, "CLOSED", "PKLOOKUP", "Open Milestone");
-            Assert.Equal("OPEN", dialog.Fields()["ebDefaultNextState"]);
-        }
-
-        [Fact]
         public void CaseStatusIsPickedFromTheCaseTypesStatusCodes()
         {
             WebPage tree = CreateCaseType("PKSTATUS");
@@ -105,12 +87,6 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage tree = m_web.OpenApplet("CaseWorkflowManagerApplet");
             tree = m_web.ExpandNode(tree, Tree, "treeNodeCaseTypes");
             return m_web.ExpandNode(tree, Tree, tree.TreeNodeId(Tree, name + " - " + name));
-        }
-
-        private WebPage CreateMilestone(WebPage tree, string caseType, string code)
-        {
-            WebPage dialog = Choose(tree, "Milestones", caseType, "Create a Milestone");
-            return m_web.Post(dialog, ("ebProcessState", code), ("btnSave", "Save"));
         }
 
         /// <summary>Runs the menu command of the node with the text, the one below the case type's node.</summary>

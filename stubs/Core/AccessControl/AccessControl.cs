@@ -197,7 +197,7 @@ namespace Welririx.Core.AccessControl
         internal static List<AccessGroup> Groups(int groupKey)
         {
             List<AccessGroup> chain = new List<AccessGroup>();
-            for (AccessGroup group = Group(groupKey); group != null && chain.Count < 100; group = Group(ParentKey(group)))
+            for (AccessGroup group = Group(groupKey); group != null; group = Group(ParentKey(group)))
                 chain.Insert(0, group);
             return chain;
         }

@@ -27,9 +27,6 @@ namespace Welririx.Core.Business
         /// <summary>Rows for which this returns false are not copied (nor anything under them).</summary>
         public Predicate<IComponent> Filter { get; set; }
 
-        /// <summary>The rules of the child collections to copy under each copied row.</summary>
-        public IEnumerable<CloningRule> ChildRules { get { return m_children; } }
-
         public void AddChildCloningRule(CloningRule rule)
         {
             m_children.Add(rule);

@@ -217,10 +217,7 @@ namespace Welririx.UI.Web
 
         #region Context
 
-        /// <summary>
-        /// The user of the session: the request's signed-in user, else the one named by the
-        /// application setting "UserName".
-        /// </summary>
+        /// <summary>The user of the session: the one named by the application setting "UserName" (there is no sign-in).</summary>
         public ApplicationUser CurrentUser
         {
             get
@@ -228,9 +225,7 @@ namespace Welririx.UI.Web
                 ApplicationUser user = SessionValues.Current["Welririx.Core.ApplicationUser"] as ApplicationUser;
                 if (user == null)
                 {
-                    HttpContext http = HttpContext.Current;
-                    string name = http != null && http.User != null && http.User.Identity.IsAuthenticated ? http.User.Identity.Name : null;
-                    user = new ApplicationUser(name ?? System.Configuration.ConfigurationManager.AppSettings["UserName"]);
+                    user = new ApplicationUser(System.Configuration.ConfigurationManager.AppSettings["UserName"]);
                     SessionValues.Current["Welririx.Core.ApplicationUser"] = user;
                 }
                 return user;
@@ -832,11 +827,8 @@ namespace Welririx.UI.Web
         private static Dictionary<string, string> Read()
         {
             Dictionary<string, string> texts = new Dictionary<string, string>();
-            string file = HostingEnvironment.IsHosted
-                ? HostingEnvironment.MapPath("~/App_Data/Strings.xml")
-                : new[] { AppDomain.CurrentDomain.BaseDirectory, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..") }
-                    .Select(d => Path.Combine(d, "App_Data", "Strings.xml")).FirstOrDefault(File.Exists);
-            if (file == null || !File.Exists(file))
+            string file = HostingEnvironment.MapPath("~/App_Data/Strings.xml");
+            if (!File.Exists(file))
                 return texts;
             XmlDocument document = new XmlDocument();
             document.Load(file);

@@ -128,17 +128,9 @@ namespace Welririx.UI.Web
             set { Items["Welririx.UI.Web.NavigateHome"] = value ? (object)true : null; }
         }
 
-        [ThreadStatic]
-        private static Hashtable t_items;
-
         private static IDictionary Items
         {
-            get
-            {
-                if (HttpContext.Current != null)
-                    return HttpContext.Current.Items;
-                return t_items ?? (t_items = new Hashtable());
-            }
+            get { return HttpContext.Current.Items; }
         }
 
         /// <summary>Message boxes waiting for the next page shown in this session.</summary>
@@ -193,37 +185,20 @@ namespace Welririx.UI.Web
         public CmdShowMessageBox.MessageBoxButton DefaultButton { get; set; }
     }
 
-    /// <summary>Session values: the ASP.NET session inside a request, a process-wide table outside one.</summary>
+    /// <summary>Session values: the ASP.NET session of the request.</summary>
     public sealed class SessionValues
     {
-        private static readonly Hashtable s_outside = Hashtable.Synchronized(new Hashtable());
-
         public static SessionValues Current { get { return new SessionValues(); } }
 
         public object this[string key]
         {
-            get
-            {
-                HttpContext http = HttpContext.Current;
-                return http != null && http.Session != null ? http.Session[key] : s_outside[key];
-            }
-            set
-            {
-                HttpContext http = HttpContext.Current;
-                if (http != null && http.Session != null)
-                    http.Session[key] = value;
-                else
-                    s_outside[key] = value;
-            }
+            get { return HttpContext.Current.Session[key]; }
+            set { HttpContext.Current.Session[key] = value; }
         }
 
         public void Remove(string key)
         {
-            HttpContext http = HttpContext.Current;
-            if (http != null && http.Session != null)
-                http.Session.Remove(key);
-            else
-                s_outside.Remove(key);
+            HttpContext.Current.Session.Remove(key);
         }
     }
 
