@@ -146,50 +146,28 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         }
 
         [Fact]
-        public void LinkInspectionTypesToAGroup()
+        public void LinkInspectionReviewAndHearingTypesToGroups()
         {
-            WebPage types = CaseTypeFolder("FLTINS", "Inspections");
-            AddTypeRow(types, "gridInspectionTypes", "FLTFOOT", "Footing");
-
-            WebPage tree = Select(Expand(CreateGroup("Inspection - Result", "FltInspTypes"), "FltInspTypes"), "Inspection Type");
-            const string Grid = "grInspectionTypeGroupLink";
-            tree = PickType(tree, Grid, "FLTFOOT");
-            Assert.Contains("FLTFOOT Footing", tree.Text);
-            tree = PickType(tree, Grid, "FLTFOOT");
-            Assert.Contains("Duplicate found.", tree.Text);
-            tree = DeleteRow(tree, Grid, "FLTFOOT");
-            Assert.DoesNotContain("Footing", tree.Text);
-        }
-
-        [Fact]
-        public void LinkReviewTypesToAGroup()
-        {
-            WebPage types = CaseTypeFolder("FLTREV", "Reviews");
-            AddTypeRow(types, "gridReviewTypes", "FLTPLAN", "Plan Check");
-
-            WebPage tree = Select(Expand(CreateGroup("Review - Result", "FltRevTypes"), "FltRevTypes"), "Review Type");
-            const string Grid = "grReviewTypeGroupLink";
-            tree = PickType(tree, Grid, "FLTPLAN");
-            Assert.Contains("FLTPLAN Plan Check", tree.Text);
-            tree = DeleteRow(tree, Grid, "FLTPLAN");
-            Assert.DoesNotContain("Plan Check", tree.Text);
-        }
-
-        [Fact]
-        public void LinkHearingTypesToAGroup()
-        {
+            AddTypeRow(CaseTypeFolder("FLTINS", "Inspections"), "gridInspectionTypes", "FLTFOOT", "Footing");
+            AddTypeRow(CaseTypeFolder("FLTREV", "Reviews"), "gridReviewTypes", "FLTPLAN", "Plan Check");
             WebPage types = CaseTypeFolder("FLTHEAR", "Hearings");
-            WebPage edit = m_web.PostBack(types, types.PostBackLinks.Single(l => l.Text == "Add"));
-            m_web.Post(edit, ("ebHearingType", "FLTBOARD"), ("ebName", "Appeals Board"), ("btnSave", "Save"));
+            m_web.Post(m_web.PostBack(types, types.PostBackLinks.Single(l => l.Text == "Add")), ("ebHearingType", "FLTBOARD"), ("ebName", "Appeals Board"), ("btnSave", "Save"));
 
-            WebPage tree = Select(Expand(CreateGroup("Hearing - Result", "FltHearTypes"), "FltHearTypes"), "Hearing Type");
-            const string Grid = "grHearingTypeGroupLink";
-            tree = PickType(tree, Grid, "FLTBOARD");
-            Assert.Contains("FLTBOARD", tree.Text);
-            tree = PickType(tree, Grid, "FLTBOARD");
-            Assert.Contains("Duplicate found.", tree.Text);
-            tree = DeleteRow(tree, Grid, "FLTBOARD");
-            Assert.DoesNotContain("FLTBOARD", tree.Text);
+            foreach ((string Category, string Node, string Grid, string Code) link in new[]
+            {
+                ("Inspection - Result", "Inspection Type", "grInspectionTypeGroupLink", "FLTFOOT"),
+                ("Review - Result", "Review Type", "grReviewTypeGroupLink", "FLTPLAN"),
+                ("Hearing - Result", "Hearing Type", "grHearingTypeGroupLink", "FLTBOARD")
+            })
+            {
+                WebPage tree = Select(Expand(CreateGroup(link.Category, "Flt " + link.Node), "Flt " + link.Node), link.Node);
+                tree = PickType(tree, link.Grid, link.Code);
+                Assert.Contains(link.Code, tree.Text);
+                tree = PickType(tree, link.Grid, link.Code);
+                Assert.Contains("Duplicate found.", tree.Text);
+                tree = DeleteRow(tree, link.Grid, link.Code);
+                Assert.DoesNotContain(link.Code, tree.Text);
+            }
         }
 
         #region Steps
