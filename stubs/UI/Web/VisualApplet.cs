@@ -217,10 +217,7 @@ namespace Welririx.UI.Web
 
         #region Context
 
-        /// <summary>
-        /// The user of the session: the request's signed-in user, else the one named by the
-        /// application setting "UserName".
-        /// </summary>
+        /// <summary>The user of the session: the one named by the application setting "UserName" (there is no sign-in).</summary>
         public ApplicationUser CurrentUser
         {
             get
@@ -228,9 +225,7 @@ namespace Welririx.UI.Web
                 ApplicationUser user = SessionValues.Current["Welririx.Core.ApplicationUser"] as ApplicationUser;
                 if (user == null)
                 {
-                    HttpContext http = HttpContext.Current;
-                    string name = http != null && http.User != null && http.User.Identity.IsAuthenticated ? http.User.Identity.Name : null;
-                    user = new ApplicationUser(name ?? System.Configuration.ConfigurationManager.AppSettings["UserName"]);
+                    user = new ApplicationUser(System.Configuration.ConfigurationManager.AppSettings["UserName"]);
                     SessionValues.Current["Welririx.Core.ApplicationUser"] = user;
                 }
                 return user;
@@ -479,7 +474,7 @@ namespace Welririx.UI.Web
         /// <summary>Adds one item per added row to the collection the grid is bound to.</summary>
         protected virtual Result AddGridRows(GridState grid)
         {
-            IComponentCollection collection = BoundCollection(grid.Bind);
+            IComponentCollection collection = Grid.BoundCollection(VContext, grid.Bind) as IComponentCollection;
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + grid.Bind + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -500,7 +495,7 @@ namespace Welririx.UI.Web
         /// <summary>Writes the updated rows into the items of the bound collection and saves them.</summary>
         protected virtual Result UpdateGridRows(GridState grid, string comp)
         {
-            IComponentCollection collection = BoundCollection(comp ?? grid.Bind);
+            IComponentCollection collection = Grid.BoundCollection(VContext, comp ?? grid.Bind) as IComponentCollection;
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + grid.Bind + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -532,7 +527,7 @@ namespace Welririx.UI.Web
         /// <summary>Deletes the items whose keys the grid reports deleted from the given collection.</summary>
         public Result DeleteGridRows(GridState grid, string compId)
         {
-            IComponentCollection collection = BoundCollection(compId);
+            IComponentCollection collection = Grid.BoundCollection(VContext, compId) as IComponentCollection;
             if (collection == null)
                 return new Result(5, ResultSeverity.Error, "No collection '" + compId + "' for grid " + grid.ID + ".");
             Result result = Result.Success;
@@ -551,16 +546,6 @@ namespace Welririx.UI.Web
                 grid.Refresh(true);
             }
             return result;
-        }
-
-        /// <summary>The collection a grid's Bind names: a CompList ID, or "&lt;CompList id&gt;.&lt;property path&gt;" (a child collection of a component).</summary>
-        private IComponentCollection BoundCollection(string bind)
-        {
-            object bound = CompList.GetByID(bind);
-            int dot = bind == null ? -1 : bind.IndexOf('.');
-            if (bound == null && dot > 0 && CompList.GetByID(bind.Substring(0, dot)) != null)
-                bound = GridState.Evaluate(CompList.GetByID(bind.Substring(0, dot)), bind.Substring(dot + 1));
-            return bound as IComponentCollection;
         }
 
         private static Type ItemInterface(IComponentCollection collection)
@@ -842,11 +827,8 @@ namespace Welririx.UI.Web
         private static Dictionary<string, string> Read()
         {
             Dictionary<string, string> texts = new Dictionary<string, string>();
-            string file = HostingEnvironment.IsHosted
-                ? HostingEnvironment.MapPath("~/App_Data/Strings.xml")
-                : new[] { AppDomain.CurrentDomain.BaseDirectory, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..") }
-                    .Select(d => Path.Combine(d, "App_Data", "Strings.xml")).FirstOrDefault(File.Exists);
-            if (file == null || !File.Exists(file))
+            string file = HostingEnvironment.MapPath("~/App_Data/Strings.xml");
+            if (!File.Exists(file))
                 return texts;
             XmlDocument document = new XmlDocument();
             document.Load(file);

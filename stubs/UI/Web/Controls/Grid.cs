@@ -194,10 +194,10 @@ namespace Welririx.UI.Web.Controls
         }
 
         /// <summary>The collection a Bind names: a CompList ID, or "&lt;CompList id&gt;.&lt;property path&gt;" (a child collection of a component).</summary>
-        private static IEnumerable BoundCollection(VisualContext context, string bind)
+        internal static IEnumerable BoundCollection(VisualContext context, string bind)
         {
             object bound = context.CompList.GetByID(bind);
-            int dot = bind.IndexOf('.');
+            int dot = bind == null ? -1 : bind.IndexOf('.');
             if (bound == null && dot > 0 && context.CompList.GetByID(bind.Substring(0, dot)) != null)
                 bound = GridState.Evaluate(context.CompList.GetByID(bind.Substring(0, dot)), bind.Substring(dot + 1));
             return bound as IEnumerable;
