@@ -109,19 +109,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             // Another case type's status codes are its own.
             Assert.Equal(new[] { "OPEN", "NOTICE", "CLOSED" }, Codes(ShowStatusCodes(tree, "SMOK - Smoke")).Keys);
 
+            // The new row's "..." picks the code from the status code list.
             tree = ShowStatusCodes(tree, "NOIS - Noise");
-            tree = Apply(tree, StatusGrid + "$n$0", "CLOSED");
-            Assert.Equal(new[] { "OPEN", "NOTICE", "CLOSED" }, Codes(tree).Keys);
-            tree = Apply(tree, StatusGrid + "$n$0", "CLOSED");
-            Assert.Contains("The Status Code has already been defined for this Case Type", tree.Text);
-
-            // The code cell's "..." picks the code from the status code list.
-            string row = Codes(tree)["NOTICE"];
-            WebPage search = m_web.PostBack(tree, StatusGrid, "popup|" + row + "|0");
+            WebPage search = m_web.PostBack(tree, StatusGrid, "popup|new|0");
             Assert.Contains("/SystemSearch.aspx", search.Url.AbsolutePath);
             string closed = Regex.Match(search.Html, "value=\"(\\d+)\"/></td><td>\\d+</td><td>CLOSED</td>").Groups[1].Value;
             tree = m_web.Post(search, ("gResults$sel", closed), ("bSelect", "Select"));
-            Assert.Equal("CLOSED", tree.Fields()[StatusGrid + "$c$" + row + "$0"]);
+            tree = m_web.PostBack(tree, StatusGrid, "apply");
+            Assert.Equal(new[] { "OPEN", "NOTICE", "CLOSED" }, Codes(tree).Keys);
+            tree = Apply(tree, StatusGrid + "$n$0", "CLOSED");
+            Assert.Contains("The Status Code has already been defined for this Case Type", tree.Text);
         }
 
         /// <summary>The start page, then the link to the workflow manager, with the case types shown.</summary>
