@@ -154,13 +154,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
         }
 
         [Fact]
-        public void HearingRowsOfACheckCanBeRemovedAndChanged()
+        public void HearingRowsOfANewCheckCanBeRemovedBeforeItIsSaved()
         {
             WebPage tree = CaseTypeWithMilestones("MSHEARINGS", "INTAKE");
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Hearings"));
             WebPage template = m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add");
             tree = m_web.Post(template, ("ebHearingType", "BOARD"), ("ebName", "Board hearing"), ("btnSave", "Save"));
-            tree = m_web.Post(m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add"), ("ebHearingType", "COURT"), ("ebName", "Court hearing"), ("btnSave", "Save"));
             tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
 
@@ -174,22 +173,16 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
             dialog = m_web.PostBack(tree, GridName(tree, "gCaseStatusChecks"), "open|" + Rows(tree, "gCaseStatusChecks").Single().Key);
             Assert.Equal(new[] { "BOARD" }, Rows(dialog, "gdCheckHearing").Select(r => r.Value[0]));
-
-            // A saved row takes another hearing type typed into it.
-            hearings = GridName(dialog, "gdCheckHearing");
-            dialog = m_web.Post(dialog, ("__EVENTTARGET", hearings), ("__EVENTARGUMENT", "apply"), (hearings + "$c$" + Rows(dialog, "gdCheckHearing").Single().Key + "$0", "COURT"));
-            tree = m_web.Post(dialog, ("btnClose", "Close"));
-            dialog = m_web.PostBack(tree, GridName(tree, "gCaseStatusChecks"), "open|" + Rows(tree, "gCaseStatusChecks").Single().Key);
-            Assert.Equal(new[] { "COURT" }, Rows(dialog, "gdCheckHearing").Select(r => r.Value[0]));
         }
 
         [Fact]
-        public void RowsOfASavedCheckTakeAChangedCodeAndResult()
+        public void RowsOfASavedCheckTakeAChangedCodeHearingTypeAndResult()
         {
             WebPage tree = CaseTypeWithMilestones("MSEDITS", "INTAKE");
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Hearings"));
             WebPage template = m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add");
             tree = m_web.Post(template, ("ebHearingType", "PANEL"), ("ebName", "Panel hearing"), ("btnSave", "Save"));
+            tree = m_web.Post(m_web.PostBack(tree, GridName(tree, "gdHearingTypeListAddOn"), "add"), ("ebHearingType", "COURT"), ("ebName", "Court hearing"), ("btnSave", "Save"));
             tree = m_web.ExpandNode(tree, Tree, NodeId(tree, "INTAKE"));
             tree = m_web.SelectNode(tree, Tree, NodeId(tree, "Status Checks"));
             tree = m_web.Post(AddRow(NewCheck(tree, "OpenCase"), "gOpenCheckTypeStatus", "NOTICE"), ("btnSave", "Save"));
@@ -200,14 +193,17 @@ namespace Welririx.CDR.CodeEnforcement.Tests
 
             dialog = EditRow(OpenCheck(tree, 0), "gOpenCheckTypeStatus", 0, "CLOSED");
             Assert.Equal("CLOSED", Rows(dialog, "gOpenCheckTypeStatus").Single().Value[0]);
-            dialog = EditRow(OpenCheck(m_web.Post(dialog, ("btnClose", "Close")), 1), "gdCheckHearing", 2, "");
-            Assert.Equal(new[] { "PANEL", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
+            dialog = OpenCheck(m_web.Post(dialog, ("btnClose", "Close")), 1);
+            hearings = GridName(dialog, "gdCheckHearing");
+            string row = hearings + "$c$" + Rows(dialog, "gdCheckHearing").Single().Key + "$";
+            dialog = m_web.Post(dialog, ("__EVENTTARGET", hearings), ("__EVENTARGUMENT", "apply"), (row + "0", "COURT"), (row + "2", ""));
+            Assert.Equal(new[] { "COURT", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
             tree = m_web.Post(dialog, ("btnClose", "Close"));
 
             dialog = OpenCheck(tree, 0);
             Assert.Equal("CLOSED", Rows(dialog, "gOpenCheckTypeStatus").Single().Value[0]);
             dialog = OpenCheck(m_web.Post(dialog, ("btnClose", "Close")), 1);
-            Assert.Equal(new[] { "PANEL", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
+            Assert.Equal(new[] { "COURT", "" }, Rows(dialog, "gdCheckHearing").Select(r => new[] { r.Value[0], r.Value[2] }).Single());
         }
 
         [Fact]
