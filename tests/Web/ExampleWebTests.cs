@@ -38,6 +38,9 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             WebPage picker = OpenFilterCodePicker();
             Assert.Contains("/CaseFilterInspectionResultPopup.aspx", picker.Url.AbsolutePath);
             Assert.Equal(new[] { "FAIL", "PASS" }, Codes(picker).OrderBy(c => c));
+            // Apply with nothing changed changes no row.
+            picker = m_web.PostBack(picker, "gFilterCodePopup", "apply");
+            Assert.DoesNotContain("wx-message", picker.Html);
             // Select with no row chosen leaves the picker open.
             picker = m_web.Post(picker, ("btnSelect", "Select"));
             Assert.Contains("/CaseFilterInspectionResultPopup.aspx", picker.Url.AbsolutePath);

@@ -97,10 +97,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             tree = m_web.Post(edit, ("btnSave", "Save"));
             edit = m_web.PostBack(tree, Link(tree, "Add").Target, "open|" + RowId(tree, "MWBOARD"));
             Assert.Equal(new[] { "Chair / Ann Lee", "Clerk / Raj Patel" }, Attendees(edit).Values);
-            edit = ApplyAttendees(edit, ("gdAttendee$d$" + Attendees(edit).Keys.First(), "on"));
+            // One Apply deletes one, renames another and adds a third.
+            edit = ApplyAttendees(edit, ("gdAttendee$d$" + Attendees(edit).Keys.First(), "on"), ("gdAttendee$c$" + Attendees(edit).Keys.Last() + "$2", "Rita Patel"),
+                ("gdAttendee$n$1", "Usher"), ("gdAttendee$n$2", "Bo Chen"));
             tree = m_web.Post(edit, ("btnSave", "Save"));
             edit = m_web.PostBack(tree, Link(tree, "Add").Target, "open|" + RowId(tree, "MWBOARD"));
-            Assert.Equal(new[] { "Clerk / Raj Patel" }, Attendees(edit).Values);
+            Assert.Equal(new[] { "Clerk / Rita Patel", "Usher / Bo Chen" }, Attendees(edit).Values);
             tree = m_web.Post(edit, ("btnClose", "Close"));
 
             // Added from the milestone's own list (which lists the types of that milestone), the type gets the milestone.

@@ -157,8 +157,7 @@ namespace Welririx.UI.Web.Controls
                 for (int i = 0; i < Columns.Count; i++)
                 {
                     string posted = form[UniqueID + "$c$" + row.RowId + "$" + i];
-                    GridState.GridCell cell = row.Cells[Columns[i].ID];
-                    if (posted != null && posted != Convert.ToString(cell == null ? null : cell.Value, CultureInfo.CurrentCulture))
+                    if (posted != null && posted != CellText(row.Cells[Columns[i].ID]))
                     {
                         row.Cells.Set(Columns[i], posted);
                         changed = true;
@@ -231,20 +230,19 @@ namespace Welririx.UI.Web.Controls
                     page.RaiseAppletEvent(AddEvent, ID);
                     break;
                 case "apply":
+                    // The delete and the add may accept the edits; the rows added and updated (e.g. picked) beside them still wait for theirs.
+                    GridState.GridRow[] added = m_state.AddedRows.Cast<GridState.GridRow>().ToArray();
+                    GridState.GridRow[] updated = m_state.UpdatedRows.Cast<GridState.GridRow>().ToArray();
                     if (m_state.DeletedKeys.Count > 0)
                     {
                         page.RaiseGridEdits(this, DeleteEvent, applet => applet.DeleteGridRows(m_state));
                         // Deleted rows leave the screen as they leave the bound collection.
                         m_state.BoundDataUpdated = true;
+                        Wait(m_state.AddedRows, added);
                     }
-                    GridState.GridRow[] updated = m_state.UpdatedRows.Cast<GridState.GridRow>().ToArray();
                     if (m_state.AddedRows.Count > 0)
-                    {
                         page.RaiseGridEdits(this, AddEvent, applet => applet.BindGridEdits(m_state, true));
-                        // The add may accept the edits; the rows updated (e.g. picked) beside it still wait for theirs.
-                        foreach (GridState.GridRow waiting in updated.Where(r => !m_state.UpdatedRows.Contains(r)))
-                            m_state.UpdatedRows.Add(waiting);
-                    }
+                    Wait(m_state.UpdatedRows, updated);
                     if (m_state.UpdatedRows.Count > 0)
                         page.RaiseGridEdits(this, UpdateEvent, applet => applet.BindGridEdits(m_state, false));
                     break;
@@ -305,11 +303,24 @@ namespace Welririx.UI.Web.Controls
                 writer.Write(" <a href=\"{0}\">...</a>", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, "popup|" + rowId + "|" + Columns.IndexOf(column))));
         }
 
-        private void RenderCell(HtmlTextWriter writer, string name, GridColumn column, GridState.GridCell cell)
+        /// <summary>Puts back the rows of this post that a handler's accepted edits took from the list.</summary>
+        private static void Wait(GridState.GridRowCollection list, GridState.GridRow[] rows)
+        {
+            foreach (GridState.GridRow row in rows.Where(r => !list.Contains(r)))
+                list.Add(row);
+        }
+
+        /// <summary>The text a cell shows, and a post is compared with: a date as a short date, an empty date as nothing.</summary>
+        private static string CellText(GridState.GridCell cell)
         {
             object value = cell == null ? null : cell.Value;
-            string text = value is DateTime ? ((DateTime)value == DateTime.MinValue ? string.Empty : ((DateTime)value).ToString("d", CultureInfo.CurrentCulture))
+            return value is DateTime ? ((DateTime)value == DateTime.MinValue ? string.Empty : ((DateTime)value).ToString("d", CultureInfo.CurrentCulture))
                 : Convert.ToString(value, CultureInfo.CurrentCulture);
+        }
+
+        private void RenderCell(HtmlTextWriter writer, string name, GridColumn column, GridState.GridCell cell)
+        {
+            string text = CellText(cell);
             if (cell != null && cell.Choices != null && Editable && !column.ReadOnly)
             {
                 writer.Write("<select name=\"{0}\">", name);
