@@ -138,8 +138,8 @@ namespace Welririx.CDR.CodeEnforcement
       string msg = "";
       try
       {
-        // This throws when no DetailTypeKey was saved; the catch then returns false, which counts
-        // the page as not in use.
+        // This throws when no DetailTypeKey was saved; the catch then returns true, which counts
+        // the page as in use so it is not removed.
         int pageKey = (int)GetStateValue("DetailTypeKey");
         ICaseDetailTypeCollection coll = (ICaseDetailTypeCollection)NewComponent("Welririx.CDR.CodeEnforcement.CaseDetailTypeCollection");
 
@@ -161,6 +161,10 @@ namespace Welririx.CDR.CodeEnforcement
             }
           }
         }
+        else
+        {
+          result = true;
+        }
         if (result)
         {
           OpenMessageBox(msg);
@@ -168,6 +172,7 @@ namespace Welririx.CDR.CodeEnforcement
       }
       catch (Exception)
       {
+        result = true;
       }
 
       return result;
