@@ -167,6 +167,11 @@ namespace Welririx.CDR.CodeEnforcement
 			try
 			{
 				this.FilterCodeGroupType = type;
+				IFilterGroupCollection oSharedFilterGroups = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+				if (oSharedFilterGroups != null)
+				{
+					oSharedFilterGroups.Clear();
+				}
 				// The initial type arrives as a case type string for case groups, or as an integer
 				// key for hearing, inspection and review types. Any other value leaves both unset,
 				// so no filter groups are loaded.
@@ -230,8 +235,8 @@ namespace Welririx.CDR.CodeEnforcement
 					popupTitle = "Hearing Results";
 					CompList.Add("Welririx.CDR.CodeEnforcement.CaseHearingResultCollection", m_FilterCodeCollection);
 					// InitialTypeKey defaults to 1 when nothing is stored, and only keys above 1
-					// are looked up. A key of 1 or lower leaves the filter-group collection as it
-					// was and opens the popup unfiltered by type.
+					// are looked up. A key of 1 or lower leaves the filter-group collection empty
+					// and opens the popup unfiltered by type.
 					if (this.InitialTypeKey > 1)
 					{
 						ICaseHearingType oHearingType = (ICaseHearingType)NewComponent("Welririx.CDR.CodeEnforcement.CaseHearingType");
@@ -920,8 +925,16 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						oCode.Code = strCode;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
@@ -938,8 +951,16 @@ namespace Welririx.CDR.CodeEnforcement
 						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 					else
 					{
@@ -987,8 +1008,16 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						oCode.Code = strCode;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
@@ -1003,8 +1032,16 @@ namespace Welririx.CDR.CodeEnforcement
 						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 					else
 					{
@@ -1052,8 +1089,16 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						oCode.Code = strCode;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
@@ -1068,8 +1113,16 @@ namespace Welririx.CDR.CodeEnforcement
 						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 					else
 					{
@@ -1117,8 +1170,16 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						oCode.Code = strCode;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
@@ -1133,8 +1194,16 @@ namespace Welririx.CDR.CodeEnforcement
 						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
-						oCode.EffectiveDate = DateTime.Parse(effectiveDate);
-						oCode.ExpireDate = DateTime.Parse(expireDate);
+						DateTime dtEffective, dtExpire;
+						if (ParseGridDates(effectiveDate, expireDate, out dtEffective, out dtExpire))
+						{
+							oCode.EffectiveDate = dtEffective;
+							oCode.ExpireDate = dtExpire;
+						}
+						else
+						{
+							bIsValid = false;
+						}
 					}
 					else
 					{
@@ -1148,6 +1217,21 @@ namespace Welririx.CDR.CodeEnforcement
 				bIsValid = false;
 			}
 
+			return bIsValid;
+		}
+
+		/// <summary>
+		/// Reads the date cells of a code row. An empty cell is no date (DateTime.MinValue); other
+		/// text that is not a date is refused with a message.
+		/// </summary>
+		private bool ParseGridDates(string effectiveDate, string expireDate, out DateTime dtEffective, out DateTime dtExpire)
+		{
+			bool bIsValid = (DateTime.TryParse(effectiveDate, out dtEffective) || effectiveDate.Trim() == "")
+				& (DateTime.TryParse(expireDate, out dtExpire) || expireDate.Trim() == "");
+			if (!bIsValid)
+			{
+				SetValidationMessage("grid!gcEffectiveDate", "Enter valid effective and expire dates.");
+			}
 			return bIsValid;
 		}
 		#endregion // Grid Edit and Validation

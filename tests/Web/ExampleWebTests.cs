@@ -51,7 +51,13 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             // A group that shows all codes opens the picker on every inspection result.
             groups = m_web.ExpandNode(m_web.OpenApplet("CaseFilterCodeTypeManagerApplet"), Groups, "CAT_IRRoot");
             m_web.Post(m_web.PostBack(groups, groups.TreeCommand(Groups, "Field Checks", "Modify Field Checks")), ("cbShowAllCode", "on"), ("btnSave", "Save"));
-            Assert.Equal(new[] { "FAIL", "PASS", "REINSP" }, Codes(OpenFilterCodePicker()).OrderBy(c => c));
+            picker = OpenFilterCodePicker();
+            Assert.Equal(new[] { "FAIL", "PASS", "REINSP" }, Codes(picker).OrderBy(c => c));
+
+            // A code added in the picker with its date cells left empty is saved without dates.
+            picker = m_web.Post(picker, ("gFilterCodePopup$n$0", "HOLD"), ("__EVENTTARGET", "gFilterCodePopup"), ("__EVENTARGUMENT", "apply"));
+            Assert.DoesNotContain("wx-message", picker.Html);
+            Assert.Equal(new[] { "FAIL", "HOLD", "PASS", "REINSP" }, Codes(OpenFilterCodePicker()).OrderBy(c => c));
         }
 
         [Fact]
