@@ -119,6 +119,8 @@ namespace Welririx.CDR.CodeEnforcement
 						}
 					}
 				}
+				else
+					inUse = true;
 
 				if (inUse)
 				{
@@ -127,7 +129,9 @@ namespace Welririx.CDR.CodeEnforcement
 			}
 
 			catch (Exception)
-			{}
+			{
+				inUse = true;
+			}
 
 			return inUse;
 		}
