@@ -849,6 +849,10 @@ namespace Welririx.CDR.CodeEnforcement
 									inspDetailType.RollBackTransaction();
 								}
 							}
+							else
+							{
+								inspDetailType.RollBackTransaction();
+							}
 						}
 						else
 						{
