@@ -47,6 +47,7 @@ namespace Welririx.CDR.CodeEnforcement
                             //All the rows which are updated.
                             foreach (GridState.GridRow row in gridInspectionTypes.UpdatedRows)
                             {
+                                isSecurityFlag = true;
                                 bool ConditionFormulaIsEmpty = false;
                                 bool maximumInspectionFormulaIsEmpty = false;
                                 bool followUpInspectionFormulaIsEmpty = false;
@@ -77,9 +78,6 @@ namespace Welririx.CDR.CodeEnforcement
                                         if (!result.IsNoDataFound && (i != inspType.CaseInspTypeKey))
                                         {
                                             OpenMessageBox("Inspection Type already exists");
-                                            // Once this flag is false it is never set back to
-                                            // true, so no later row in the same save is written
-                                            // either.
                                             isSecurityFlag = false;
                                         }
 
@@ -485,16 +483,19 @@ namespace Welririx.CDR.CodeEnforcement
                             result = ICaseTypeLocal.Update();
                             if (result.IsSuccess)
                             {
-                                // The commit result is not checked, and the tree is refreshed
-                                // regardless.
-                                ICaseTypeLocal.CommitTransaction("UpdateCaseType");
+                                // The tree is refreshed only when the commit succeeds.
+                                result = ICaseTypeLocal.CommitTransaction("UpdateCaseType");
                                 // get Case type category key of this case type
                                 int caseTypeCategoryKey = ICaseTypeLocal.CaseTypeCategory.CaseTypeCategoryKey;
                                 // Category key 1, or a changed category, rebuilds the whole case
                                 // type branch. A type that moved category must disappear from its
                                 // old node and appear under the new one. Otherwise only the node
                                 // for its own category, of the form "key@AT", is rebuilt.
-                                if (caseTypeCategoryKey == 1 || isCategoryChanged)
+                                if (!result.IsSuccess)
+                                {
+                                    OpenMessageBox("Failed to update the specified Case type.");
+                                }
+                                else if (caseTypeCategoryKey == 1 || isCategoryChanged)
                                 {
                                     result = PopulateCaseTypesChildNodes(m_APPLICATIONTYPES_ID);
                                 }

@@ -33,6 +33,12 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             list = Apply(list, Inspections, (Inspections + "$n$1", "INIT"));
             Assert.Contains("Inspection type INIT with Case type ATINSP already exists.", list.Text);
             Assert.Equal(2, Rows(list, Inspections).Count);
+            // A row renamed to a code the case type has is refused; the next edited row of the same save is kept.
+            list = Apply(list, Inspections, (Cell(list, Inspections, "INIT", 1), "FOLLOW"), (Cell(list, Inspections, "FOLLOW", 2), "Second visit"));
+            Assert.Contains("Inspection Type already exists", list.Text);
+            list = Select(Select(list, "RCAT_" + type), "ICAT_" + type);
+            Assert.Equal(new[] { "INIT", "FOLLOW" }, Rows(list, Inspections).Select(r => r[1]));
+            Assert.Equal("Second visit", Row(list, Inspections, "FOLLOW")[2]);
 
             // The formulas come from the formula popup; the description is typed; all are kept.
             list = PickFormula(list, Inspections, "INIT", 5, "Repeat Violation");
