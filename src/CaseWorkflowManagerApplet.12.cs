@@ -478,13 +478,20 @@ namespace Welririx.CDR.CodeEnforcement
 
                     if (res.IsSuccess && res != Result.NoDataFound)
                     {
-                        OpenMessageBox("Category " + strCatName + " already exists.");
-                        return res;
+                        ICaseTypeCategory oCurrent = (ICaseTypeCategory)CompList.GetByID(m_CatTypeCompId);
+                        bool bSelf = (CasePageMode)GetStateValue("CurrentMode") == CasePageMode.Update && oCurrent != null &&
+                            oCurrent.CaseTypeCategoryKey == oCategory.CaseTypeCategoryKey;
+                        if (!bSelf)
+                        {
+                            OpenMessageBox("Category " + strCatName + " already exists.");
+                            return res;
+                        }
+                        res = Result.Success;
                     }
                 }
 
-                // In update mode, a name check against the unchanged name finds the category
-                // itself and stops the save.
+                // In update mode, a name that matches only the category being edited is not
+                // treated as a duplicate.
                 CasePageMode mode = (CasePageMode)GetStateValue("CurrentMode");
                 if (mode == CasePageMode.Update)
                     return CloseModalView("UpdateCategory");
@@ -590,6 +597,11 @@ namespace Welririx.CDR.CodeEnforcement
                             appType.RollBackTransaction("SaveCaseType");
                             OpenMessageBox("Failed to create the specified application type.");
                         }
+                    }
+                    else
+                    {
+                        appType.RollBackTransaction("SaveCaseType");
+                        OpenMessageBox("Failed to create the specified application type.");
                     }
                 }
                 else

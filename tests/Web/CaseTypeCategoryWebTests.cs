@@ -35,6 +35,10 @@ namespace Welririx.CDR.CodeEnforcement.Tests
             Assert.Equal("Housing", dialog.Fields()["ebCatName"]);
             tree = m_web.Post(dialog, ("ebCatName", "Housing Codes"), ("btnSave", "Save"));
             Assert.Equal(new[] { "Case Types", "Housing Codes", "Fee Schedules" }, tree.TreeNodes(Tree));
+            // Saving the rename dialog with the category's own name is no duplicate.
+            tree = m_web.Post(Choose(tree, "Housing Codes", "Rename Category"), ("btnSave", "Save"));
+            Assert.DoesNotContain("already exists", tree.Text);
+            Assert.DoesNotContain("/CaseTypeCat.aspx", tree.Url.AbsolutePath);
 
             tree = m_web.Post(Choose(tree, "Housing Codes", "Create Category"), ("ebCatName", "Rental"), ("btnSave", "Save"));
             Assert.Equal(new[] { "Case Types", "Housing Codes", "Rental", "Fee Schedules" }, tree.TreeNodes(Tree));
