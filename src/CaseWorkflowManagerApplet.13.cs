@@ -205,7 +205,9 @@ namespace Welririx.CDR.CodeEnforcement
                     
                         // The value chosen in the drop-down is parsed into a CDRRespAccountHolder
                         // by EnumerationUtil.GetValue.
-                        caseNewType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValue(RespAccountHolderDDBCtrlId));
+                        caseType = (ICaseType)CompList.GetByID(m_AppTypeCompId);
+                        if (caseType != null)
+                            caseType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>((string)GetControlValue(RespAccountHolderDDBCtrlId));
                         result = CloseModalView("SaveCaseType");
                     }
 
