@@ -475,6 +475,12 @@ namespace Welririx.CDR.CodeEnforcement
 				string oNodeName = selectedNode.ActionNodeId;
 
 				ICaseProcessState oPS = (ICaseProcessState) this.CompList.GetByID(m_CaseProcessState);
+				if (oPS == null)
+				{
+					oPS = (ICaseProcessState) ServerApplication.NewComponent(ProcessStateMoniker, null, CurrentUser);
+					if (oPS != null)
+						this.CompList.Add(oPS, m_CaseProcessState);
+				}
 				if (oPS != null)
 				{				
 					string[] sPostion = oNodeName.Split('@');					
