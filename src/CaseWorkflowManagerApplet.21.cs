@@ -423,7 +423,7 @@ namespace Welririx.CDR.CodeEnforcement
                 GridState grid = (GridState)val[0];
                 // Only a non-empty selected key is written back to the control saved as the popup
                 // source.
-                if (grid != null && grid.SelectedKey.ToString().Length > 0)
+                if (grid != null && grid.SelectedKey != null && grid.SelectedKey.ToString().Length > 0)
                 {
                     SetControlValue((string)VContext.Session[SessionPopupSource], grid.SelectedKey);
                 }
