@@ -376,13 +376,21 @@ namespace Welririx.CDR.CodeEnforcement
                         theResult = theStatusCheck.BeginTransaction();
                         if (theResult.IsSuccess)
                         {
-                            if (theSaveMode.CompareTo("Update") == 0)
+                            try
                             {
-                                theResult = theStatusCheck.Update();
+                                if (theSaveMode.CompareTo("Update") == 0)
+                                {
+                                    theResult = theStatusCheck.Update();
+                                }
+                                else
+                                {
+                                    theResult = theStatusCheck.Add();
+                                }
                             }
-                            else
+                            catch
                             {
-                                theResult = theStatusCheck.Add();
+                                theStatusCheck.RollBackTransaction();
+                                throw;
                             }
 
                             if (theResult.IsSuccess)
@@ -392,6 +400,10 @@ namespace Welririx.CDR.CodeEnforcement
                                 if (theResult.IsSuccess)
                                 {
                                     theResult = CloseModalView("OnCaseProcessStateRefreshGrid", new object[0]);
+                                }
+                                else
+                                {
+                                    theStatusCheck.RollBackTransaction();
                                 }
                             }
                             else
