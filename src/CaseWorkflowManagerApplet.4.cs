@@ -86,9 +86,9 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                // On any failure the result of the rollback replaces the earlier failure. If the
-                // rollback succeeds, the caller gets a success result.
-                res = psc.RollBackTransaction();
+                // On any failure the transaction is rolled back and the earlier failure is
+                // returned to the caller.
+                psc.RollBackTransaction();
             }
 			
 			return res;
@@ -152,8 +152,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                // The rollback result replaces the delete failure in what is returned.
-                res = psf.RollBackTransaction();
+                psf.RollBackTransaction();
             }
 			
 			return res;
@@ -219,7 +218,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                res = psi.RollBackTransaction();
+                psi.RollBackTransaction();
             }
 			
 			return res;
@@ -287,7 +286,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                res = psr.RollBackTransaction();
+                psr.RollBackTransaction();
             }
 			
 			return res;
@@ -353,7 +352,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                res = psce.RollBackTransaction();
+                psce.RollBackTransaction();
             }
 
 			return res;
@@ -575,9 +574,9 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    // A failed insert is rolled back, and the rollback
-                                                    // result replaces the failure.
-                                                    res = psc.RollBackTransaction() ;
+                                                    // A failed insert is rolled back, and the insert
+                                                    // failure is returned.
+                                                    psc.RollBackTransaction() ;
                                                 }
                                             }
                                         }
@@ -603,7 +602,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    res = psc.RollBackTransaction();
+                                                    psc.RollBackTransaction();
                                                 }
                                             }
                                         }      
@@ -763,7 +762,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    res = psf.RollBackTransaction();
+                                                    psf.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -787,7 +786,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    res = psf.RollBackTransaction();
+                                                    psf.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -939,7 +938,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    res = psce.RollBackTransaction();
+                                                    psce.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -964,7 +963,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    res = psce.RollBackTransaction();
+                                                    psce.RollBackTransaction();
                                                 }
                                             }
                                         }
