@@ -424,9 +424,8 @@ namespace Welririx.CDR.CodeEnforcement
                 if (oState != null)
                 {
                     string sValue = "";
-                    // ToString throws if no key is selected, so a null SelectedKey never reaches
-                    // the check below.
-                    sValue = oState.SelectedKey.ToString();
+                    // A null SelectedKey leaves sValue null, so the check below skips the update.
+                    sValue = oState.SelectedKey != null ? oState.SelectedKey.ToString() : null;
 
                     if (sValue != null)
                     {
@@ -647,7 +646,7 @@ namespace Welririx.CDR.CodeEnforcement
             }
             else
             {
-                if (oCaseProcessState != null)
+                if (oCaseProcessState != null && oExistingCaseType != null)
                 {
                     // This repeats the load done above, so the case type key is still set when no
                     // process type is stored.
@@ -713,7 +712,7 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 ICaseProcessState oCaseProcessState = (ICaseProcessState)base.CompList.GetByID(m_CaseProcessState);
 
-                if (oCaseProcessState != null)
+                if (oCaseProcessState != null && oExistingCaseType != null)
                 {
                     oExistingCaseType.CaseTypeKey = oCaseProcessState.CaseType.CaseTypeKey;
                     arrParams[1] = oExistingCaseType.CaseTypeKey;
