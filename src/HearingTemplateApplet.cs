@@ -458,7 +458,15 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <returns><see cref="Result">Result</see></returns>
 		public Result CreateHearingTypeAccessGroup(ICaseHearingType oHearingType)
 		{
-			return CreateHearingTypeAccessGroup(ref oHearingType);
+			try
+			{
+				return CreateHearingTypeAccessGroup(ref oHearingType);
+			}
+			catch(Exception e)
+			{
+				OpenErrorBox(e);
+			}
+			return Result.Success;
 		}
 
         /// <summary>
@@ -503,9 +511,9 @@ namespace Welririx.CDR.CodeEnforcement
                     }
                 }            
             }
-            catch(Exception e)
+            catch(Exception)
             {
-                OpenErrorBox(e);
+                throw;
             }
             
             return rs;
