@@ -688,6 +688,10 @@ namespace Welririx.CDR.CodeEnforcement
 									detail.RollBackTransaction();
 								}
 							}
+							else
+							{
+								detail.RollBackTransaction();
+							}
 						}
 						else
 						{

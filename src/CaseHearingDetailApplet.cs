@@ -703,6 +703,10 @@ namespace Welririx.CDR.CodeEnforcement{
 									hearingDetailType.RollBackTransaction();
 								}
 							}
+							else
+							{
+								hearingDetailType.RollBackTransaction();
+							}
 						}
 						else
 						{

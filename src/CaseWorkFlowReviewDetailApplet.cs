@@ -814,6 +814,10 @@ namespace Welririx.CDR.CodeEnforcement
                                             DetailType.RollBackTransaction();
                                         }
                                     }
+                                    else
+                                    {
+                                        DetailType.RollBackTransaction();
+                                    }
                                 }
                                 else
                                 {
