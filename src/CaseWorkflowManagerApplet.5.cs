@@ -148,10 +148,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													// This replaces the Add failure with the rollback's
-													// result, so a rollback that succeeds returns
-													// success and the loop goes on to the next row.
-													result = processStateInspCheck.RollBackTransaction();
+													processStateInspCheck.RollBackTransaction();
 												}
 											}
 										}
@@ -176,7 +173,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													result = processStateInspCheck.RollBackTransaction();
+													processStateInspCheck.RollBackTransaction();
 												}
 											}
 										}
@@ -304,7 +301,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													result = processStateReviewCheck.RollBackTransaction();
+													processStateReviewCheck.RollBackTransaction();
 												}
 											}
 										}
@@ -327,7 +324,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													result = processStateReviewCheck.RollBackTransaction();
+													processStateReviewCheck.RollBackTransaction();
 												}
 											}
 										}
@@ -453,7 +450,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													result = processStateHearingCheck.RollBackTransaction();
+													processStateHearingCheck.RollBackTransaction();
 												}
 											}
 										}
@@ -476,7 +473,7 @@ namespace Welririx.CDR.CodeEnforcement
 												}
 												else
 												{
-													result = processStateHearingCheck.RollBackTransaction();
+													processStateHearingCheck.RollBackTransaction();
 												}
 											}
 										}
