@@ -237,7 +237,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			Result myresult = Welririx.Core.Result.Success;
 	
-			if(val != null && val.Length > 0)
+			if(val != null && val.Length > 0 && ((Welririx.UI.Web.Controls.GridState)val[0]).SelectedKey != null)
 			{
 				// SelectedKey must parse as an int, or this throws. Keys of 1 or less are ignored,
 				// so those values never link a formula.
@@ -292,7 +292,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			Result myresult = Welririx.Core.Result.Success;
 	
-			if(val != null && val.Length > 0)
+			if(val != null && val.Length > 0 && ((Welririx.UI.Web.Controls.GridState)val[0]).SelectedKey != null)
 			{
 				// Same rule as the condition popup: keys of 1 or less are ignored, and a key that
 				// is not a number throws.
