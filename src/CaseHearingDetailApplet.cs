@@ -360,7 +360,7 @@ namespace Welririx.CDR.CodeEnforcement{
 		#endregion //Nvagation Bar Buttons
 
 		/// <summary>
-		/// CSR #90437, This process is no longer required, it's now handled by
+		/// This process is no longer required, it's now handled by
 		/// the AgencyUtils Applet.
 		/// </summary>
 		/// <param name="PageClass"></param>
@@ -782,7 +782,7 @@ namespace Welririx.CDR.CodeEnforcement{
 
                                 result += HearingDetailType.AccessItem.AccessGroup.AccessGroupParent.LoadByKey();
 
-                                //CSR #83562, The def_AccessItem.AccessGroup is the
+                                // The def_AccessItem.AccessGroup is the
                                 // Selected Magic Access Group, and it's parent should
                                 // be the Magic Access Group itself!
                                 if(result.IsSuccess && !result.IsNoDataFound)

@@ -134,7 +134,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 			bool withFlag = (bool)this.GetStateValue("IsNew");
 
-			//CSR #21089: check for a new panel applet before validating.
+			// Check for a new panel applet before validating.
 			if(base.ValidatePageControls())	
 			{
 			

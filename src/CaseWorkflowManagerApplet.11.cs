@@ -74,14 +74,13 @@ namespace Welririx.CDR.CodeEnforcement
                                         inspType.CaseType.LoadByKey();
                                         result = inspType.LoadByID();
 
-                                        /*MM-2725-Duplicate entries should not be allowed*/
+                                        /*Duplicate entries should not be allowed*/
                                         if (!result.IsNoDataFound && (i != inspType.CaseInspTypeKey))
                                         {
                                             OpenMessageBox("Inspection Type already exists");
                                             isSecurityFlag = false;
                                         }
 
-                                        /*MM-2725-End*/
                                         if (isSecurityFlag)
                                         {
                                             // The key is set only after the duplicate check,
@@ -337,7 +336,6 @@ namespace Welririx.CDR.CodeEnforcement
                                                 result = inspType.BeginTransaction("OnEditInspectionType");
                                                 if (result.IsSuccess)
                                                 {
-                                                    //2793 - Security CR
                                                     result = UpdateInspectionTypeAccessGroup(ref inspType);
                                                     if (result.IsSuccess)
                                                     {
@@ -475,11 +473,9 @@ namespace Welririx.CDR.CodeEnforcement
                     result += ICaseTypeLocal.BeginTransaction("UpdateCaseType");
                     if (result.IsSuccess)
                     {
-                        //2793 - Security CR
                         result = UpdateCaseTypeAccessGroup(ref ICaseTypeLocal);
                         if (result.IsSuccess)
                         {
-                            // 2793 - Security CR-End
                             result = ICaseTypeLocal.Update();
                             if (result.IsSuccess)
                             {

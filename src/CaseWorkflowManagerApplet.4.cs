@@ -31,7 +31,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
             
-            //JIRA 52831
             if (!pss.IsLoaded)
             {
                 // When the parent has never been loaded from the database, its checks live only in
@@ -41,7 +40,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateConditionStatusCheck psc = (IProcessStateConditionStatusCheck)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateConditionStatusCheck", null, CurrentUser);
             
             if (psc == null)
@@ -107,7 +105,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             if (!pss.IsLoaded)
             {
                 // When the parent is unsaved, the fee check is removed from memory only. It is
@@ -116,7 +113,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateFeeStatusCheck psf = (IProcessStateFeeStatusCheck)(object)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateFeeStatusCheck", null, CurrentUser);
             if (psf == null)
             {
@@ -171,7 +167,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
             
-            //JIRA 52831
             if (!pss.IsLoaded)
             {
                 // When the parent is unsaved, the inspection check is dropped from the in-memory
@@ -180,7 +175,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateInspectionStatusCheck psi = (IProcessStateInspectionStatusCheck)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateInspectionStatusCheck", null, CurrentUser);
             
             if (psi == null)
@@ -237,7 +231,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             if (!pss.IsLoaded)
             {
                 // When the parent is unsaved, the review check is dropped from the in-memory
@@ -246,7 +239,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateReviewStatusCheck psr = (IProcessStateReviewStatusCheck)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateReviewStatusCheck", null, CurrentUser);
             
             if (psr == null)
@@ -305,7 +297,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             if (!pss.IsLoaded)
             {
                 // When the parent is unsaved, the open-case check is dropped from the in-memory
@@ -314,7 +305,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateCaseStatusCheck psce = (IProcessStateCaseStatusCheck)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateCaseStatusCheck", null, CurrentUser);
             
             if (psce == null)
@@ -371,7 +361,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             if (!pss.IsLoaded)
             {                
                 // When the parent is unsaved, the hearing check is dropped from the in-memory
@@ -380,7 +369,6 @@ namespace Welririx.CDR.CodeEnforcement
                 return res;
             }
 
-            //JIRA 52831
             IProcessStateHearingStatusCheck psh = (IProcessStateHearingStatusCheck)NewComponent("Welririx.CDR.CodeEnforcement.ProcessStateHearingStatusCheck", CurrentUser);
             
             if (psh == null)
