@@ -912,10 +912,10 @@ namespace Welririx.CDR.CodeEnforcement
 				//See if there's any changes first
 				if (codeGrid.AddedRows.Count > 0)
 				{
-					string strCode = ((object)codeGrid.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string description = ((object)codeGrid.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string effectiveDate = ((object)codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string expireDate = ((object)codeGrid.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string strCode = codeGrid.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string description = codeGrid.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string effectiveDate = codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string expireDate = codeGrid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					if (strCode.Trim() == "")
 					{
 						bIsValid = false;
@@ -941,14 +941,14 @@ namespace Welririx.CDR.CodeEnforcement
 				{
 					// The code cell serves as the key, so an update loads the existing record
 					// first and keeps the same code.
-					string pkey = ((object)codeGrid.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string pkey = codeGrid.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = pkey;
 					result = oCode.LoadByKey();
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						string description = ((object)codeGrid.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string effectiveDate = ((object)codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string description = codeGrid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string effectiveDate = codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string expireDate = codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
 						DateTime dtEffective, dtExpire;
@@ -995,10 +995,10 @@ namespace Welririx.CDR.CodeEnforcement
 				//See if there's any changes first
 				if (codeGrid.AddedRows.Count > 0)
 				{
-					string strCode = ((object)codeGrid.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string description = ((object)codeGrid.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string effectiveDate = ((object)codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string expireDate = ((object)codeGrid.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string strCode = codeGrid.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string description = codeGrid.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string effectiveDate = codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string expireDate = codeGrid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					if (strCode.Trim() == "")
 					{
 						bIsValid = false;
@@ -1022,14 +1022,14 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
 				{
-					string pkey = ((object)codeGrid.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string pkey = codeGrid.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = pkey;
 					result = oCode.LoadByKey();
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						string description = ((object)codeGrid.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string effectiveDate = ((object)codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string description = codeGrid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string effectiveDate = codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string expireDate = codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
 						DateTime dtEffective, dtExpire;
@@ -1076,10 +1076,10 @@ namespace Welririx.CDR.CodeEnforcement
 				//See if there's any changes first
 				if (codeGrid.AddedRows.Count > 0)
 				{
-					string strCode = ((object)codeGrid.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string description = ((object)codeGrid.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string effectiveDate = ((object)codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string expireDate = ((object)codeGrid.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string strCode = codeGrid.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string description = codeGrid.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string effectiveDate = codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string expireDate = codeGrid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					if (strCode.Trim() == "")
 					{
 						bIsValid = false;
@@ -1103,14 +1103,14 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
 				{
-					string pkey = ((object)codeGrid.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string pkey = codeGrid.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = pkey;
 					result = oCode.LoadByKey();
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						string description = ((object)codeGrid.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string effectiveDate = ((object)codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string description = codeGrid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string effectiveDate = codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string expireDate = codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
 						DateTime dtEffective, dtExpire;
@@ -1157,10 +1157,10 @@ namespace Welririx.CDR.CodeEnforcement
 				//See if there's any changes first
 				if (codeGrid.AddedRows.Count > 0)
 				{
-					string strCode = ((object)codeGrid.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string description = ((object)codeGrid.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string effectiveDate = ((object)codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string expireDate = ((object)codeGrid.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string strCode = codeGrid.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string description = codeGrid.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string effectiveDate = codeGrid.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string expireDate = codeGrid.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					if (strCode.Trim() == "")
 					{
 						bIsValid = false;
@@ -1184,14 +1184,14 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else if (codeGrid.UpdatedRows.Count > 0)
 				{
-					string pkey = ((object)codeGrid.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string pkey = codeGrid.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = pkey;
 					result = oCode.LoadByKey();
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						string description = ((object)codeGrid.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string effectiveDate = ((object)codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string expireDate = ((object)codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string description = codeGrid.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string effectiveDate = codeGrid.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string expireDate = codeGrid.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 						oCode.Code = pkey;
 						oCode.Description = description;
 						DateTime dtEffective, dtExpire;

@@ -476,7 +476,7 @@ namespace Welririx.CDR.CodeEnforcement
                                         // When the parent is unsaved, the edited row is matched
                                         // against the in-memory collection. Edits then change that
                                         // instance in place.
-                                        res = gs_sp.FindSelectedComponent((object)nKey, pss.ProcessStateConditionStatusChecks, out thisComponent);
+                                        res = gs_sp.FindSelectedComponent(nKey, pss.ProcessStateConditionStatusChecks, out thisComponent);
 
                                         if (thisComponent != null)
                                         {
@@ -661,7 +661,7 @@ namespace Welririx.CDR.CodeEnforcement
                                     else
                                     {
                                         IComponent thisComponent = null;
-                                        res = gs_sp.FindSelectedComponent((object)nKey, pss.ProcessStateFeeStatusChecks, out thisComponent);
+                                        res = gs_sp.FindSelectedComponent(nKey, pss.ProcessStateFeeStatusChecks, out thisComponent);
 
                                         if (thisComponent != null)
                                         {
@@ -843,7 +843,7 @@ namespace Welririx.CDR.CodeEnforcement
                                     else
                                     {
                                         IComponent thisComponent = null;
-                                        res = gs_sp.FindSelectedComponent((object)nKey, pss.ProcessStateCaseStatusCheckStatus, out thisComponent);
+                                        res = gs_sp.FindSelectedComponent(nKey, pss.ProcessStateCaseStatusCheckStatus, out thisComponent);
 
                                         if (thisComponent != null)
                                         {
