@@ -248,19 +248,19 @@ namespace Welririx.CDR.CodeEnforcement
                 // Any code other than the three handled below leaves the result as Success.
                 long sResult = oHearingStatusCheck.ValidateHearingStatusCheck(oPSStatusCheck);
 
-                if (sResult == 3993996L)
+                if (sResult == ProcessStateHearingStatusCheck.InvalidHearingType)
                 {
                     string sGridName = hearingGridName + "!gcHearingType";
                     base.SetValidationMessage(sGridName, "Invalid value for hearing type.");
                     oResult = Result.NoDataFound;
                 }
-                else if (sResult == 3993995L)
+                else if (sResult == ProcessStateHearingStatusCheck.InvalidHearingResult)
                 {
                     string sGridName = hearingGridName + "!gcHearingResult";
                     base.SetValidationMessage(sGridName, "Invalid value for hearing Result");
                     oResult = Result.NoDataFound;
                 }
-                else if (sResult == 3993994L)
+                else if (sResult == ProcessStateHearingStatusCheck.DuplicateCheck)
                 {
                     string sGridName = hearingGridName + "!gcHearingType";
                     base.SetValidationMessage(sGridName, "Found existing Hearing Type and Hearing Result check");

@@ -552,7 +552,7 @@ namespace Welririx.CDR.CodeEnforcement
 							// 6012 is the code the delete returns when another row still points at
 							// this milestone as its default. That case is shown as a message and
 							// reported as success, so the caller gets no failure.
-							if (result.Code == 6012)	// Error Code for Fk constraint put in to stored procedure
+							if (result.Code == CaseProcessState.UsedAsDefaultNextState)	// Error Code for Fk constraint put in to stored procedure
 							{
 								OpenMessageBox("Milestone is being used as a default milestone.");
 								result = Result.Success;
