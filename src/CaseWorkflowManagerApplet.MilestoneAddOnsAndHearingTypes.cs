@@ -93,7 +93,7 @@ namespace Welririx.CDR.CodeEnforcement
 
                     while (oResult.IsSuccess && iterRows.MoveNext())
                     {
-                        // The m_ApProcessState component is reused as scratch for every row.
+                        // The m_ApProcessState component is reused as scratch until a row is added.
                         // Clear() below wipes whatever the previous row left in it.
                         GridState.GridRow rowUpdate = (GridState.GridRow)iterRows.Current;
                         // create new state to hold new data
@@ -169,6 +169,9 @@ namespace Welririx.CDR.CodeEnforcement
                                                         // add never shows up in the list used for duplicate
                                                         // checks.
                                                         oProcessStateMaster.CaseType.CaseProcessStates.Add(oNewState);
+                                                        // The list keeps this row: the next row gets a new scratch component.
+                                                        CompList.RemoveByID(m_ApProcessState);
+                                                        CompList.Add(NewComponent(ProcessStateMoniker), m_ApProcessState);
                                                         // AcceptEdits clears the grid's pending change sets.
                                                         // It runs once per successful row, inside the loop.
                                                         oProcessStateGridControl.AcceptEdits();
@@ -177,10 +180,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    // The result of the rollback replaces the Add()
-                                                    // failure. If the rollback itself succeeds, the loop
-                                                    // carries on and the caller sees Success.
-                                                    oResult = oNewState.RollBackTransaction();
+                                                    oNewState.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -208,7 +208,7 @@ namespace Welririx.CDR.CodeEnforcement
                                                 }
                                                 else
                                                 {
-                                                    oResult = oNewState.RollBackTransaction();
+                                                    oNewState.RollBackTransaction();
                                                 }
                                             }
                                         }

@@ -378,12 +378,6 @@ namespace Welririx.CDR.CodeEnforcement
 									lResult = lInspectionType.Delete();
 									if (lResult.IsSuccess)
 									{
-										// The transaction is committed here, before the access
-										// group is removed. Commit is called again below, and the
-										// rollback on access-group failure comes after this first
-										// commit.
-										lResult = lInspectionType.CommitTransaction("OnDeleteInspectionType");
-
 										bool deleteAccessGroup = true;
 										// Other inspection types with the same code but a
 										// different key still use the group, so it is kept. The
